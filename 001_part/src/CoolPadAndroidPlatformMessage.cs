@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; all behavior comes from PlatformMessage.
+/// </summary>
+public class CoolPadAndroidPlatformMessage : PlatformMessage
+{
+}

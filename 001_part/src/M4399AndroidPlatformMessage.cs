@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class M4399AndroidPlatformMessage : PlatformMessage
+{
+    /// <summary>
+    /// Unity dispatches messages by method name, so this name must match what the native side
+    /// sends.
+    /// </summary>
+    public void OnQuit(string sResult)
+    {
+        Application.Quit();
+    }
+}

@@ -1,0 +1,5 @@
+public class MeldarixWindowsPlatformMessage : PlatformMessage {
+    public MeldarixWindowsPlatformMessage() : base() {
+
+    }
+}

@@ -1,0 +1,5 @@
+public class MeldarixXinShouFightPlatformMessage : PlatformMessage {
+    public MeldarixXinShouFightPlatformMessage() : base() {
+
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+using Boomlagoon.JSON;
+
+public class SaomaWindowsPlatform : PlatformInterface
+{
+}

@@ -1,0 +1,5 @@
+public class SaomaWindowsPlatformMessage : PlatformMessage {
+    public SaomaWindowsPlatformMessage() : base() {
+
+    }
+}

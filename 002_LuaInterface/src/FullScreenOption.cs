@@ -1,0 +1,21 @@
+using UnityEngine;
+
+[AddComponentMenu("Common/Full Screen Option")]
+public class FullScreenOption : MonoBehaviour
+{
+	void Update ()
+	{
+		if (Input.GetKeyDown(KeyCode.F5))
+		{
+			if (Screen.fullScreen)
+			{
+				Screen.SetResolution(1280, 720, false);
+			}
+			else
+			{
+				Resolution resolution = Screen.currentResolution;
+				Screen.SetResolution(resolution.width, Screen.currentResolution.height, true);
+			}
+		}
+	}
+}

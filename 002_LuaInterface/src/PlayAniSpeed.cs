@@ -1,0 +1,16 @@
+using UnityEngine;
+
+//注意，这个脚本，使用的时候，animation属性一定要是enable的
+public class PlayAniSpeed : MonoBehaviour {
+    public string iName;
+    public float iSpeed = 1;
+    
+    void Start () {
+	    if(iName != string.Empty)
+        {
+            // The speed is set on the named state, while Play() starts the default clip.
+            animation[iName].speed = iSpeed;
+            animation.Play();
+        }
+	}	
+}

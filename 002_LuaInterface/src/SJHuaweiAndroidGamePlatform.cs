@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+//华为平台的GamePlatform
+public class SJHuaweiAndroidGamePlatform : MonoBehaviour {
+
+    private int m_FocuseFrame;
+
+    private List<string> m_Event = new List<string>();
+    private List<string> m_Param = new List<string>();
+    /// <summary>
+    /// Guards both lists, since SDK callbacks and Update may touch them at once.
+    /// </summary>
+    private object m_Locker = new object();
+
+    //正式是打包重要: 覆盖方法
+    public void PlatformOnLogin(string sResult)
+    {   
+        lock(m_Locker){
+            m_Event.Add("OnLogin");
+            m_Param.Add(sResult);
+        }
+    }
+
+    //正式是打包重要: 覆盖方法
+    public void PlatformOnInitSDK(string sResult)
+    {
+        lock(m_Locker){
+            m_Event.Add("OnInitSDK");
+            m_Param.Add(sResult);
+        }
+    }
+
+    //正式是打包重要: 覆盖方法
+    public void PlatformOnLogout(string sResult)
+    {   
+        lock(m_Locker){
+            m_Event.Add("OnLogout");
+            m_Param.Add(sResult);
+        }
+    }
+
+    //正式是打包重要: 覆盖方法
+    public void PlatformOnSwitchAccount(string sResult)
+    {   
+        lock(m_Locker){
+            m_Event.Add("OnSwitchAccount");
+            m_Param.Add(sResult);
+        }
+    }
+
+    //正式是打包重要: 覆盖方法
+    public void PlatformOnGotoMyPlatformCenter()
+    {
+        lock(m_Locker){
+            m_Event.Add("OnGotoMyPlatformCenter");
+            m_Param.Add(String.Empty);
+        }
+    }
+
+    //重要:游戏从后台回来的信号  
+    public void OnApplicationPause(bool bPause){
+        if(bPause){
+            // Stops the counter; only a later focus gain starts it again from 0.
+            m_FocuseFrame = -1;
+        }
+    }
+
+    //重要:游戏从后台回来的信号 (ios上专用)
+    public void OnApplicationFocus(bool bFocus){
+        if(bFocus){
+            // Does not clear queued events; they wait for the new count.
+            m_FocuseFrame = 0;
+        }
+    }
+
+    private void Update()
+    {
+        //强制平台认为 焦点状态维持了30帧 (必须加这代码!!!)
+        if(m_FocuseFrame >= 0){
+            ++m_FocuseFrame;
+        }
+
+        //检查sdk返回的相关信息
+        lock(m_Locker){
+            // Nothing is sent until 30 counted frames, so focus on frame 100 allows dispatch from
+            // frame 130.
+            if(m_FocuseFrame >= 30 && m_Event.Count > 0){
+                List<string> events = new List<string>(m_Event);                
+                List<string> param = new List<string>(m_Param);
+                m_Event.Clear();
+                m_Param.Clear();
+                // No LuaProxy means the batch just cleared is discarded.
+                if ( LuaProxy.HasInstance() == false ){
+                    return;
+                }
+
+                LuaProxy luaProxy = LuaProxy.GetInstance ();
+                if (luaProxy != null) {
+                    luaProxy.Require("gameplatform");
+                    // Events run in arrival order, one Lua call each.
+                    for(int i = 0; i < events.Count; i++){
+                        string EventName = events[i];
+                        luaProxy.CallFunction("gameplatform." + EventName, new object[]{param[i]} );
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class SJPYWAndroidAppInfo : AppInfoInterface
+{
+	public SJPYWAndroidAppInfo()
+	{
+	}
+
+	/// <summary>
+	/// Builds a new AppInfo on each call holding this channel's credentials.
+	/// </summary>
+	public override AppInfo GetAppInfo()
+	{
+		AppInfo appInfo = new AppInfo();
+		appInfo.m_AppKey = "YOUR_APP_KEY";
+		appInfo.m_WXAppId = "YOUR_WX_APP_ID";
+		return appInfo;
+	}
+}

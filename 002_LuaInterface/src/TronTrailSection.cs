@@ -1,0 +1,19 @@
+using UnityEngine;
+#if UNITY_EDITOR
+using UnityEditor;
+#endif
+
+internal class TronTrailSection
+{
+    public Vector3 point;
+    public Vector3 upDir;
+    public float time;
+
+    public TronTrailSection() { }
+
+    public TronTrailSection(Vector3 p, float t)
+    {
+        point = p;
+        time = t;
+    }
+}
