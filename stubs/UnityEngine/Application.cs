@@ -1,0 +1,126 @@
+// Stand-in for the Unity engine (UnityEngine): Application, whose platform and paths are settings that the
+// host or a test sets.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable = 0,
+        ReachableViaCarrierDataNetwork = 1,
+        ReachableViaLocalAreaNetwork = 2
+    }
+
+    public static partial class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+        static LogCallback s_Handler;
+
+        public static RuntimePlatform platform = RuntimePlatform.Android;
+        public static bool isEditor;
+        public static bool isPlaying = true;
+        public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-persistent");
+        public static string temporaryCachePath = Path.Combine(Path.GetTempPath(), "unity-cache");
+        public static string streamingAssetsPath = Path.Combine(Path.GetTempPath(), "unity-streaming");
+        public static string dataPath = Path.Combine(Path.GetTempPath(), "unity-data");
+        public static string version = "1.0";
+        public static string bundleIdentifier = "com.example.game";
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; }
+        public static int QuitCount { get; private set; }
+
+        public static void Quit()
+        {
+            QuitCount++;
+            Debug.Log("Application.Quit");
+        }
+
+        public static void OpenURL(string url)
+        {
+            Debug.Log("Application.OpenURL " + url);
+        }
+
+        public static void RegisterLogCallback(LogCallback handler)
+        {
+            s_Handler = handler;
+        }
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            LogCallback a = logMessageReceived;
+            if (a != null)
+            {
+                a(condition, stackTrace, type);
+            }
+            if (s_Handler != null)
+            {
+                s_Handler(condition, stackTrace, type);
+            }
+        }
+    }
+
+    public static partial class SystemInfo
+    {
+        public static bool supportsImageEffects = true;
+        public static bool supportsRenderTextures = true;
+        public static string deviceUniqueIdentifier = "0123456789abcdef";
+        public static string deviceModel = "Stand-in Device";
+        public static string deviceName = "stand-in";
+        public static string operatingSystem = Environment.OSVersion.ToString();
+        public static int systemMemorySize = 2048;
+        public static int graphicsMemorySize = 512;
+        public static int processorCount = Environment.ProcessorCount;
+        public static string graphicsDeviceName = "Stand-in GPU";
+    }
+
+    // Looks types up by name in a named assembly, as firstpass reaches Assembly-CSharp.
+    public static class Types
+    {
+        public static Type GetType(string typeName, string assemblyName)
+        {
+            foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (a.GetName().Name == assemblyName)
+                {
+                    return a.GetType(typeName);
+                }
+            }
+            try
+            {
+                return System.Reflection.Assembly.Load(assemblyName).GetType(typeName);
+            }
+            catch (IOException)
+            {
+                return null;
+            }
+        }
+
+        internal static Type FindType(string typeName)
+        {
+            foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type t = a.GetType(typeName);
+                if (t != null)
+                {
+                    return t;
+                }
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,38 @@
+// Stand-in for the Unity engine (UnityEngine): Debug writes to the console and raises the log callbacks.
+using System;
+
+namespace UnityEngine
+{
+    public enum LogType
+    {
+        Error = 0,
+        Assert = 1,
+        Warning = 2,
+        Log = 3,
+        Exception = 4
+    }
+
+    public static partial class Debug
+    {
+        static void Write(LogType type, object message, string stack)
+        {
+            string text = message == null ? "Null" : message.ToString();
+            Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
+            Application.RaiseLog(text, stack ?? "", type);
+        }
+
+        public static void Log(object message) { Write(LogType.Log, message, null); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogWarning(object message) { Write(LogType.Warning, message, null); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogError(object message) { Write(LogType.Error, message, null); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogException(Exception exception) { Write(LogType.Exception, exception == null ? null : exception.GetType().Name + ": " + exception.Message, exception == null ? null : exception.StackTrace); }
+        public static void LogException(Exception exception, Object context) { LogException(exception); }
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+        public static bool isDebugBuild { get { return true; } }
+    }
+}

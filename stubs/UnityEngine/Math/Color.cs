@@ -1,0 +1,44 @@
+// Stand-in for the Unity engine (UnityEngine): Color, only the members the project calls.
+using System.Globalization;
+
+namespace UnityEngine
+{
+    public struct Color
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public Color(float r, float g, float b, float a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+        public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
+
+        public static Color operator +(Color x, Color y)
+        {
+            return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
+        }
+
+        public static Color operator *(float d, Color c)
+        {
+            return new Color(c.r * d, c.g * d, c.b * d, c.a * d);
+        }
+
+        public static implicit operator Color(Vector4 v)
+        {
+            return new Color(v.x, v.y, v.z, v.w);
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+        }
+    }
+}

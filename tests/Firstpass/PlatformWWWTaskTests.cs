@@ -1,0 +1,43 @@
+using UnityEngine;
+using Xunit;
+
+public class PlatformWWWTaskTests : EngineTest
+{
+    [Fact]
+    public void FetchesFollowingARedirect_AndCallsEveryWaitingCallback()
+    {
+        using (LocalHttp http = new LocalHttp((req, resp) =>
+        {
+            if (req.Url.AbsolutePath == "/old")
+            {
+                resp.StatusCode = 302;
+                resp.RedirectLocation = req.Url.GetLeftPart(System.UriPartial.Authority) + "/new";
+                return "";
+            }
+            return "answer from " + req.Url.AbsolutePath;
+        }))
+        {
+            string first = null, second = null;
+            PlatformWWWTask.StartWWWTask(http.Url + "old", null, w => first = w.text, e => first = "error " + e);
+            PlatformWWWTask.StartWWWTask(http.Url + "old", null, w => second = w.text, e => second = "error " + e);
+
+            Assert.True(Engine.RunUntil(() => first != null && second != null, 3000));
+            Assert.Equal("answer from /new", first);
+            Assert.Equal("answer from /new", second);
+            Assert.False(PlatformWWWTask.IsInTask(http.Url + "old"));
+        }
+    }
+
+    [Fact]
+    public void AnHttpErrorReachesTheErrorCallback()
+    {
+        using (LocalHttp http = new LocalHttp((req, resp) => { resp.StatusCode = 400; return "bad"; }))
+        {
+            string error = null;
+            PlatformWWWTask.StartWWWTask(http.Url + "x", new WWWForm(), w => error = "finished", e => error = e);
+
+            Assert.True(Engine.RunUntil(() => error != null, 3000));
+            Assert.StartsWith("400", error);
+        }
+    }
+}
