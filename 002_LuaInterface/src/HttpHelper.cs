@@ -17,6 +17,15 @@ public class HttpHelper
     private const int HTTP_ERR0R = -1;
     private const int HTTP_ZIP_ERROR = -2;
     private const int HTTP_WRITE_ERROR = -5; // 写文件失败
+
+    // The statuses as RuntimeBundle names them.
+    public static class HTTP_STATUS
+    {
+        public const int HTTP_STATUS_DOWLOADING = HTTP_DOWNLOADING;
+        public const int HTTP_STATUS_FINISHED = HTTP_OK;
+        public const int HTTP_STATUS_CANCELED = HTTP_STOP;
+        public const int HTTP_STATUS_SAVEFAILED = HTTP_WRITE_ERROR;
+    }
     #endregion
 
     /// <summary>
@@ -205,7 +214,7 @@ public class HttpHelper
                 }
             }
         });
-        mThread.Priority = ThreadPriority.Lowest;
+        mThread.Priority = System.Threading.ThreadPriority.Lowest;
         mThread.Start();
     }
     public float GetProgress()

@@ -89,11 +89,28 @@ namespace UnityEngine
         public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); } }
     }
 
+    [Flags]
+    public enum RigidbodyConstraints
+    {
+        None = 0,
+        FreezePositionX = 2,
+        FreezePositionY = 4,
+        FreezePositionZ = 8,
+        FreezeRotationX = 16,
+        FreezeRotationY = 32,
+        FreezeRotationZ = 64,
+        FreezePosition = 14,
+        FreezeRotation = 112,
+        FreezeAll = 126
+    }
+
     public partial class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
+        public bool freezeRotation { get; set; }
+        public RigidbodyConstraints constraints { get; set; }
     }
 
     public partial class Collider : Component
@@ -102,19 +119,8 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
     }
 
-    public partial class ParticleSystem : Component
-    {
-    }
 
     public partial class AudioSource : Behaviour
     {
-    }
-
-    public partial class Animation : Behaviour, IEnumerable
-    {
-        public IEnumerator GetEnumerator()
-        {
-            return new List<object>().GetEnumerator();
-        }
     }
 }

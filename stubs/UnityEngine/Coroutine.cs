@@ -39,7 +39,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal System.Func<bool> m_IsDone;
-        internal System.Action m_Complete;
 
         public bool isDone { get { return m_IsDone == null || m_IsDone(); } }
         public float progress { get { return isDone ? 1f : 0f; } }

@@ -37,6 +37,7 @@ namespace UnityEngine
             s_Coroutines.Clear();
             s_Invokes.Clear();
             s_DestroyQueue.Clear();
+            s_NextFrame.Clear();
             Time.Reset();
         }
 
@@ -61,9 +62,22 @@ namespace UnityEngine
             return done();
         }
 
+        static List<Action> s_NextFrame = new List<Action>();
+
+        internal static void NextFrame(Action action)
+        {
+            s_NextFrame.Add(action);
+        }
+
         public static void Step()
         {
             Time.Advance();
+            List<Action> next = s_NextFrame;
+            s_NextFrame = new List<Action>();
+            foreach (Action a in next)
+            {
+                a();
+            }
             CallStarts();
             ForEachBehaviour("FixedUpdate");
             ForEachBehaviour("Update");
@@ -142,9 +156,13 @@ namespace UnityEngine
             }
         }
 
+        // Set while an asset (a prefab read by Resources or an AssetBundle) is built: its objects stay out of
+        // the scene and get no messages until they are instantiated.
+        internal static bool CreatingAsset;
+
         internal static void ComponentAdded(Component c)
         {
-            if (c.gameObject.activeInHierarchy)
+            if (!c.gameObject.m_IsAsset && c.gameObject.activeInHierarchy)
             {
                 Wake(c);
             }

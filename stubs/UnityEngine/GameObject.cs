@@ -15,6 +15,7 @@ namespace UnityEngine
         internal List<Component> m_Components = new List<Component>();
         internal bool m_ActiveSelf = true;
         internal bool m_DontDestroyOnLoad;
+        internal bool m_IsAsset;
         Transform m_Transform;
 
         public int layer { get; set; }
@@ -30,7 +31,11 @@ namespace UnityEngine
             this.name = name;
             m_Transform = new Transform();
             Attach(m_Transform);
-            Engine.Register(this);
+            m_IsAsset = Engine.CreatingAsset;
+            if (!m_IsAsset)
+            {
+                Engine.Register(this);
+            }
             foreach (Type t in components)
             {
                 AddComponent(t);

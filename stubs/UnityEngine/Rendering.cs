@@ -13,6 +13,7 @@ namespace UnityEngine
         public virtual int height { get; set; }
         public FilterMode filterMode { get; set; }
         public TextureWrapMode wrapMode { get; set; }
+        public int anisoLevel { get; set; } = 1;
     }
 
     public enum FilterMode
@@ -46,6 +47,15 @@ namespace UnityEngine
         {
         }
 
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap)
+        {
+        }
+
+        public static Texture2D CreateExternalTexture(int width, int height, TextureFormat format, bool mipmap, bool linear, IntPtr nativeTex)
+        {
+            return new Texture2D(width, height, format, mipmap);
+        }
+
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
             this.format = format;
@@ -73,6 +83,16 @@ namespace UnityEngine
             {
                 m_Pixels[y * width + x] = color;
             }
+        }
+
+        public Color GetPixelBilinear(float u, float v)
+        {
+            float x = u * width - 0.5f, y = v * height - 0.5f;
+            int x0 = Mathf.FloorToInt(x), y0 = Mathf.FloorToInt(y);
+            float fx = x - x0, fy = y - y0;
+            Color a = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), fx);
+            Color b = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), fx);
+            return Color.Lerp(a, b, fy);
         }
 
         public Color[] GetPixels()
@@ -203,9 +223,33 @@ namespace UnityEngine
         }
     }
 
+    public enum RenderTextureFormat
+    {
+        ARGB32 = 0,
+        Depth = 1,
+        Default = 7
+    }
+
+    public enum RenderTextureReadWrite
+    {
+        Default = 0,
+        Linear = 1,
+        sRGB = 2
+    }
+
     public partial class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
+
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite, int antiAliasing)
+        {
+            return new RenderTexture(width, height, depthBuffer);
+        }
+
+        public static void ReleaseTemporary(RenderTexture temp)
+        {
+            Object.DestroyImmediate(temp);
+        }
 
         public RenderTexture(int width, int height, int depth)
         {
@@ -252,6 +296,23 @@ namespace UnityEngine
             this.shader = shader;
             name = shader != null ? shader.name : "";
         }
+
+        public Material(string contents) : this(Shader.Find(contents))
+        {
+        }
+
+        public void CopyPropertiesFromMaterial(Material mat)
+        {
+            m_Properties = new Dictionary<string, object>(mat.m_Properties);
+        }
+
+        public bool SetPass(int pass)
+        {
+            return true;
+        }
+
+        public void SetMatrix(string name, Matrix4x4 value) { m_Properties[name] = value; }
+        public Matrix4x4 GetMatrix(string name) { return Get<Matrix4x4>(name); }
 
         public Material(Material source)
         {

@@ -29,6 +29,11 @@ namespace UnityEngine
             return (float)Math.Pow(f, p);
         }
 
+        public static float Tan(float f)
+        {
+            return (float)Math.Tan(f);
+        }
+
         public static float Cos(float f)
         {
             return (float)Math.Cos(f);
@@ -104,6 +109,11 @@ namespace UnityEngine
         public static float Clamp01(float value)
         {
             return Clamp(value, 0f, 1f);
+        }
+
+        public static int FloorToInt(float f)
+        {
+            return (int)Math.Floor(f);
         }
 
         public static float Lerp(float a, float b, float t)

@@ -1,0 +1,8 @@
+-- libs.only: the device answers that LuaProxy.PreStart reads into Config when the VM starts.
+function libs.only.IsLowMemoryDevice()
+	return false
+end
+
+function libs.only.IsLowEffectDevice()
+	return false
+end

@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Does the engine's part at start-up: sets the engine settings, builds the start scene in code (the
+/// objects and the public fields that the scene sets) and runs the frame loop.
+/// </summary>
+public static class StartScene
+{
+    /// <summary>
+    /// Points the engine at the app's packaged assets and a folder for its saved data.
+    /// </summary>
+    public static void Setup(string assetsPath, string resourcesPath, string dataPath)
+    {
+        Engine.Reset();
+        Application.platform = RuntimePlatform.Android;
+        Application.isEditor = false;
+        Application.persistentDataPath = dataPath;
+        Application.temporaryCachePath = Path.Combine(dataPath, "cache");
+        Application.streamingAssetsPath = assetsPath;
+        AndroidJavaObject.AssetsPath = assetsPath;
+        Resources.Root = resourcesPath;
+        Directory.CreateDirectory(dataPath);
+    }
+
+    /// <summary>
+    /// The start scene: the launcher and the objects its fields reference. The checkers start inactive;
+    /// the launcher turns one of them on.
+    /// </summary>
+    public static Launcher Build()
+    {
+        GameObject main = new GameObject("Main");
+        main.SetActive(false);
+
+        GameObject bg = new GameObject("BG", typeof(UITexture));
+        GameObject logo = new GameObject("logo", typeof(UITexture));
+        logo.transform.parent = bg.transform;
+        GameObject bg2 = new GameObject("BG2", typeof(UITexture));
+        bg2.SetActive(false);
+
+        GameObject checker = new GameObject("VersionChecker");
+        checker.SetActive(false);
+        checker.AddComponent<VersionChecker>();
+        GameObject checker2 = new GameObject(VersionChecker2.VERSIONCHECKER_OBJECT);
+        checker2.SetActive(false);
+        checker2.AddComponent<VersionChecker2>();
+
+        GameObject eff1 = new GameObject("Eff1");
+        GameObject eff2 = new GameObject("Eff2");
+
+        GameObject go = new GameObject("Launcher");
+        go.SetActive(false);
+        Launcher launcher = go.AddComponent<Launcher>();
+        launcher.m_Main = main;
+        launcher.m_BG = bg;
+        launcher.m_BG2 = bg2;
+        launcher.m_VersionChecker = checker;
+        launcher.m_VersionChecker2 = checker2;
+        launcher.m_Eff1 = eff1;
+        launcher.m_Eff2 = eff2;
+        go.SetActive(true);
+        return launcher;
+    }
+
+    public static int Main(string[] args)
+    {
+        string root = args.Length > 0 ? args[0] : Directory.GetCurrentDirectory();
+        string data = args.Length > 1 ? args[1] : Path.Combine(root, "run", "data");
+        int frames = args.Length > 2 ? int.Parse(args[2]) : 300;
+        Setup(Path.Combine(root, "002_LuaInterface", "assets"), Path.Combine(root, "002_LuaInterface", "Resources"), data);
+        Build();
+        Engine.FrameSleepMs = 10;
+        Engine.RunFrames(frames);
+        return 0;
+    }
+}

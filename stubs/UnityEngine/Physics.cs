@@ -1,0 +1,181 @@
+// Stand-in for the Unity engine (UnityEngine): colliders, rigid bodies and ray casts. A ray cast is a box
+// test against the world-space bounds of the enabled colliders on the asked layers.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial class Collider : Component
+    {
+        public virtual Bounds bounds
+        {
+            get { return new Bounds(transform.position, transform.lossyScale); }
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; } = Vector3.zero;
+        public Vector3 size { get; set; } = Vector3.one;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3 s = Vector3.Scale(transform.lossyScale, size);
+                return new Bounds(transform.TransformPoint(center), new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)));
+            }
+        }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public float radius { get; set; } = 0.5f;
+    }
+
+    public class CapsuleCollider : Collider
+    {
+    }
+
+    public class MeshCollider : Collider
+    {
+    }
+
+    public class CharacterController : Collider
+    {
+    }
+
+    public class Collider2D : Behaviour
+    {
+    }
+
+    public class Rigidbody2D : Component
+    {
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get; set; }
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+        public Rigidbody rigidbody { get { return collider == null ? null : collider.GetComponent<Rigidbody>(); } }
+    }
+
+    public class Collision
+    {
+        public Collider collider;
+        public Vector3 relativeVelocity;
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+        public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
+    }
+
+    public class Collision2D
+    {
+        public Collider2D collider;
+        public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
+    }
+
+    public class ControllerColliderHit
+    {
+        public Collider collider;
+        public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
+    }
+
+    public struct LayerMask
+    {
+        // The layer names of the project; the host or a test may add more.
+        public static List<string> Names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+
+        public int value;
+
+        public static int NameToLayer(string layerName)
+        {
+            int i = Names.IndexOf(layerName);
+            if (i < 0 && !string.IsNullOrEmpty(layerName))
+            {
+                Names.Add(layerName);
+                i = Names.Count - 1;
+            }
+            return i;
+        }
+
+        public static string LayerToName(int layer)
+        {
+            return layer >= 0 && layer < Names.Count ? Names[layer] : "";
+        }
+
+        public static implicit operator int(LayerMask mask)
+        {
+            return mask.value;
+        }
+
+        public static implicit operator LayerMask(int value)
+        {
+            return new LayerMask { value = value };
+        }
+    }
+
+    public static class Physics
+    {
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
+        {
+            hitInfo = new RaycastHit();
+            bool found = false;
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0)
+                {
+                    continue;
+                }
+                float d;
+                if (c.bounds.IntersectRay(ray, out d) && d <= distance && (!found || d < hitInfo.distance))
+                {
+                    found = true;
+                    hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = -ray.direction };
+                }
+            }
+            return found;
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+        {
+            return Raycast(ray, out hitInfo, distance, -1);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+        {
+            return Raycast(ray, out hitInfo, float.PositiveInfinity, -1);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
+        {
+            return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
+        {
+            return Raycast(new Ray(origin, direction), out hitInfo, distance, -1);
+        }
+
+        public static bool Raycast(Ray ray, float distance, int layerMask)
+        {
+            RaycastHit hit;
+            return Raycast(ray, out hit, distance, layerMask);
+        }
+
+        public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
+        {
+            List<RaycastHit> hits = new List<RaycastHit>();
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                float d;
+                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.IntersectRay(ray, out d) && d <= distance)
+                {
+                    hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = -ray.direction });
+                }
+            }
+            return hits.ToArray();
+        }
+    }
+}
