@@ -4,7 +4,9 @@
 //                                             [--lua 002_LuaInterface/lua] [--out FOLDER]
 //
 // At start it builds the patch folder from plain files (Site.cs) into --out (a temporary folder by
-// default), then serves --out at http://127.0.0.1:PORT/ (the patch folder is /patch/GAME/):
+// default), then serves --out over plain HTTP/1.1 on 127.0.0.1:PORT (the patch folder is
+// /patch/GAME/), whatever host name the request carries (names such as eventlog.example are pointed
+// here by a setting):
 //   GET/HEAD  a file under --out; "X.gz" for a file X that exists is X gzipped on the fly. A Range
 //             header ("bytes=N-" or "bytes=N-M") is answered with that part (206).
 //   POST      .../eventslog: the event log that GameDataCollect.SendEvent posts (a form with client,
@@ -12,10 +14,12 @@
 //             whether key is the MD5 of json and the client's signing secret, and answered "ok".
 // Every request is logged on the console.
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using System.Web;
@@ -54,14 +58,13 @@ static class Program
         Site.Build(root, lua, outDir);
         s_Out = outDir;
 
-        HttpListener listener = new HttpListener();
-        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        TcpListener listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Console.WriteLine("patch server on http://127.0.0.1:" + port + "/patch/" + Site.GameName + "/ serving " + outDir);
         while (true)
         {
-            HttpListenerContext ctx = listener.GetContext();
-            Task.Run(() => Handle(ctx));
+            TcpClient client = listener.AcceptTcpClient();
+            Task.Run(() => Handle(client));
         }
     }
 
@@ -84,65 +87,181 @@ static class Program
         return Directory.GetCurrentDirectory();
     }
 
-    static void Handle(HttpListenerContext ctx)
+    /// <summary>
+    /// One request per connection: it is answered with "Connection: close".
+    /// </summary>
+    static void Handle(TcpClient client)
     {
-        HttpListenerRequest req = ctx.Request;
-        HttpListenerResponse rsp = ctx.Response;
-        string path = Uri.UnescapeDataString(req.Url.AbsolutePath);
-        int status = 200;
-        long length = 0;
+        string line = "?";
         try
         {
-            if (req.HttpMethod == "POST" && path.EndsWith("/eventslog"))
+            using (client)
+            using (NetworkStream stream = client.GetStream())
             {
-                string body;
-                using (StreamReader sr = new StreamReader(req.InputStream, Encoding.UTF8))
+                string head = ReadHead(stream);
+                if (head == null)
                 {
-                    body = sr.ReadToEnd();
+                    return;
                 }
-                LogEvent(body);
-                length = Send(rsp, req, Encoding.UTF8.GetBytes("ok"), "text/plain");
-            }
-            else if (req.HttpMethod == "GET" || req.HttpMethod == "HEAD")
-            {
-                byte[] bytes = Find(path);
-                if (bytes == null)
+                string[] lines = head.Split("\r\n");
+                line = lines[0];
+                string[] request = line.Split(' ');
+                Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                for (int i = 1; i < lines.Length; i++)
                 {
-                    status = 404;
-                    rsp.StatusCode = 404;
+                    int colon = lines[i].IndexOf(':');
+                    if (colon > 0)
+                    {
+                        headers[lines[i].Substring(0, colon).Trim()] = lines[i].Substring(colon + 1).Trim();
+                    }
+                }
+                string method = request[0];
+                string target = request.Length > 1 ? request[1] : "/";
+                int query = target.IndexOf('?');
+                string path = Uri.UnescapeDataString(query < 0 ? target : target.Substring(0, query));
+
+                string length;
+                byte[] body = new byte[0];
+                if (headers.TryGetValue("Content-Length", out length))
+                {
+                    string expect;
+                    if (headers.TryGetValue("Expect", out expect) && expect.Equals("100-continue", StringComparison.OrdinalIgnoreCase))
+                    {
+                        Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
+                    }
+                    body = new byte[int.Parse(length)];
+                    int read = 0;
+                    while (read < body.Length)
+                    {
+                        int n = stream.Read(body, read, body.Length - read);
+                        if (n <= 0)
+                        {
+                            break;
+                        }
+                        read += n;
+                    }
+                }
+
+                int status;
+                long sent;
+                if (method == "POST" && path.EndsWith("/eventslog"))
+                {
+                    LogEvent(Encoding.UTF8.GetString(body));
+                    status = 200;
+                    sent = Answer(stream, 200, "text/plain", Encoding.UTF8.GetBytes("ok"), null, true);
+                }
+                else if (method == "GET" || method == "HEAD")
+                {
+                    byte[] bytes = Find(path);
+                    if (bytes == null)
+                    {
+                        status = 404;
+                        sent = Answer(stream, 404, "text/plain", Encoding.UTF8.GetBytes("not found"), null, method == "GET");
+                    }
+                    else
+                    {
+                        string range;
+                        headers.TryGetValue("Range", out range);
+                        status = AnswerFile(stream, bytes, range, method == "GET", out sent);
+                    }
                 }
                 else
                 {
-                    length = Send(rsp, req, bytes, "application/octet-stream");
-                    status = rsp.StatusCode;
+                    status = 405;
+                    sent = Answer(stream, 405, "text/plain", new byte[0], null, true);
                 }
-            }
-            else
-            {
-                status = 405;
-                rsp.StatusCode = 405;
+                Console.WriteLine(method + " " + target + " " + status + " " + sent);
             }
         }
         catch (Exception e)
         {
-            status = 500;
-            Console.WriteLine("error " + path + ": " + e.Message);
-            try
-            {
-                rsp.StatusCode = 500;
-            }
-            catch (Exception)
-            {
-            }
+            Console.WriteLine("error " + line + ": " + e.Message);
         }
-        Console.WriteLine(req.HttpMethod + " " + req.Url.PathAndQuery + " " + status + " " + length);
-        try
+    }
+
+    /// <summary>
+    /// Reads up to and including the blank line after the headers, one byte at a time so nothing of
+    /// the body is taken; null when the connection closes first.
+    /// </summary>
+    static string ReadHead(Stream stream)
+    {
+        MemoryStream ms = new MemoryStream();
+        int last4 = 0;
+        while (true)
         {
-            rsp.Close();
+            int b = stream.ReadByte();
+            if (b < 0)
+            {
+                return null;
+            }
+            ms.WriteByte((byte)b);
+            last4 = (last4 << 8) | b;
+            if (last4 == 0x0D0A0D0A)
+            {
+                return Encoding.ASCII.GetString(ms.GetBuffer(), 0, (int)ms.Length - 4);
+            }
+            if (ms.Length > 65536)
+            {
+                return null;
+            }
         }
-        catch (Exception)
+    }
+
+    /// <summary>
+    /// The whole file, or the part a Range header asks for ("bytes=N-" or "bytes=N-M") as 206.
+    /// </summary>
+    static int AnswerFile(Stream stream, byte[] bytes, string range, bool withBody, out long sent)
+    {
+        if (string.IsNullOrEmpty(range) || !range.StartsWith("bytes="))
         {
+            sent = Answer(stream, 200, "application/octet-stream", bytes, null, withBody);
+            return 200;
         }
+        string[] parts = range.Substring(6).Split('-');
+        long from;
+        long to = bytes.Length - 1;
+        long end;
+        long.TryParse(parts[0], out from);
+        if (parts.Length > 1 && long.TryParse(parts[1], out end) && end < to)
+        {
+            to = end;
+        }
+        if (from >= bytes.Length || from > to)
+        {
+            sent = Answer(stream, 416, "text/plain", new byte[0], "bytes */" + bytes.Length, withBody);
+            return 416;
+        }
+        byte[] part = new byte[to - from + 1];
+        Array.Copy(bytes, from, part, 0, part.Length);
+        sent = Answer(stream, 206, "application/octet-stream", part, "bytes " + from + "-" + to + "/" + bytes.Length, withBody);
+        return 206;
+    }
+
+    static long Answer(Stream stream, int status, string type, byte[] body, string contentRange, bool withBody)
+    {
+        string reason = status == 200 ? "OK" : status == 206 ? "Partial Content" : status == 404 ? "Not Found" : status == 416 ? "Range Not Satisfiable" : "Method Not Allowed";
+        StringBuilder sb = new StringBuilder();
+        sb.Append("HTTP/1.1 ").Append(status).Append(' ').Append(reason).Append("\r\n");
+        sb.Append("Content-Type: ").Append(type).Append("\r\n");
+        sb.Append("Content-Length: ").Append(body.Length).Append("\r\n");
+        if (contentRange != null)
+        {
+            sb.Append("Content-Range: ").Append(contentRange).Append("\r\n");
+        }
+        sb.Append("Connection: close\r\n\r\n");
+        Write(stream, Encoding.ASCII.GetBytes(sb.ToString()));
+        if (withBody)
+        {
+            Write(stream, body);
+            return body.Length;
+        }
+        return 0;
+    }
+
+    static void Write(Stream stream, byte[] bytes)
+    {
+        stream.Write(bytes, 0, bytes.Length);
+        stream.Flush();
     }
 
     /// <summary>
@@ -174,41 +293,9 @@ static class Program
     }
 
     /// <summary>
-    /// Sends bytes, or the part a Range header asks for, and returns how many were sent.
+    /// One console line per event: its id, client, server, whether key is the MD5 of json and the
+    /// signing secret, and the json.
     /// </summary>
-    static long Send(HttpListenerResponse rsp, HttpListenerRequest req, byte[] bytes, string type)
-    {
-        long from = 0;
-        long to = bytes.Length - 1;
-        string range = req.Headers["Range"];
-        if (!string.IsNullOrEmpty(range) && range.StartsWith("bytes="))
-        {
-            string[] parts = range.Substring(6).Split('-');
-            long.TryParse(parts[0], out from);
-            long end;
-            if (parts.Length > 1 && long.TryParse(parts[1], out end) && end < to)
-            {
-                to = end;
-            }
-            if (from >= bytes.Length)
-            {
-                rsp.StatusCode = 416;
-                rsp.AddHeader("Content-Range", "bytes */" + bytes.Length);
-                return 0;
-            }
-            rsp.StatusCode = 206;
-            rsp.AddHeader("Content-Range", "bytes " + from + "-" + to + "/" + bytes.Length);
-        }
-        long count = to - from + 1;
-        rsp.ContentType = type;
-        rsp.ContentLength64 = count;
-        if (req.HttpMethod != "HEAD")
-        {
-            rsp.OutputStream.Write(bytes, (int)from, (int)count);
-        }
-        return count;
-    }
-
     static void LogEvent(string body)
     {
         NameValueCollection form = HttpUtility.ParseQueryString(body);
