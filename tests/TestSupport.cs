@@ -79,3 +79,93 @@ public sealed class LocalHttp : IDisposable
         m_Listener.Close();
     }
 }
+
+/// <summary>
+/// A stand-in server from stubs/ run as its own process on a free port of 127.0.0.1, ended on Dispose.
+/// </summary>
+public sealed class StandInServer : IDisposable
+{
+    readonly System.Diagnostics.Process m_Process;
+    public readonly int Port;
+    public readonly System.Text.StringBuilder Output = new System.Text.StringBuilder();
+
+    public static string Repo
+    {
+        get
+        {
+            DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(d.FullName, "Game.sln")))
+            {
+                d = d.Parent;
+            }
+            return d.FullName;
+        }
+    }
+
+    public static int FreePort()
+    {
+        System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    public StandInServer(string name, params string[] args)
+    {
+        Port = FreePort();
+        System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("dotnet");
+        info.ArgumentList.Add(Path.Combine(Repo, "stubs", name, "bin", "Debug", "net10.0", name + ".dll"));
+        info.ArgumentList.Add("--port");
+        info.ArgumentList.Add(Port.ToString());
+        foreach (string a in args)
+        {
+            info.ArgumentList.Add(a);
+        }
+        info.RedirectStandardOutput = true;
+        info.RedirectStandardError = true;
+        m_Process = System.Diagnostics.Process.Start(info);
+        m_Process.OutputDataReceived += (s, e) => { lock (Output) Output.AppendLine(e.Data); };
+        m_Process.ErrorDataReceived += (s, e) => { lock (Output) Output.AppendLine(e.Data); };
+        m_Process.BeginOutputReadLine();
+        m_Process.BeginErrorReadLine();
+        for (int i = 0; i < 300; i++)
+        {
+            try
+            {
+                using (new System.Net.Sockets.TcpClient("127.0.0.1", Port))
+                {
+                    return;
+                }
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                Thread.Sleep(100);
+            }
+        }
+        throw new InvalidOperationException(name + " did not start: " + Output);
+    }
+
+    public string Log
+    {
+        get
+        {
+            lock (Output)
+            {
+                return Output.ToString();
+            }
+        }
+    }
+
+    public void Dispose()
+    {
+        try
+        {
+            m_Process.Kill(true);
+        }
+        catch (InvalidOperationException)
+        {
+        }
+        m_Process.WaitForExit(5000);
+    }
+}

@@ -28,7 +28,7 @@ public class Config
     // Sent with the login as "ver".
     public static string APP_VERSION = "1.0.0";
     // Channel builds with their own logo and loading backgrounds replace them at start-up.
-    public static bool NEED_REPLACE_RES = false;
+    public static bool NEED_REPLACE_RES = true;
     // Scenes live under this resource folder, for example "Scenes/Map".
     public static string SCENE_DIR = "Scenes";
     #endregion

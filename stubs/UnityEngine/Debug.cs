@@ -17,7 +17,7 @@ namespace UnityEngine
         static void Write(LogType type, object message, string stack)
         {
             string text = message == null ? "Null" : message.ToString();
-            Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
+            Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text + (type == LogType.Exception && stack != null ? "\n" + stack : ""));
             Application.RaiseLog(text, stack ?? "", type);
         }
 
