@@ -24,6 +24,11 @@ public abstract class EngineTest : IDisposable
         Application.platform = RuntimePlatform.Android;
         Application.isEditor = false;
         AndroidJavaObject.Calls.Clear();
+        Input.Touches.Clear();
+        Input.Axes.Clear();
+        Input.KeysDown.Clear();
+        Input.MouseButtonsDown = new bool[3];
+        UICamera.mHasNotifyThisFrame = false;
     }
 
     public virtual void Dispose()
@@ -68,8 +73,15 @@ public sealed class LocalHttp : IDisposable
                 }
                 string body = handler(ctx.Request, ctx.Response) ?? "";
                 byte[] b = Encoding.UTF8.GetBytes(body);
-                ctx.Response.OutputStream.Write(b, 0, b.Length);
-                ctx.Response.Close();
+                try
+                {
+                    ctx.Response.OutputStream.Write(b, 0, b.Length);
+                    ctx.Response.Close();
+                }
+                catch (Exception)
+                {
+                    // The listener was closed while answering (the test had what it needed).
+                }
             }
         }) { IsBackground = true }.Start();
     }

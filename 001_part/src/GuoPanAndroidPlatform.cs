@@ -106,20 +106,19 @@ public class GuoPanAndroidPlatform : PlatformInterface
     }
 
     /// <summary>
-    /// These are declared virtual, not override. They are reached only through a
-    /// GuoPanAndroidPlatform-typed reference, and they reuse the enter-game report.
+    /// These reuse the enter-game report, whose "type" tells the events apart.
     /// </summary>
-    public virtual void NotifyAfterCreateRoleJSON(JSONObject obj)
+    public override void NotifyAfterCreateRoleJSON(JSONObject obj)
     {
         NotifyAfterEnterGameJSON(obj);
     }
 
-    public virtual void NotifyAfterRoleInfoChangeJSON(JSONObject obj)
+    public override void NotifyAfterRoleInfoChangeJSON(JSONObject obj)
     {
         NotifyAfterEnterGameJSON(obj);
     }
 
-    public virtual void NotifyOnDisconnectJSON(JSONObject obj)
+    public override void NotifyOnDisconnectJSON(JSONObject obj)
     {
         NotifyAfterEnterGameJSON(obj);
     }

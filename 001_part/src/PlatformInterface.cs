@@ -74,7 +74,7 @@ public class PlatformInterface
             //编辑器下走Shijiu通道打包
             if (Application.isEditor && (bool)infoDEBUG_EDITORValue.GetValue(null))
             {
-                s = "GameName=LQ\n" +
+                s = "GameName=SJ\n" +
                     "OS=Windows\n" +
                     "PlatformName=Meldarix\n" +
                     "YWChannelCode=FairyTail001\n" +

@@ -91,7 +91,7 @@ public class PlatformMessage : MonoBehaviour
 
     public void OnExit()
     {
-        gameObject.SendMessage("OnExit");
+        gameObject.SendMessage("PlatformOnExit");
     }
 
     public void OnQuit(string sResult)

@@ -408,6 +408,18 @@ public class Connection : MonoBehaviour {
 
     //send data!
     void MySendCallback(IAsyncResult result) {
+        // On .NET a send that completes at once calls back on the thread that began it: the main
+        // loop for the first send, or this callback for the next. The waits below would stop that
+        // thread, so such a callback moves to a thread of its own (not a pool thread, which the
+        // receive callbacks need).
+        if (result.CompletedSynchronously) {
+            new Thread(() => SendCallback(result)) { IsBackground = true }.Start();
+            return;
+        }
+        SendCallback(result);
+    }
+
+    void SendCallback(IAsyncResult result) {
         Socket sock = result.AsyncState as Socket;
         // This blocks a socket callback thread until SendData signals m_SendEvent. CleanUp closes
         // and nulls the event, and CheckSocket rejects the old socket, which together let a

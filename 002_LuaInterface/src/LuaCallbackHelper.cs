@@ -107,7 +107,7 @@ public class LuaCallbackHelper
 			if(lua == null)
 				return;
 			lua.Require("libs.listener");
-			lua.CallFunction3("listener.CallEventListener",o,sEvent,param);
+			lua.CallFunction3("libs.listener.CallEventListener",o,sEvent,param);
 		};
 		ec [sEvent] = callback;
 
@@ -233,7 +233,7 @@ public class LuaCallbackHelper
 			if(lua == null)
 				return;
 			lua.Require("libs.listener");
-			lua.CallFunction3("listener.CallEventDelegate",com,sEvent,iDelegateIdx);
+			lua.CallFunction3("libs.listener.CallEventDelegate",com,sEvent,iDelegateIdx);
 		};
 		mapECB[iDelegateIdx] = cb;
 
@@ -281,7 +281,7 @@ public class LuaCallbackHelper
 			if(lua == null)
 				return;
 			lua.Require("libs.listener");
-			lua.CallFunction3("listener.CallEasyTouchHandler",sEvent,iHandlerIdx,gesture);
+			lua.CallFunction3("libs.listener.CallEasyTouchHandler",sEvent,iHandlerIdx,gesture);
 		};
 
 		mapETH [iHandlerIdx] = eth;

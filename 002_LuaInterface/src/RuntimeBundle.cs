@@ -95,7 +95,7 @@ public class RuntimeBundle : MonoBehaviour
     }
     public static float GetProgress(string sBundle)
     {
-        string sUrl = Config.PATCH_URL + VersionChecker.GetSaveName(sBundle);
+        string sUrl = Config.PATCH_URL + (m_IsRT ? "rt/" : string.Empty) + VersionChecker.GetSaveName(sBundle) + (sBundle.IndexOf("script") < 0 ? ".gz" : string.Empty);
         if (m_Http != null && m_Http.m_Url == sUrl)
         {
             if (m_Http.GetStatus() != HttpHelper.HTTP_STATUS.HTTP_STATUS_FINISHED)
@@ -124,7 +124,7 @@ public class RuntimeBundle : MonoBehaviour
             return;
         }
         m_TargetBundle = sTarget;
-        string sUrl = Config.PATCH_URL + VersionChecker.GetSaveName(sTarget);
+        string sUrl = Config.PATCH_URL + (m_IsRT ? "rt/" : string.Empty) + VersionChecker.GetSaveName(sTarget) + (sTarget.IndexOf("script") < 0 ? ".gz" : string.Empty);
         if (m_Http != null && m_Http.m_Url == sUrl)
         {
             return;

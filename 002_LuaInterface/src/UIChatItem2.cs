@@ -115,6 +115,7 @@ public class UIChatItem2 : MonoBehaviour
 		crtLineCount 	= 1;
 		line2LabOrFace 	= new Dictionary<int,List<RecordInfo>>();
 		labelLenth		= 0;
+		list.Clear();
 	}
 
 	static void ParseSymbol(string value)

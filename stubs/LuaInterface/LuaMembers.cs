@@ -719,7 +719,7 @@ namespace LuaInterface
                     {
                         return 4;
                     }
-                    if (type == typeof(LuaBase))
+                    if (type == typeof(LuaBase) || typeof(Delegate).IsAssignableFrom(type) && type != typeof(Delegate) && type != typeof(MulticastDelegate))
                     {
                         return 3;
                     }
@@ -807,6 +807,10 @@ namespace LuaInterface
                     }
                     return translator.getObject(L, index);
                 case LuaTypes.LUA_TFUNCTION:
+                    if (typeof(Delegate).IsAssignableFrom(type))
+                    {
+                        return LuaDelegate.Make(type, (LuaFunction)translator.getObject(L, index));
+                    }
                     return translator.getObject(L, index);
                 case LuaTypes.LUA_TUSERDATA:
                     object o = translator.getRawNetObject(L, index);

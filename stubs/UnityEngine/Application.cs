@@ -120,7 +120,8 @@ namespace UnityEngine
                     return t;
                 }
             }
-            return null;
+            // Unity finds its own types by their short name ("Animation").
+            return typeName.StartsWith("UnityEngine.") ? null : typeof(Types).Assembly.GetType("UnityEngine." + typeName);
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): the asset side. Resources reads from the folder
 // Resources.Root; an asset bundle is a zip file of named entries. A prefab is a plain JSON description of
-// its objects: {"name": "...", "layer": 0, "active": true, "components": ["TypeName", ...], "children": [...]}.
+// its objects: {"name": "...", "layer": 0, "active": true, "components": ["TypeName", ...], "children": [...]},
+// and "clips": ["name", ...] for the AnimationClips of its Animation.
 // Images (.png, .jpg) load as Texture2D, text and bytes (.txt, .bytes, .json, .lua) as TextAsset,
 // .mat files (a shader name) as Material.
 using System;
@@ -113,6 +114,16 @@ namespace UnityEngine
                 foreach (JsonElement c in v.EnumerateArray())
                 {
                     go.AddComponent(c.GetString());
+                }
+            }
+            if (e.TryGetProperty("clips", out v))
+            {
+                Animation anim = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
+                foreach (JsonElement c in v.EnumerateArray())
+                {
+                    AnimationClip clip = new AnimationClip();
+                    clip.name = c.GetString();
+                    anim.AddClip(clip, clip.name);
                 }
             }
             if (e.TryGetProperty("children", out v))

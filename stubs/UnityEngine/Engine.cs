@@ -80,17 +80,61 @@ namespace UnityEngine
             }
             CallStarts();
             ForEachBehaviour("FixedUpdate");
+            Physics.Simulate();
             ForEachBehaviour("Update");
             RunInvokes();
             RunCoroutines(false);
             CallStarts();
             ForEachBehaviour("LateUpdate");
+            Render();
             RunCoroutines(true);
             RunDestroyQueue();
             if (FrameSleepMs > 0)
             {
                 Thread.Sleep(FrameSleepMs);
             }
+        }
+
+        // The cameras draw, lowest depth first. The enabled scripts on a camera's object get OnPreRender
+        // and OnPostRender, then OnRenderImage in turn, each drawing from the texture the one before drew
+        // to; the last one draws to the screen (null).
+        static void Render()
+        {
+            List<Camera> cameras = new List<Camera>(Object.FindObjectsOfType<Camera>());
+            cameras.RemoveAll(c => !c.enabled);
+            cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
+            foreach (Camera cam in cameras)
+            {
+                List<Behaviour> scripts = LiveBehaviours().FindAll(b => b.gameObject == cam.gameObject && b.m_Started);
+                foreach (Behaviour b in scripts)
+                {
+                    Call(b, "OnPreRender");
+                }
+                foreach (Behaviour b in scripts)
+                {
+                    Call(b, "OnPostRender");
+                }
+                List<Behaviour> effects = scripts.FindAll(b => b.enabled && FindRenderImage(b.GetType()) != null);
+                RenderTexture source = new RenderTexture(Screen.width, Screen.height, 24);
+                for (int i = 0; i < effects.Count; i++)
+                {
+                    RenderTexture dest = i == effects.Count - 1 ? null : new RenderTexture(Screen.width, Screen.height, 24);
+                    try
+                    {
+                        FindRenderImage(effects[i].GetType()).Invoke(effects[i], new object[] { source, dest });
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        Debug.LogException(e.InnerException);
+                    }
+                    source = dest;
+                }
+            }
+        }
+
+        static MethodInfo FindRenderImage(Type type)
+        {
+            return type.GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[] { typeof(RenderTexture), typeof(RenderTexture) }, null);
         }
 
         internal static List<GameObject> AllGameObjects()
@@ -108,9 +152,11 @@ namespace UnityEngine
             s_Objects.Remove(go);
         }
 
-        static List<MonoBehaviour> LiveBehaviours()
+        // The enabled scripts of the active objects, and the engine's own behaviours that run on the frame
+        // clock (Animation, NavMeshAgent).
+        static List<Behaviour> LiveBehaviours()
         {
-            List<MonoBehaviour> list = new List<MonoBehaviour>();
+            List<Behaviour> list = new List<Behaviour>();
             foreach (GameObject go in s_Objects.ToArray())
             {
                 if (go.m_Destroyed || !go.activeInHierarchy)
@@ -119,7 +165,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.m_Components.ToArray())
                 {
-                    MonoBehaviour b = c as MonoBehaviour;
+                    Behaviour b = c as Behaviour;
                     if (b != null && !b.m_Destroyed && b.enabled && b.m_Awoken)
                     {
                         list.Add(b);
@@ -131,7 +177,7 @@ namespace UnityEngine
 
         static void CallStarts()
         {
-            foreach (MonoBehaviour b in LiveBehaviours())
+            foreach (Behaviour b in LiveBehaviours())
             {
                 if (!b.m_Started && !b.m_Destroyed && b.enabled && b.gameObject.activeInHierarchy)
                 {
@@ -139,7 +185,7 @@ namespace UnityEngine
                     object r = Call(b, "Start");
                     if (r is IEnumerator)
                     {
-                        StartCoroutine(b, (IEnumerator)r, "Start");
+                        StartCoroutine((MonoBehaviour)b, (IEnumerator)r, "Start");
                     }
                 }
             }
@@ -147,7 +193,7 @@ namespace UnityEngine
 
         static void ForEachBehaviour(string message)
         {
-            foreach (MonoBehaviour b in LiveBehaviours())
+            foreach (Behaviour b in LiveBehaviours())
             {
                 if (b.m_Started && !b.m_Destroyed && b.enabled && b.gameObject.activeInHierarchy)
                 {

@@ -346,6 +346,15 @@ namespace UnityEngine
                 child.gameObject.DestroyNow();
             }
             bool wasActive = activeInHierarchy;
+            // The scripts go first: as in Unity, their OnDisable and OnDestroy may still use the engine's
+            // components beside them (a camera and its target texture).
+            foreach (Component c in m_Components.ToArray())
+            {
+                if (c is MonoBehaviour)
+                {
+                    Engine.ComponentDestroyed(c, wasActive);
+                }
+            }
             foreach (Component c in m_Components.ToArray())
             {
                 Engine.ComponentDestroyed(c, wasActive);

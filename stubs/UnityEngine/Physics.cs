@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): colliders, rigid bodies and ray casts. A ray cast is a box
-// test against the world-space bounds of the enabled colliders on the asked layers.
+// Stand-in for the Unity engine (UnityEngine): colliders, rigid bodies, contacts and ray casts. A ray cast is
+// a box test against the world-space bounds of the enabled colliders on the asked layers.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -118,6 +118,55 @@ namespace UnityEngine
 
     public static class Physics
     {
+        static HashSet<KeyValuePair<Collider, Collider>> s_Contacts = new HashSet<KeyValuePair<Collider, Collider>>();
+
+        // Contacts, once a frame after FixedUpdate: two enabled colliders, one of them with a Rigidbody,
+        // touch while their bounds overlap. Both objects get OnCollisionEnter when a contact begins,
+        // OnCollisionStay while it lasts and OnCollisionExit when it ends, each with the other collider;
+        // OnTriggerEnter/Stay/Exit and the other Collider instead when either is a trigger.
+        internal static void Simulate()
+        {
+            Collider[] all = Object.FindObjectsOfType<Collider>();
+            HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
+            for (int i = 0; i < all.Length; i++)
+            {
+                for (int j = i + 1; j < all.Length; j++)
+                {
+                    Collider a = all[i], b = all[j];
+                    if (a.enabled && b.enabled && a.gameObject != b.gameObject && (a.rigidbody != null || b.rigidbody != null) && a.bounds.Intersects(b.bounds))
+                    {
+                        now.Add(new KeyValuePair<Collider, Collider>(a, b));
+                    }
+                }
+            }
+            foreach (KeyValuePair<Collider, Collider> pair in now)
+            {
+                Contact(pair, s_Contacts.Contains(pair) ? "Stay" : "Enter");
+            }
+            foreach (KeyValuePair<Collider, Collider> pair in s_Contacts)
+            {
+                if (!now.Contains(pair) && pair.Key && pair.Value)
+                {
+                    Contact(pair, "Exit");
+                }
+            }
+            s_Contacts = now;
+        }
+
+        static void Contact(KeyValuePair<Collider, Collider> pair, string phase)
+        {
+            if (pair.Key.isTrigger || pair.Value.isTrigger)
+            {
+                pair.Key.gameObject.SendMessage("OnTrigger" + phase, pair.Value, SendMessageOptions.DontRequireReceiver);
+                pair.Value.gameObject.SendMessage("OnTrigger" + phase, pair.Key, SendMessageOptions.DontRequireReceiver);
+            }
+            else
+            {
+                pair.Key.gameObject.SendMessage("OnCollision" + phase, new Collision { collider = pair.Value }, SendMessageOptions.DontRequireReceiver);
+                pair.Value.gameObject.SendMessage("OnCollision" + phase, new Collision { collider = pair.Key }, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
         {
             hitInfo = new RaycastHit();

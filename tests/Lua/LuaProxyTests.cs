@@ -1,15 +1,115 @@
+using System;
+using System.Collections.Specialized;
+using LuaInterface;
+using UnityEngine;
 using Xunit;
 
+/// <summary>
+/// J4: the Lua VM as LuaProxy runs it (tests/data/lua/t4/calls.lua).
+/// </summary>
 public class LuaProxyTests : LuaTest
 {
-    [Fact]
-    public void CallsLuaByDottedNameWithArgumentsAndResults()
+    readonly LuaProxy m_Lua;
+
+    public LuaProxyTests()
     {
+        m_Lua = LuaProxy.GetInstance();
+        m_Lua.Require("t4.calls");
+    }
+
+    object Call(string name, params object[] args)
+    {
+        return m_Lua.CallFunctionNoGCWithReturn(name, args)[1];
+    }
+
+    [Fact]
+    public void CallsByDottedNameWithArgumentsAndResults_DoStringAndTableDict()
+    {
+        m_Lua.CallFunction0("t4.calls.Record");
+        m_Lua.CallFunction1("t4.calls.Record", 1);
+        m_Lua.CallFunction2("t4.calls.Record", 1, "a");
+        m_Lua.CallFunction3("t4.calls.Record", 1, "a", true);
+        m_Lua.CallFunction4("t4.calls.Record", 1, "a", true, null);
+        m_Lua.CallFunction("t4.calls.Record", 2.5, "b");
+        Assert.Equal("0: 1:1 2:1,a 3:1,a,true 4:1,a,true,nil 2:2.5,b", Call("t4.calls.Got"));
+        Assert.Equal(new object[] { true, 5.0, "23" }, m_Lua.CallFunctionNoGCWithReturn("t4.calls.Pair", new object[] { 2, 3 }));
+        Assert.Null(m_Lua.CallFunctionNoGCWithReturn("t4.calls.Missing", new object[0]));
+
+        m_Lua.DoString("t4.calls.count = t4.calls.count + 1");
+        ListDictionary dict = m_Lua.GetTableDict("t4.calls");
+        Assert.Equal(4.0, dict["count"]);
+        Assert.Equal("calls", dict["name"]);
+        Assert.IsType<LuaFunction>(dict["Pair"]);
+    }
+
+    [Fact]
+    public void LuaAndCSharpErrorsReachTheCallerAsExceptions_AndTheStateGoesOn()
+    {
+        LuaScriptException e = Assert.Throws<LuaScriptException>(() => m_Lua.CallFunction1("t4.calls.Fail", "input"));
+        Assert.Contains("t4.calls:", e.Message);
+        Assert.Contains("bad input", e.Message);
+
+        e = Assert.Throws<LuaScriptException>(() => m_Lua.CallFunction0("t4.calls.Throw"));
+        Assert.IsType<NullReferenceException>(e.InnerException);
+
+        Assert.Throws<LuaScriptException>(() => m_Lua.DoString("t4.calls.count = = 1"));
+        Assert.Equal(5.0, Call("t4.calls.Pair", 2, 3));
+    }
+
+    [Fact]
+    public void TheDisposerReleasesDisposedReferencesOnTheNextFrame()
+    {
+        Call("t4.calls.Pair", 1, 2);
+        LuaFunction func = m_Lua.m_GlobalFunc["t4.calls.Pair"];
+        m_Lua.AddDispose(new IntPtr(1), 1);
+        Assert.DoesNotContain(m_Lua.m_RefList, r => r.L == new IntPtr(1));
+
+        m_Lua.DisposeAll();
+        func.Dispose();
+        LuaRef queued = m_Lua.m_RefList.Peek();
+        Assert.Equal(LuaTypes.LUA_TFUNCTION, RegistryType(queued.reference));
+        Engine.Step();
+
+        Assert.True(m_Lua.IsDisposedAll());
+        Assert.NotEqual(LuaTypes.LUA_TFUNCTION, RegistryType(queued.reference));
+    }
+
+    LuaTypes RegistryType(int reference)
+    {
+        IntPtr L = m_Lua.GetLuaStatePtr();
+        LuaDLL.lua_getref(L, reference);
+        LuaTypes type = LuaDLL.lua_type(L, -1);
+        LuaDLL.lua_settop(L, -2);
+        return type;
+    }
+
+    [Fact]
+    public void GCDropsTheObjectsThatLuaNoLongerHolds()
+    {
+        GameObject kept = new GameObject("kept");
+        GameObject dropped = new GameObject("dropped");
+        m_Lua.CallFunction1("t4.calls.Keep", kept);
+        m_Lua.CallFunction1("t4.calls.Drop", dropped);
+        ObjectTranslator translator = m_Lua.GetTranslator();
+        Assert.True(translator.objectsBackMap.ContainsKey(dropped));
+
+        m_Lua.GC();
+
+        Assert.False(translator.objectsBackMap.ContainsKey(dropped));
+        Assert.Same(kept, Call("t4.calls.Get", "kept"));
+    }
+
+    [Fact]
+    public void ResetRebuildsTheVMThirtyFramesLaterAndTellsTheNewOne()
+    {
+        m_Lua.Reset("relogin", "a=1");
+        Engine.RunFrames(25);
+        Assert.Same(m_Lua, LuaProxy.GetInstance());
+
+        Assert.True(Engine.RunUntil(() => Logged("OnLuaReset relogin a=1"), 10));
         LuaProxy lua = LuaProxy.GetInstance();
-        lua.DoString("test = { add = function(a, b) return a + b end }");
-
-        object[] r = lua.CallFunctionNoGCWithReturn("test.add", new object[] { 2, 3 });
-
-        Assert.Equal(5.0, r[1]);
+        Assert.NotSame(m_Lua, lua);
+        Assert.Null(lua.CallFunctionNoGCWithReturn("t4.calls.Get", new object[] { "name" }));
+        Assert.NotNull(GameObject.Find("LuaDisposer"));
     }
 }

@@ -4,3 +4,8 @@
 VersionChecker = luanet.import_type("VersionChecker")
 
 require "libs.resmgr"
+
+-- LuaProxy.RealReset calls this by name in the new VM with the reason and arguments of the reset.
+function OnLuaReset(sReason, sArgs)
+	print("OnLuaReset " .. sReason .. " " .. sArgs)
+end

@@ -6,3 +6,8 @@ end
 function libs.only.IsLowEffectDevice()
 	return false
 end
+
+-- The back key (ShowPiece) closes the open dialog.
+function libs.only.CloseDlg()
+	print("libs.only.CloseDlg")
+end

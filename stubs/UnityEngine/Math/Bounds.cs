@@ -20,6 +20,12 @@ namespace UnityEngine
         public Vector3 min { get { return m_Center - m_Extents; } }
         public Vector3 max { get { return m_Center + m_Extents; } }
 
+        public bool Intersects(Bounds bounds)
+        {
+            return min.x <= bounds.max.x && max.x >= bounds.min.x && min.y <= bounds.max.y && max.y >= bounds.min.y
+                && min.z <= bounds.max.z && max.z >= bounds.min.z;
+        }
+
         public bool IntersectRay(Ray ray)
         {
             float distance;

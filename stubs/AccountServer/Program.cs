@@ -1,0 +1,144 @@
+// Plain stand-in for the Meldarix account server that MeldarixPlatform calls, on 127.0.0.1.
+//
+//   dotnet stubs/AccountServer/bin/Debug/net10.0/AccountServer.dll [--port 18000]
+//
+// Serves plain HTTP/1.1 on 127.0.0.1:PORT whatever host name the request carries (the game calls
+// login.platform.example:8000; that name is pointed here by a setting). Both requests are forms
+// (account, password, appid, appkey; register adds mobile and email), answered with JSON whose
+// "state" is 0 on success:
+//   POST /gameweb/account/register  stores a new account: {"state":0,"userid":N}; 1 when the account or
+//                                   password is empty, 2 when the account exists.
+//   POST /gameweb/account/login     checks the stored password and hands out a new token:
+//                                   {"state":0,"token":"...","userid":N}; 3 for an unknown account, 4 for
+//                                   a wrong password.
+// Accounts live in memory for the life of the process. Every request is logged on the console.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using System.Web;
+
+static class Program
+{
+    class Account
+    {
+        public int UserId;
+        public string Password;
+    }
+
+    static readonly Dictionary<string, Account> s_Accounts = new Dictionary<string, Account>();
+
+    static int Main(string[] args)
+    {
+        int port = 18000;
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            if (args[i] != "--port")
+            {
+                Console.Error.WriteLine("unknown option " + args[i]);
+                return 2;
+            }
+            port = int.Parse(args[i + 1]);
+        }
+        TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+        listener.Start();
+        Console.WriteLine("account server on http://127.0.0.1:" + port + "/gameweb/account/");
+        while (true)
+        {
+            TcpClient client = listener.AcceptTcpClient();
+            Task.Run(() => Handle(client));
+        }
+    }
+
+    /// <summary>
+    /// One request per connection, answered with "Connection: close".
+    /// </summary>
+    static void Handle(TcpClient client)
+    {
+        try
+        {
+            using (client)
+            using (NetworkStream stream = client.GetStream())
+            {
+                StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+                string[] request = (reader.ReadLine() ?? "").Split(' ');
+                int length = 0;
+                string line;
+                while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+                {
+                    if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+                    {
+                        length = int.Parse(line.Substring(15).Trim());
+                    }
+                }
+                char[] body = new char[length];
+                for (int read = 0, n; read < length && (n = reader.Read(body, read, length - read)) > 0; read += n)
+                {
+                }
+                string path = request.Length > 1 ? request[1].Split('?')[0] : "/";
+                NameValueCollection form = HttpUtility.ParseQueryString(new string(body));
+                int status = 200;
+                string answer;
+                lock (s_Accounts)
+                {
+                    if (request[0] == "POST" && path == "/gameweb/account/register")
+                    {
+                        answer = Register(form["account"], form["password"]);
+                    }
+                    else if (request[0] == "POST" && path == "/gameweb/account/login")
+                    {
+                        answer = Login(form["account"], form["password"]);
+                    }
+                    else
+                    {
+                        status = 404;
+                        answer = "not found";
+                    }
+                }
+                Console.WriteLine(request[0] + " " + path + " account=" + form["account"] + " " + status + " " + answer);
+                byte[] bytes = Encoding.UTF8.GetBytes(answer);
+                byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + (status == 200 ? " OK" : " Not Found") +
+                    "\r\nContent-Type: application/json\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n");
+                stream.Write(head, 0, head.Length);
+                stream.Write(bytes, 0, bytes.Length);
+            }
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine("error: " + e.Message);
+        }
+    }
+
+    static string Register(string account, string password)
+    {
+        if (string.IsNullOrEmpty(account) || string.IsNullOrEmpty(password))
+        {
+            return "{\"state\":1}";
+        }
+        if (s_Accounts.ContainsKey(account))
+        {
+            return "{\"state\":2}";
+        }
+        Account a = new Account { UserId = 10000 + s_Accounts.Count + 1, Password = password };
+        s_Accounts[account] = a;
+        return "{\"state\":0,\"userid\":" + a.UserId + "}";
+    }
+
+    static string Login(string account, string password)
+    {
+        Account a;
+        if (account == null || !s_Accounts.TryGetValue(account, out a))
+        {
+            return "{\"state\":3}";
+        }
+        if (a.Password != password)
+        {
+            return "{\"state\":4}";
+        }
+        return "{\"state\":0,\"token\":\"" + Guid.NewGuid().ToString("N") + "\",\"userid\":" + a.UserId + "}";
+    }
+}

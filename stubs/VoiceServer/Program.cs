@@ -1,0 +1,288 @@
+// Plain stand-in for the game's voice server and the speech-recognition service that voice chat
+// (Speak, Speak2, Speak3) talks to, on 127.0.0.1.
+//
+//   dotnet run --project stubs/VoiceServer -- [--port 18090]
+//
+// It answers plain HTTP/1.1 whatever host name the request carries (vop.baidu.com and the token
+// host are pointed here by a setting):
+//   GET  /oauth/2.0/token?client_id=..&client_secret=..   issues an access token and remembers it:
+//        {"access_token": T, "expires_in": seconds}.
+//   POST /server_api?lan=..&cuid=..&token=T   recognition of the 16-bit PCM body. A token it did not
+//        issue is answered err_no 3302, an empty body err_no 3300; otherwise the "text" is what the
+//        audio is: {"err_no":0,"result":["N samples at R Hz，"]} (R from Content-Type "rate=").
+//   POST any other path, a form with func=upload and the file msg: stores msg and answers its MD5
+//        (the hash code); func=download and hashcode=H: answers the stored bytes, or 404.
+// Every request is logged on the console.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using System.Threading.Tasks;
+using System.Web;
+
+static class Program
+{
+    const int TokenSeconds = 30 * 24 * 3600;
+
+    static ConcurrentDictionary<string, byte[]> s_Voices = new ConcurrentDictionary<string, byte[]>();
+    static ConcurrentDictionary<string, DateTime> s_Tokens = new ConcurrentDictionary<string, DateTime>();
+
+    static int Main(string[] args)
+    {
+        int port = 18090;
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            switch (args[i])
+            {
+                case "--port": port = int.Parse(args[i + 1]); break;
+                default:
+                    Console.Error.WriteLine("unknown option " + args[i]);
+                    return 2;
+            }
+        }
+        TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+        listener.Start();
+        Console.WriteLine("voice server on http://127.0.0.1:" + port + "/");
+        while (true)
+        {
+            TcpClient client = listener.AcceptTcpClient();
+            Task.Run(() => Handle(client));
+        }
+    }
+
+    /// <summary>
+    /// One request per connection: it is answered with "Connection: close".
+    /// </summary>
+    static void Handle(TcpClient client)
+    {
+        string line = "?";
+        try
+        {
+            using (client)
+            using (NetworkStream stream = client.GetStream())
+            {
+                string head = ReadHead(stream);
+                if (head == null)
+                {
+                    return;
+                }
+                string[] lines = head.Split("\r\n");
+                line = lines[0];
+                string[] request = line.Split(' ');
+                Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                for (int i = 1; i < lines.Length; i++)
+                {
+                    int colon = lines[i].IndexOf(':');
+                    if (colon > 0)
+                    {
+                        headers[lines[i].Substring(0, colon).Trim()] = lines[i].Substring(colon + 1).Trim();
+                    }
+                }
+                string target = request.Length > 1 ? request[1] : "/";
+                int q = target.IndexOf('?');
+                string path = q < 0 ? target : target.Substring(0, q);
+                NameValueCollection query = HttpUtility.ParseQueryString(q < 0 ? string.Empty : target.Substring(q + 1));
+                byte[] body = ReadBody(stream, headers);
+                string type;
+                headers.TryGetValue("Content-Type", out type);
+
+                int status = 200;
+                byte[] answer;
+                if (path.EndsWith("/oauth/2.0/token"))
+                {
+                    answer = IssueToken(query, ref status);
+                }
+                else if (path.EndsWith("/server_api"))
+                {
+                    answer = Recognise(query["token"], type, body);
+                }
+                else
+                {
+                    answer = Voice(ReadForm(type, body), ref status);
+                }
+                Answer(stream, status, answer);
+                Console.WriteLine(request[0] + " " + target + " " + status + " " + answer.Length);
+            }
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine("error " + line + ": " + e.Message);
+        }
+    }
+
+    static byte[] IssueToken(NameValueCollection query, ref int status)
+    {
+        if (string.IsNullOrEmpty(query["client_id"]) || string.IsNullOrEmpty(query["client_secret"]))
+        {
+            status = 401;
+            return Json(new Dictionary<string, object> { { "error", "invalid_client" } });
+        }
+        string token = "24." + Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
+        s_Tokens[token] = DateTime.UtcNow.AddSeconds(TokenSeconds);
+        return Json(new Dictionary<string, object> { { "access_token", token }, { "expires_in", TokenSeconds } });
+    }
+
+    static byte[] Recognise(string token, string type, byte[] pcm)
+    {
+        DateTime until;
+        if (token == null || !s_Tokens.TryGetValue(token, out until) || until < DateTime.UtcNow)
+        {
+            return Json(new Dictionary<string, object> { { "err_no", 3302 }, { "err_msg", "Authentication failed." } });
+        }
+        if (pcm.Length == 0)
+        {
+            return Json(new Dictionary<string, object> { { "err_no", 3300 }, { "err_msg", "speech quality error." } });
+        }
+        string rate = "?";
+        int at = type == null ? -1 : type.IndexOf("rate=");
+        if (at >= 0)
+        {
+            rate = type.Substring(at + 5).Split(';')[0].Trim();
+        }
+        string text = (pcm.Length / 2) + " samples at " + rate + " Hz，";
+        return Json(new Dictionary<string, object> { { "err_no", 0 }, { "err_msg", "success." }, { "result", new[] { text } } });
+    }
+
+    static byte[] Voice(Dictionary<string, byte[]> form, ref int status)
+    {
+        string func = Text(form, "func");
+        Console.WriteLine("voice " + func + " passport " + Text(form, "passport"));
+        if (func == "upload" && form.ContainsKey("msg"))
+        {
+            byte[] msg = form["msg"];
+            string hash = Convert.ToHexString(MD5.HashData(msg)).ToLowerInvariant();
+            s_Voices[hash] = msg;
+            return Encoding.UTF8.GetBytes(hash);
+        }
+        byte[] stored;
+        if (func == "download" && s_Voices.TryGetValue(Text(form, "hashcode") ?? string.Empty, out stored))
+        {
+            return stored;
+        }
+        status = 404;
+        return new byte[0];
+    }
+
+    static string Text(Dictionary<string, byte[]> form, string name)
+    {
+        byte[] v;
+        return form.TryGetValue(name, out v) ? Encoding.UTF8.GetString(v) : null;
+    }
+
+    /// <summary>
+    /// The fields of a url-encoded or multipart form, each as bytes.
+    /// </summary>
+    static Dictionary<string, byte[]> ReadForm(string type, byte[] body)
+    {
+        Dictionary<string, byte[]> form = new Dictionary<string, byte[]>();
+        int at = type == null ? -1 : type.IndexOf("boundary=");
+        if (at < 0)
+        {
+            NameValueCollection fields = HttpUtility.ParseQueryString(Encoding.UTF8.GetString(body));
+            foreach (string key in fields.AllKeys)
+            {
+                form[key] = Encoding.UTF8.GetBytes(fields[key]);
+            }
+            return form;
+        }
+        // Latin-1 keeps one char per byte, so the parts can be cut as text and turned back into bytes.
+        string boundary = "--" + type.Substring(at + 9).Split(';')[0].Trim('"', ' ');
+        string all = Encoding.Latin1.GetString(body);
+        foreach (string part in all.Split(boundary))
+        {
+            int blank = part.IndexOf("\r\n\r\n");
+            int name = part.IndexOf("name=\"");
+            if (blank < 0 || name < 0 || name > blank)
+            {
+                continue;
+            }
+            string key = part.Substring(name + 6, part.IndexOf('"', name + 6) - name - 6);
+            string value = part.Substring(blank + 4);
+            if (value.EndsWith("\r\n"))
+            {
+                value = value.Substring(0, value.Length - 2);
+            }
+            form[key] = Encoding.Latin1.GetBytes(value);
+        }
+        return form;
+    }
+
+    static byte[] Json(Dictionary<string, object> o)
+    {
+        return JsonSerializer.SerializeToUtf8Bytes(o, new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
+    }
+
+    /// <summary>
+    /// Reads up to and including the blank line after the headers, one byte at a time so nothing of
+    /// the body is taken; null when the connection closes first.
+    /// </summary>
+    static string ReadHead(Stream stream)
+    {
+        MemoryStream ms = new MemoryStream();
+        int last4 = 0;
+        while (true)
+        {
+            int b = stream.ReadByte();
+            if (b < 0)
+            {
+                return null;
+            }
+            ms.WriteByte((byte)b);
+            last4 = (last4 << 8) | b;
+            if (last4 == 0x0D0A0D0A)
+            {
+                return Encoding.ASCII.GetString(ms.GetBuffer(), 0, (int)ms.Length - 4);
+            }
+            if (ms.Length > 65536)
+            {
+                return null;
+            }
+        }
+    }
+
+    static byte[] ReadBody(Stream stream, Dictionary<string, string> headers)
+    {
+        string length;
+        if (!headers.TryGetValue("Content-Length", out length))
+        {
+            return new byte[0];
+        }
+        string expect;
+        if (headers.TryGetValue("Expect", out expect) && expect.Equals("100-continue", StringComparison.OrdinalIgnoreCase))
+        {
+            Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
+        }
+        byte[] body = new byte[int.Parse(length)];
+        int read = 0;
+        while (read < body.Length)
+        {
+            int n = stream.Read(body, read, body.Length - read);
+            if (n <= 0)
+            {
+                break;
+            }
+            read += n;
+        }
+        return body;
+    }
+
+    static void Answer(Stream stream, int status, byte[] body)
+    {
+        string reason = status == 200 ? "OK" : status == 401 ? "Unauthorized" : "Not Found";
+        string head = "HTTP/1.1 " + status + " " + reason + "\r\nContent-Type: application/octet-stream\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n";
+        Write(stream, Encoding.ASCII.GetBytes(head));
+        Write(stream, body);
+    }
+
+    static void Write(Stream stream, byte[] bytes)
+    {
+        stream.Write(bytes, 0, bytes.Length);
+        stream.Flush();
+    }
+}
