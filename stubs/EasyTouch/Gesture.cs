@@ -10,10 +10,4 @@ public class Gesture
     public Vector2 position;
     public Vector2 deltaPosition;
     public GameObject pickObject;
-
-    // The touch point z units in front of the main camera.
-    public Vector3 GetTouchToWordlPoint(float z)
-    {
-        return Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, z));
-    }
 }

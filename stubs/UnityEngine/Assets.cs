@@ -367,7 +367,7 @@ namespace UnityEngine
             {
                 foreach (GameObject go in Engine.AllGameObjects())
                 {
-                    if (go.transform.parent == null && !go.m_DontDestroyOnLoad)
+                    if (!go.m_Destroyed && go.transform.parent == null && !go.m_DontDestroyOnLoad)
                     {
                         go.DestroyNow();
                     }
@@ -382,7 +382,7 @@ namespace UnityEngine
             }
             foreach (GameObject go in Engine.AllGameObjects())
             {
-                if (go.transform.parent == null)
+                if (!go.m_Destroyed && go.transform.parent == null)
                 {
                     go.BroadcastMessage("OnLevelWasLoaded", loadedLevel, SendMessageOptions.DontRequireReceiver);
                 }

@@ -10,7 +10,7 @@ namespace UnityEngine
         internal bool m_Awoken;
         internal bool m_Started;
 
-        public GameObject gameObject { get { return m_GameObject; } }
+        public GameObject gameObject { get { return m_Destroyed ? throw new MissingReferenceException(this) : m_GameObject; } }
         public Transform transform { get { return m_GameObject == null ? null : m_GameObject.transform; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public override string name { get { return m_GameObject != null ? m_GameObject.name : base.name; } set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; } }

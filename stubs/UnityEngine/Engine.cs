@@ -278,7 +278,7 @@ namespace UnityEngine
                 CancelInvoke((MonoBehaviour)c, null);
             }
             c.m_Destroyed = true;
-            c.gameObject.m_Components.Remove(c);
+            c.m_GameObject.m_Components.Remove(c);
         }
 
         internal static void QueueDestroy(Object obj, float t)

@@ -43,7 +43,7 @@ namespace UnityEngine
         }
 
         public GameObject gameObject { get { return this; } }
-        public Transform transform { get { return m_Transform; } }
+        public Transform transform { get { return m_Destroyed ? throw new MissingReferenceException(this) : m_Transform; } }
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
@@ -53,7 +53,7 @@ namespace UnityEngine
             {
                 for (Transform t = m_Transform; t != null; t = t.parent)
                 {
-                    if (!t.gameObject.m_ActiveSelf)
+                    if (!t.m_GameObject.m_ActiveSelf)
                     {
                         return false;
                     }
@@ -360,7 +360,7 @@ namespace UnityEngine
                 Engine.ComponentDestroyed(c, wasActive);
             }
             m_Destroyed = true;
-            transform.SetParent(null);
+            m_Transform.SetParent(null);
             Engine.Unregister(this);
         }
     }

@@ -14,6 +14,14 @@ namespace UnityEngine
         HideAndDontSave = 13
     }
 
+    // Thrown, as by Unity, when a script reaches through an object that was destroyed.
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(Object o) : base("The object of type '" + o.GetType().Name + "' has been destroyed but you are still trying to access it.")
+        {
+        }
+    }
+
     public partial class Object
     {
         static int s_NextId = 1;

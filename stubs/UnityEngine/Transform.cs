@@ -76,7 +76,7 @@ namespace UnityEngine
             Vector3 pos = position;
             Quaternion rot = rotation;
             Vector3 scale = lossyScale;
-            bool wasActive = gameObject != null && gameObject.activeInHierarchy;
+            bool wasActive = m_GameObject != null && m_GameObject.activeInHierarchy;
             if (m_Parent != null)
             {
                 m_Parent.m_Children.Remove(this);
@@ -93,9 +93,9 @@ namespace UnityEngine
                 Vector3 ps = p == null ? Vector3.one : p.lossyScale;
                 m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
-            if (gameObject != null && !gameObject.m_Destroyed && wasActive != gameObject.activeInHierarchy)
+            if (m_GameObject != null && !m_GameObject.m_Destroyed && wasActive != m_GameObject.activeInHierarchy)
             {
-                Engine.ActiveChanged(gameObject, !wasActive);
+                Engine.ActiveChanged(m_GameObject, !wasActive);
             }
         }
 

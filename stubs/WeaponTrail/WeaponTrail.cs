@@ -13,9 +13,6 @@ public class WeaponTrail : MonoBehaviour
 
     List<KeyValuePair<Vector3, float>> m_Sections = new List<KeyValuePair<Vector3, float>>();
 
-    // What the trail mesh would be built from.
-    public int sectionCount { get { return m_Sections.Count; } }
-
     // Adds a section at the transform's position when it has moved far enough since the newest one.
     public void Itterate(float itterateTime)
     {

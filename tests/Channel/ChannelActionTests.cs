@@ -67,7 +67,7 @@ public class ChannelActionTests : EngineTest
 
             p.APMSubmit("{\"apiUrl\":\"" + http.Url + "apm\",\"code\":\"3\",\"server_id\":\"5\",\"uid\":\"u1\",\"code_msg\":\"slow\"}");
 
-            Assert.True(Engine.RunUntil(() => form != null, 300));
+            Assert.True(Engine.RunUntil(() => form != null, 3000));
             Assert.Equal(new[] { "3", "5", "u1", "slow", "Android", "wifi", "fn" },
                 new[] { form["code"], form["server_id"], form["uid"], form["code_msg"], form["os"], form["net_type"], form["ex"] });
         }

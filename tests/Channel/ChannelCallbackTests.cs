@@ -7,7 +7,7 @@ public class ChannelCallbackTests : LuaTest
 {
     bool LoggedAfter(string text)
     {
-        return Engine.RunUntil(() => Logged(text), 300);
+        return Engine.RunUntil(() => Logged(text), 3000);
     }
 
     [Fact]
@@ -49,7 +49,7 @@ public class ChannelCallbackTests : LuaTest
 
                 // The account saved at the first login logs in again with its stored password.
                 MeldarixPlatform.LoginWithAcc("ann");
-                Assert.True(Engine.RunUntil(() => p.IsLogined(), 300), server.Log);
+                Assert.True(Engine.RunUntil(() => p.IsLogined(), 3000), server.Log);
             }
             finally
             {

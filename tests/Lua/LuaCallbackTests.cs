@@ -24,6 +24,13 @@ public class LuaCallbackTests : LuaTest
         center.CenterOn(go.transform);
 
         Assert.Equal("click btn; press true; delegate ok; tap 0; center btn", lua.CallFunctionNoGCWithReturn("t4.ui.Got", new object[0])[1]);
+
+        // A full GC drops the callbacks of objects that were destroyed.
+        int before = int.Parse(LuaCallbackHelper.GetInstance().GetDebugInfo().Split(',')[3]);
+        Object.Destroy(go);
+        Engine.Step();
+        GCCollect.GC(true);
+        Assert.True(int.Parse(LuaCallbackHelper.GetInstance().GetDebugInfo().Split(',')[3]) < before);
     }
 
     [Fact]

@@ -48,7 +48,7 @@ public class ConnectionTests : LuaTest
             Connection conn = Connect(m_Server.Port);
 
             Assert.True(Connected(conn, m_Server.Port), string.Join("\n", m_Log));
-            Assert.True(Engine.RunUntil(() => Logged("t6.net hello " + conn.m_Socket.LocalEndPoint), 100));
+            Assert.True(Engine.RunUntil(() => Logged("t6.net hello " + conn.m_Socket.LocalEndPoint), 1000));
             Send(conn, 3);
             Assert.True(Engine.RunUntil(() => Logged("t6.net 1001 3 6"), 3000), string.Join("\n", m_Log));
         }

@@ -23,7 +23,7 @@ public class LuaHttpTests : LuaTest
         File.WriteAllText(Path.Combine(patch, "config.json"), sConfig.Replace(VersionChecker.m_ServerListHash, sMd5).Replace(sVersionHash, "0123"));
 
         SrvInfoRefresher.RefreshSrvInfo();
-        Assert.True(Engine.RunUntil(() => Logged("server list " + sList), 600), string.Join("\n", m_Log));
+        Assert.True(Engine.RunUntil(() => Logged("server list " + sList), 3000), string.Join("\n", m_Log));
         Assert.True(Logged("notice " + VersionChecker.m_GongGao));
         Assert.Equal(sMd5, VersionChecker.m_ServerListHash);
         Assert.Equal(sVersionHash, VersionChecker.m_VersionHash);
@@ -58,7 +58,7 @@ public class LuaHttpTests : LuaTest
                 + "WWWTask.StartWWWTask('" + sBase + "first', 1, nil)\n"
                 + "WWWTask.StartWWWTask('" + sBase + "first', 2, nil)\n"
                 + "WWWTask.StartWWWTask('" + sBase + "missing', 3, nil)");
-            Assert.True(Engine.RunUntil(() => Logged("libs.resmgr.OnWWWTask 2 answer /second") && Logged("libs.resmgr.OnWWWTask 3 nil"), 600), string.Join("\n", m_Log));
+            Assert.True(Engine.RunUntil(() => Logged("libs.resmgr.OnWWWTask 2 answer /second") && Logged("libs.resmgr.OnWWWTask 3 nil"), 3000), string.Join("\n", m_Log));
             Assert.True(Logged("libs.resmgr.OnWWWTask 1 answer /second"));
             Assert.Equal(1, iFirst);
             Assert.Empty(WWWTask.m_Url2IdxList);

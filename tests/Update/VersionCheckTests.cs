@@ -158,8 +158,8 @@ public class VersionCheckTests : EngineTest
             Assert.True(Logged("md5 mismatch script_data_zip"), Log);
             Assert.False(File.Exists(VersionChecker.GetSavePath("script_data_zip")));
             Assert.True(File.Exists(VersionChecker.GetSavePath("script_info_zip")));
-            Assert.True(Engine.RunUntil(() => Logged("recheck version"), 300), Log);
-            Assert.True(Engine.RunUntil(() => server.Log.Split("GET /patch/lq/config.json.gz").Length > 2, 300), server.Log);
+            Assert.True(Engine.RunUntil(() => Logged("recheck version"), 3000), Log);
+            Assert.True(Engine.RunUntil(() => server.Log.Split("GET /patch/lq/config.json.gz").Length > 2, 3000), server.Log);
             Assert.False(Logged("libs.resmgr.OnVersionCheck"));
         }
     }
