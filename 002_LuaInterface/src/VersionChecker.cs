@@ -338,47 +338,6 @@ public class VersionChecker : UnityEngine.MonoBehaviour
 		yield break;
 	}
 	/// <summary>
-	/// Unpacks a saved "_zip" package next to itself, retrying every two seconds until it succeeds;
-	/// it does nothing if the zip is missing or the unpacked file already exists.
-	/// </summary>
-	private System.Collections.IEnumerator UnZipScript(string sBundle)
-	{
-		string sSavePath = VersionChecker.GetSavePath(sBundle);
-		string sDir = System.IO.Path.GetDirectoryName(sSavePath);
-		if (System.IO.File.Exists(sSavePath))
-		{
-			string sUnZipPath = sSavePath.Replace("_zip", string.Empty);
-			if (!System.IO.File.Exists(sUnZipPath))
-			{
-				while (true)
-				{
-					bool bFailed = false;
-					try
-					{
-						if (!System.IO.Directory.Exists(sDir))
-						{
-							System.IO.Directory.CreateDirectory(sDir);
-						}
-						LuaPatch.Unzip(sSavePath, Config.ZIP_PWD);
-						UIAlertView.Close();
-					}
-					catch (System.Exception ex)
-					{
-						System.Exception e = ex;
-						UnityEngine.Debug.LogException(e);
-						bFailed = true;
-					}
-					if (!bFailed)
-					{
-						break;
-					}
-					UIAlertView.ShowAlert("提示", "由于存储空间不足或权限不足， " + sUnZipPath + " 不能成功保存，请再试一次。");
-					yield return new UnityEngine.WaitForSeconds(2f);
-				}
-			}
-		}
-	}
-	/// <summary>
 	/// Tries each base URL in turn and wraps back to the first after showing an alert, so it only
 	/// returns after a success or the editor config fallback.
 	/// </summary>
@@ -514,7 +473,7 @@ public class VersionChecker : UnityEngine.MonoBehaviour
 				{
 					continue;
 				}
-				yield return base.StartCoroutine(this.UnZipScript(sBundle));
+				yield return base.StartCoroutine(VersionChecker2.UnZipScript(sBundle));
 				string sCheckPath = sSavePath.Replace("_zip", string.Empty);
 				if (System.IO.File.Exists(sCheckPath) && MD5Util.FileMD5(sCheckPath).ToLower() == sMd5.ToLower())
 				{

@@ -23,7 +23,7 @@ public class VersionChecker2 : UnityEngine.MonoBehaviour
 	/// Unpacks a saved "_zip" package next to itself, retrying every two seconds until it succeeds;
 	/// it does nothing if the zip is missing or the unpacked file already exists.
 	/// </summary>
-	private System.Collections.IEnumerator UnZipScript(string sBundle)
+	internal static System.Collections.IEnumerator UnZipScript(string sBundle)
 	{
 		string sSavePath = VersionChecker.GetSavePath(sBundle);
 		string sDir = System.IO.Path.GetDirectoryName(sSavePath);
@@ -340,7 +340,7 @@ public class VersionChecker2 : UnityEngine.MonoBehaviour
 							string sCheckPath = sSavePath;
 							if (sBundle.ToLower().IndexOf("script") >= 0)
 							{
-								yield return base.StartCoroutine(this.UnZipScript(sBundle));
+								yield return base.StartCoroutine(UnZipScript(sBundle));
 								// For script packages the MD5 is taken from the unpacked file, not
 								// from the zip.
 								sCheckPath = sSavePath.Replace("_zip", string.Empty);
