@@ -194,11 +194,15 @@ public class NotifyManager : MonoBehaviour {
 			int dayofWeek = Convert.ToInt32(strRealTimeSplits [0]);
 			string strTimeSplits = strRealTimeSplits [1];
 			IFormatProvider theCultureInfo=System.Globalization.CultureInfo.CurrentCulture;
-			// Day 8 carries a full date; a date already past drops that group.
+			// Day 8 carries a full date, used as it is; a date already past drops that group.
 			if (dayofWeek == 8){
 				DateTime parsedDate;
 				bool isDate= DateTime.TryParseExact(strTimeSplits, "yyyy-MM-dd H:mm:ss", theCultureInfo, DateTimeStyles.AdjustToUniversal, out parsedDate);
 				if (isDate && parsedDate.CompareTo(nowDate) < 0){
+					continue;
+				}
+				if (isDate){
+					result.Add (parsedDate);
 					continue;
 				}
 			}

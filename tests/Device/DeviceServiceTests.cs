@@ -13,14 +13,14 @@ public class DeviceServiceTests : EngineTest
         DateTime now = DateTime.Now;
         int today = now.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)now.DayOfWeek;
         int tomorrow = today % 7 + 1;
-        NotifyManager.AddNotification(4101, "energy full", today + ",0:00:00;" + tomorrow + ",12:30:00;8,2000-01-01 10:00:00;");
+        NotifyManager.AddNotification(4101, "energy full", today + ",0:00:00;" + tomorrow + ",12:30:00;8,2000-01-01 10:00:00;8,2099-01-01 10:00:00;");
         GameObject go = GameObject.Find("NotifyManager");
         AndroidJavaObject.Calls.Clear();
 
         go.SendMessage("OnApplicationPause", true);
 
         List<AndroidJavaCall> sent = AndroidJavaObject.Calls.FindAll(c => c.ClassName == Notifier && c.Method == "Send" && (int)c.Args[0] == 4101);
-        Assert.Equal(new[] { now.Date.AddDays(7).ToString("yyyy-MM-dd H:mm:ss"), now.Date.AddDays(1).AddHours(12.5).ToString("yyyy-MM-dd H:mm:ss") },
+        Assert.Equal(new[] { now.Date.AddDays(7).ToString("yyyy-MM-dd H:mm:ss"), now.Date.AddDays(1).AddHours(12.5).ToString("yyyy-MM-dd H:mm:ss"), "2099-01-01 10:00:00" },
             sent.ConvertAll(c => (string)c.Args[2]));
         Assert.All(sent, c => Assert.Equal("energy full", c.Args[1]));
 
