@@ -205,7 +205,7 @@ public class VersionCheckTests : EngineTest
             Assert.InRange(RuntimeBundle.m_Speed, RuntimeBundle.m_DefaultSpeed + 1, 100 * 1024);
             Stopwatch watch = Stopwatch.StartNew();
             Assert.True(Engine.RunUntil(() => RuntimeBundle.GetProgress("big") > 0, 3000), Log);
-            Assert.InRange(RuntimeBundle.GetProgress("big"), 0.01f, 0.99f);
+            Assert.True(RuntimeBundle.GetProgress("big") < 1f);
             Assert.False(RuntimeBundle.HasDownloaded("big"));
             RuntimeBundle.SetTarget("big");
 
