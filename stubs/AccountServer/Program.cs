@@ -35,23 +35,12 @@ static class Program
     static int Main(string[] args)
     {
         int port = 18000;
-        for (int i = 0; i + 1 < args.Length; i += 2)
+        if (!ServerHost.ParsePort(args, ref port))
         {
-            if (args[i] != "--port")
-            {
-                Console.Error.WriteLine("unknown option " + args[i]);
-                return 2;
-            }
-            port = int.Parse(args[i + 1]);
+            return 2;
         }
-        TcpListener listener = new TcpListener(IPAddress.Loopback, port);
-        listener.Start();
-        Console.WriteLine("account server on http://127.0.0.1:" + port + "/gameweb/account/");
-        while (true)
-        {
-            TcpClient client = listener.AcceptTcpClient();
-            Task.Run(() => Handle(client));
-        }
+        ServerHost.Serve(port, "account server on http://127.0.0.1:" + port + "/gameweb/account/", Handle);
+        return 0;
     }
 
     /// <summary>

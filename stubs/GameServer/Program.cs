@@ -31,24 +31,12 @@ static class Program
     static int Main(string[] args)
     {
         int port = 18090;
-        for (int i = 0; i + 1 < args.Length; i += 2)
+        if (!ServerHost.ParsePort(args, ref port))
         {
-            switch (args[i])
-            {
-                case "--port": port = int.Parse(args[i + 1]); break;
-                default:
-                    Console.Error.WriteLine("unknown option " + args[i]);
-                    return 2;
-            }
+            return 2;
         }
-        TcpListener listener = new TcpListener(IPAddress.Loopback, port);
-        listener.Start();
-        Console.WriteLine("game server on 127.0.0.1:" + port);
-        while (true)
-        {
-            TcpClient client = listener.AcceptTcpClient();
-            Task.Run(() => Handle(client));
-        }
+        ServerHost.Serve(port, "game server on 127.0.0.1:" + port, Handle);
+        return 0;
     }
 
     static void Handle(TcpClient client)

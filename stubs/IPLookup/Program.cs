@@ -22,24 +22,12 @@ static class Program
     static int Main(string[] args)
     {
         int port = 18100;
-        for (int i = 0; i + 1 < args.Length; i += 2)
+        if (!ServerHost.ParsePort(args, ref port))
         {
-            switch (args[i])
-            {
-                case "--port": port = int.Parse(args[i + 1]); break;
-                default:
-                    Console.Error.WriteLine("unknown option " + args[i]);
-                    return 2;
-            }
+            return 2;
         }
-        TcpListener listener = new TcpListener(IPAddress.Loopback, port);
-        listener.Start();
-        Console.WriteLine("ip lookup on http://127.0.0.1:" + port + "/iplookup/iplookup.php");
-        while (true)
-        {
-            TcpClient client = listener.AcceptTcpClient();
-            Task.Run(() => Handle(client));
-        }
+        ServerHost.Serve(port, "ip lookup on http://127.0.0.1:" + port + "/iplookup/iplookup.php", Handle);
+        return 0;
     }
 
     /// <summary>

@@ -58,14 +58,8 @@ static class Program
         Site.Build(root, lua, outDir);
         s_Out = outDir;
 
-        TcpListener listener = new TcpListener(IPAddress.Loopback, port);
-        listener.Start();
-        Console.WriteLine("patch server on http://127.0.0.1:" + port + "/patch/" + Site.GameName + "/ serving " + outDir);
-        while (true)
-        {
-            TcpClient client = listener.AcceptTcpClient();
-            Task.Run(() => Handle(client));
-        }
+        ServerHost.Serve(port, "patch server on http://127.0.0.1:" + port + "/patch/" + Site.GameName + "/ serving " + outDir, Handle);
+        return 0;
     }
 
     /// <summary>
@@ -98,7 +92,7 @@ static class Program
             using (client)
             using (NetworkStream stream = client.GetStream())
             {
-                string head = ReadHead(stream);
+                string head = ServerHost.ReadHead(stream);
                 if (head == null)
                 {
                     return;
@@ -106,41 +100,13 @@ static class Program
                 string[] lines = head.Split("\r\n");
                 line = lines[0];
                 string[] request = line.Split(' ');
-                Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                for (int i = 1; i < lines.Length; i++)
-                {
-                    int colon = lines[i].IndexOf(':');
-                    if (colon > 0)
-                    {
-                        headers[lines[i].Substring(0, colon).Trim()] = lines[i].Substring(colon + 1).Trim();
-                    }
-                }
+                Dictionary<string, string> headers = ServerHost.Headers(lines);
                 string method = request[0];
                 string target = request.Length > 1 ? request[1] : "/";
                 int query = target.IndexOf('?');
                 string path = Uri.UnescapeDataString(query < 0 ? target : target.Substring(0, query));
 
-                string length;
-                byte[] body = new byte[0];
-                if (headers.TryGetValue("Content-Length", out length))
-                {
-                    string expect;
-                    if (headers.TryGetValue("Expect", out expect) && expect.Equals("100-continue", StringComparison.OrdinalIgnoreCase))
-                    {
-                        Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
-                    }
-                    body = new byte[int.Parse(length)];
-                    int read = 0;
-                    while (read < body.Length)
-                    {
-                        int n = stream.Read(body, read, body.Length - read);
-                        if (n <= 0)
-                        {
-                            break;
-                        }
-                        read += n;
-                    }
-                }
+                byte[] body = ServerHost.ReadBody(stream, headers);
 
                 int status;
                 long sent;
@@ -176,34 +142,6 @@ static class Program
         catch (Exception e)
         {
             Console.WriteLine("error " + line + ": " + e.Message);
-        }
-    }
-
-    /// <summary>
-    /// Reads up to and including the blank line after the headers, one byte at a time so nothing of
-    /// the body is taken; null when the connection closes first.
-    /// </summary>
-    static string ReadHead(Stream stream)
-    {
-        MemoryStream ms = new MemoryStream();
-        int last4 = 0;
-        while (true)
-        {
-            int b = stream.ReadByte();
-            if (b < 0)
-            {
-                return null;
-            }
-            ms.WriteByte((byte)b);
-            last4 = (last4 << 8) | b;
-            if (last4 == 0x0D0A0D0A)
-            {
-                return Encoding.ASCII.GetString(ms.GetBuffer(), 0, (int)ms.Length - 4);
-            }
-            if (ms.Length > 65536)
-            {
-                return null;
-            }
         }
     }
 
@@ -249,19 +187,13 @@ static class Program
             sb.Append("Content-Range: ").Append(contentRange).Append("\r\n");
         }
         sb.Append("Connection: close\r\n\r\n");
-        Write(stream, Encoding.ASCII.GetBytes(sb.ToString()));
+        ServerHost.Write(stream, Encoding.ASCII.GetBytes(sb.ToString()));
         if (withBody)
         {
-            Write(stream, body);
+            ServerHost.Write(stream, body);
             return body.Length;
         }
         return 0;
-    }
-
-    static void Write(Stream stream, byte[] bytes)
-    {
-        stream.Write(bytes, 0, bytes.Length);
-        stream.Flush();
     }
 
     /// <summary>

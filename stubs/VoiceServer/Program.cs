@@ -36,24 +36,12 @@ static class Program
     static int Main(string[] args)
     {
         int port = 18090;
-        for (int i = 0; i + 1 < args.Length; i += 2)
+        if (!ServerHost.ParsePort(args, ref port))
         {
-            switch (args[i])
-            {
-                case "--port": port = int.Parse(args[i + 1]); break;
-                default:
-                    Console.Error.WriteLine("unknown option " + args[i]);
-                    return 2;
-            }
+            return 2;
         }
-        TcpListener listener = new TcpListener(IPAddress.Loopback, port);
-        listener.Start();
-        Console.WriteLine("voice server on http://127.0.0.1:" + port + "/");
-        while (true)
-        {
-            TcpClient client = listener.AcceptTcpClient();
-            Task.Run(() => Handle(client));
-        }
+        ServerHost.Serve(port, "voice server on http://127.0.0.1:" + port + "/", Handle);
+        return 0;
     }
 
     /// <summary>
@@ -67,7 +55,7 @@ static class Program
             using (client)
             using (NetworkStream stream = client.GetStream())
             {
-                string head = ReadHead(stream);
+                string head = ServerHost.ReadHead(stream);
                 if (head == null)
                 {
                     return;
@@ -75,20 +63,12 @@ static class Program
                 string[] lines = head.Split("\r\n");
                 line = lines[0];
                 string[] request = line.Split(' ');
-                Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                for (int i = 1; i < lines.Length; i++)
-                {
-                    int colon = lines[i].IndexOf(':');
-                    if (colon > 0)
-                    {
-                        headers[lines[i].Substring(0, colon).Trim()] = lines[i].Substring(colon + 1).Trim();
-                    }
-                }
+                Dictionary<string, string> headers = ServerHost.Headers(lines);
                 string target = request.Length > 1 ? request[1] : "/";
                 int q = target.IndexOf('?');
                 string path = q < 0 ? target : target.Substring(0, q);
                 NameValueCollection query = HttpUtility.ParseQueryString(q < 0 ? string.Empty : target.Substring(q + 1));
-                byte[] body = ReadBody(stream, headers);
+                byte[] body = ServerHost.ReadBody(stream, headers);
                 string type;
                 headers.TryGetValue("Content-Type", out type);
 
@@ -218,71 +198,11 @@ static class Program
         return JsonSerializer.SerializeToUtf8Bytes(o, new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
     }
 
-    /// <summary>
-    /// Reads up to and including the blank line after the headers, one byte at a time so nothing of
-    /// the body is taken; null when the connection closes first.
-    /// </summary>
-    static string ReadHead(Stream stream)
-    {
-        MemoryStream ms = new MemoryStream();
-        int last4 = 0;
-        while (true)
-        {
-            int b = stream.ReadByte();
-            if (b < 0)
-            {
-                return null;
-            }
-            ms.WriteByte((byte)b);
-            last4 = (last4 << 8) | b;
-            if (last4 == 0x0D0A0D0A)
-            {
-                return Encoding.ASCII.GetString(ms.GetBuffer(), 0, (int)ms.Length - 4);
-            }
-            if (ms.Length > 65536)
-            {
-                return null;
-            }
-        }
-    }
-
-    static byte[] ReadBody(Stream stream, Dictionary<string, string> headers)
-    {
-        string length;
-        if (!headers.TryGetValue("Content-Length", out length))
-        {
-            return new byte[0];
-        }
-        string expect;
-        if (headers.TryGetValue("Expect", out expect) && expect.Equals("100-continue", StringComparison.OrdinalIgnoreCase))
-        {
-            Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
-        }
-        byte[] body = new byte[int.Parse(length)];
-        int read = 0;
-        while (read < body.Length)
-        {
-            int n = stream.Read(body, read, body.Length - read);
-            if (n <= 0)
-            {
-                break;
-            }
-            read += n;
-        }
-        return body;
-    }
-
     static void Answer(Stream stream, int status, byte[] body)
     {
         string reason = status == 200 ? "OK" : status == 401 ? "Unauthorized" : "Not Found";
         string head = "HTTP/1.1 " + status + " " + reason + "\r\nContent-Type: application/octet-stream\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n";
-        Write(stream, Encoding.ASCII.GetBytes(head));
-        Write(stream, body);
-    }
-
-    static void Write(Stream stream, byte[] bytes)
-    {
-        stream.Write(bytes, 0, bytes.Length);
-        stream.Flush();
+        ServerHost.Write(stream, Encoding.ASCII.GetBytes(head));
+        ServerHost.Write(stream, body);
     }
 }
