@@ -32,7 +32,7 @@ public class LuaPatch : MonoBehaviour
     static public void Unzip(string sZipPath, string sPassword)
     {
         // Code page 0 makes SharpZipLib use the system default code page for entry names.
-        ZipStrings.CodePage = 0;
+        ZipConstants.DefaultCodePage = 0;
 
         // Every occurrence of "_zip" is removed, so the output path is also changed if a directory
         // name contains it.
@@ -61,7 +61,7 @@ public class LuaPatch : MonoBehaviour
     /// </summary>
     static public byte[] Unzip(byte[] input,string sPassword)
     {
-        ZipStrings.CodePage = 0;
+        ZipConstants.DefaultCodePage = 0;
 
         MemoryStream OutPutStream = new MemoryStream();
         ZipInputStream InPutStreamtmp = new ZipInputStream(new MemoryStream(input));

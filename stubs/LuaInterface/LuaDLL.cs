@@ -1,6 +1,6 @@
 // Working replacement for uLua's LuaInterface library (outside code), written from the project's
-// callers: LuaDLL, the P/Invoke layer over Debian's Lua 5.1 (liblua5.1.so.0, the same on x86_64 and
-// arm64), with the luanet helpers that uLua's native library added.
+// callers: LuaDLL, the P/Invoke layer over Debian's LuaJIT (libluajit-5.1.so.2, the Lua 5.1 C API, the same
+// on x86_64 and arm64), with the luanet helpers that uLua's native library added.
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -48,7 +48,7 @@ namespace LuaInterface
     /// </summary>
     public static class LuaDLL
     {
-        const string LUADLL = "liblua5.1.so.0";
+        const string LUADLL = "libluajit-5.1.so.2";
         static readonly byte[] s_Mark = Encoding.UTF8.GetBytes(ObjectTranslator.MetatableMark);
         public const int LUA_MULTRET = -1;
         public const int LUA_NOREF = -2;
@@ -371,7 +371,7 @@ namespace LuaInterface
         public static extern void luaL_where(IntPtr L, int level);
 
         /// <summary>
-        /// Loads Lua source or Lua 5.1 bytecode as a function on top; on failure the message is on
+        /// Loads Lua source or LuaJIT bytecode as a function on top; on failure the message is on
         /// top and the status is not 0.
         /// </summary>
         public static int luaL_loadbuffer(IntPtr L, byte[] buff, string name)

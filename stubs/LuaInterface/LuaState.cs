@@ -1,5 +1,5 @@
 // Working replacement for uLua's LuaInterface library (outside code), written from the project's
-// callers: LuaState, one Lua 5.1 state with the luanet bridge, and the exceptions that carry Lua
+// callers: LuaState, one LuaJIT state with the luanet bridge, and the exceptions that carry Lua
 // errors to C#. Every call from C# into Lua is a lua_pcall with a traceback handler.
 using System;
 using System.Collections.Specialized;
