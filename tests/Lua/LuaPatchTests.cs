@@ -23,18 +23,22 @@ public class LuaPatchTests : LuaTest
     }
 
     [Fact]
-    public void BytecodeIsServedAsItIs_AnEntryThatDoesNotDecryptDropsTheData()
+    public void BytecodeIsServedAsItIsAndRuns_AnEntryThatDoesNotDecryptDropsTheData()
     {
         LuaProxy lua = LuaProxy.GetInstance();
         new GameObject("UI Root");
-        byte[] bytecode = { 0x1B, (byte)'L', (byte)'J', 1, 2, 3 };
+        string dump = Path.Combine(m_Dir, "bc.out");
+        lua.DoString("local f = io.open([[" + dump + "]], 'wb') f:write(string.dump(function() return 'bc' end)) f:close()");
+        byte[] bytecode = File.ReadAllBytes(dump);
         File.WriteAllBytes(LuaPatch.GetScriptPath(), bytecode.Concat(Encoding.ASCII.GetBytes("not DES!")).ToArray());
-        File.WriteAllText(LuaPatch.GetScriptInfoPath(), "{\"t4.bc\": {\"pos\": \"0,6\"}, \"t4.bad\": {\"pos\": \"6,8\"}}");
+        File.WriteAllText(LuaPatch.GetScriptInfoPath(), "{\"t4.bc\": {\"pos\": \"0," + bytecode.Length + "\"}, \"t4.bad\": {\"pos\": \"" + bytecode.Length + ",8\"}}");
         LuaPatch.Reset();
 
         Assert.Equal(bytecode, LuaPatch.GetScript("t4.bc"));
-        lua.DoString("function t4none() return t4 == nil end");
-        Assert.Equal(true, lua.CallFunctionNoGCWithReturn("t4none", new object[0])[1]);
+        lua.DoString("function t4bc() return require('t4.bc'), t4 == nil end");
+        object[] ret = lua.CallFunctionNoGCWithReturn("t4bc", new object[0]);
+        Assert.Equal("bc", ret[1]);
+        Assert.Equal(true, ret[2]);
 
         Assert.Throws<LuaScriptException>(() => lua.Require("t4.bad"));
         Assert.False(File.Exists(LuaPatch.GetScriptPath()));
