@@ -111,7 +111,8 @@ public class ResourceLoader : MonoBehaviour
 	public Stream m_HttpDownloadStream = null;
 	/// <summary>
 	/// True means no download thread is running. HttpDownloadAssetBundle clears it before starting
-	/// the thread, and Release sets it to tell the thread to stop.
+	/// the thread, Release sets it to tell the thread to stop, and the thread sets it when every URL
+	/// has failed.
 	/// </summary>
 	public bool m_HttpStop = true;
 
@@ -1150,6 +1151,7 @@ public class ResourceLoader : MonoBehaviour
 					// here after a failure.
 					if (ii >= arylst.Length) { //传入的url列表全部试完，就不继续了
 						HttpDownloadCleanup (true);
+						m_HttpStop = true;
 						break;
 					}
 					bTryNext = false;

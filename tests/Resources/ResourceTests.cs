@@ -94,6 +94,23 @@ public class ResourceTests : LuaTest
     }
 
     [Fact]
+    public void DownloadWhoseMirrorsAllFailReachesLuaAsFailure()
+    {
+        ResourceLoader.SetPatchUrl("http://127.0.0.1:" + StandInServer.FreePort() + "/patch/lq/");
+        try
+        {
+            ResourceManager.AsyncGetResource(Blank);
+
+            Assert.True(Engine.RunUntil(() => Logged("libs.resmgr.OnAsyncGetResourceFailed " + Blank), 300));
+            Assert.Null(ResourceLoader.GetLoader(Blank));
+        }
+        finally
+        {
+            ResourceLoader.SetPatchUrl(string.Empty);
+        }
+    }
+
+    [Fact]
     public void CancelByKeyStopsLoaderMidDownload()
     {
         ResourceLoader.AddThreadPriorityKey("Blank", ThreadPriority.High);
