@@ -77,7 +77,6 @@ public class ModelGreyControl : MonoBehaviour
         {
             fRatio = fStart / fDurationTime;
         }
-        Shader sh = shN;
         Material material = ResourceManager.GetResource("Materials/Model_GreyCtr", this.gameObject) as Material;
         foreach (SkinnedMeshRenderer mt in mts)
         {
@@ -93,6 +92,7 @@ public class ModelGreyControl : MonoBehaviour
             for (int i = 0; i < mt.materials.Length; i++)
             {
                 Material material1 = mt.materials[i];
+                Shader sh = shN;
                 if (material1.shader.name == "CGwell FX/FalloffTransparentTexture" || material1.shader.name == "Low/TrueColorCutOut")
                 {
                     sh = shCutOut;
@@ -107,13 +107,13 @@ public class ModelGreyControl : MonoBehaviour
                 cMaterials[i].shader = sh;
                 if (fDurationTime != 0.0f)
                 {                    
-                    material1.SetFloat("_Saturation", fStart);
-                    material1.SetFloat("_Value", fStart);
+                    cMaterials[i].SetFloat("_Saturation", fStart);
+                    cMaterials[i].SetFloat("_Value", fStart);
                 }
                 else
                 {
-                    material1.SetFloat("_Saturation", 0.0f);
-                    material1.SetFloat("_Value", 0.7f);
+                    cMaterials[i].SetFloat("_Saturation", 0.0f);
+                    cMaterials[i].SetFloat("_Value", 0.7f);
                 }                
             }
             mt.materials = cMaterials;

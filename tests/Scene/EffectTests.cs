@@ -61,6 +61,27 @@ public class EffectTests : EngineTest
     }
 
     [Fact]
+    public void ModelGreyControlAtZeroGreysAtOnce_EachMaterialByItsOwnShader()
+    {
+        Material template = new Material(Shader.Find("Custom/TrueColorToGrey2"));
+        template.SetFloat("_Saturation", 1f);
+        template.SetFloat("_Value", 1f);
+        ResourceManager.m_ResRef["Materials/Model_GreyCtr"] = template;
+        GameObject model = new GameObject("Model");
+        SkinnedMeshRenderer skin = new GameObject("Body").AddComponent<SkinnedMeshRenderer>();
+        skin.transform.parent = model.transform;
+        skin.sharedMaterials = new Material[] { new Material(Shader.Find("Low/TrueColorAlpha")), new Material(Shader.Find("Mobile/Diffuse")) };
+
+        model.AddComponent<ModelGreyControl>().SetDurationTime(0f);
+
+        Material[] grey = skin.sharedMaterials;
+        Assert.Equal("Custom/TrueColorToGrey2Alpha", grey[0].shader.name);
+        Assert.Equal("Custom/TrueColorToGrey2", grey[1].shader.name);
+        Assert.Equal(0f, grey[1].GetFloat("_Saturation"));
+        Assert.Equal(0.7f, grey[1].GetFloat("_Value"), 3);
+    }
+
+    [Fact]
     public void HoverGesturesSwapTheMaterialAndScaleUntilTheFingerLeaves()
     {
         Material normal = new Material(Shader.Find("Tile"));
