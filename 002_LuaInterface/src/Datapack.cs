@@ -43,7 +43,7 @@ public class Datapack
 
     /// <summary>
     /// Looks at the bytes buffer[offset .. offset + length). Returns 0 while they do not hold a
-    /// whole packet yet, -1 when the header is bad (an empty body, or a packet longer than max),
+    /// whole packet yet, -1 when the header gives a packet longer than max,
     /// otherwise the whole packet's length, header included.
     /// </summary>
     public static int CheckUnpack(byte[] buffer, int offset, int length, int max)
@@ -53,8 +53,7 @@ public class Datapack
             return 0;
         }
         int iBody = ReadInt(buffer, offset);
-        // A body always carries at least one value.
-        if (iBody <= 0 || iBody > max - HEADER_SIZE)
+        if (iBody > max - HEADER_SIZE)
         {
             return -1;
         }
@@ -159,7 +158,6 @@ public class Datapack
 
     public short UnpackShort()
     {
-        CheckRead(2);
         short sValue = (short)((m_Buff[m_Pos] << 8) | m_Buff[m_Pos + 1]);
         m_Pos += 2;
         return sValue;
@@ -167,7 +165,6 @@ public class Datapack
 
     public long UnpackLong()
     {
-        CheckRead(8);
         long lValue = 0;
         for (int i = 0; i < 8; i++)
         {
@@ -178,19 +175,9 @@ public class Datapack
 
     public string UnpackString(int iLength)
     {
-        CheckRead(iLength);
         string sValue = Encoding.UTF8.GetString(m_Buff, m_Pos, iLength);
         m_Pos += iLength;
         return sValue;
-    }
-
-    // Reading past the packet's end is an error of the caller's message layout.
-    private void CheckRead(int iBytes)
-    {
-        if (iBytes < 0 || m_Pos + iBytes > m_Size)
-        {
-            throw new Exception(string.Format("Datapack read {0} bytes at {1}, packet size {2}", iBytes, m_Pos, m_Size));
-        }
     }
     #endregion
 

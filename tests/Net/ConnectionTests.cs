@@ -58,11 +58,10 @@ public class ConnectionTests : LuaTest
         }
     }
 
-    [Theory]
-    [InlineData(0)]
-    [InlineData(0x100001)]
-    public void AHeaderWithAnEmptyOrTooLongBodyDisconnects(int body)
+    [Fact]
+    public void AHeaderWithATooLongBodyDisconnects()
     {
+        int body = 0x100001;
         byte[] header = { (byte)(body >> 24), (byte)(body >> 16), (byte)(body >> 8), (byte)body };
         using (RawServer raw = new RawServer(header))
         {

@@ -28,15 +28,30 @@ function t6.net.Send(conn, id, count)
 	return data.Length
 end
 
--- The game server's hello: the client's address as a short length and a string.
-libs.net.m_Handlers[0] = function(conn, pack)
-	print("t6.net hello " .. pack:UnpackString(pack:UnpackShort()))
+-- Reads each packet as the game's scripts do: decrypted, then the message id (a long) and its values.
+function libs.net.OnPacketArrived(conn, list)
+	local pack = conn:GetUnpackInst()
+	if list == nil then
+		t6.net.Read(pack)
+		return
+	end
+	for i = 0, list.Count - 1 do
+		pack:RefForUnpack(list[i])
+		t6.net.Read(pack)
+	end
 end
 
-libs.net.m_Handlers[1001] = function(conn, pack)
-	local n, sum = pack:UnpackLong(), 0
-	for i = 1, n do
-		sum = sum + pack:UnpackLong()
+function t6.net.Read(pack)
+	pack:DecryptData()
+	local id = pack:UnpackLong()
+	if id == 0 then
+		-- The game server's hello: the client's address as a short length and a string.
+		print("t6.net hello " .. pack:UnpackString(pack:UnpackShort()))
+	elseif id == 1001 then
+		local n, sum = pack:UnpackLong(), 0
+		for i = 1, n do
+			sum = sum + pack:UnpackLong()
+		end
+		print("t6.net 1001 " .. n .. " " .. sum)
 	end
-	print("t6.net 1001 " .. n .. " " .. sum)
 end
