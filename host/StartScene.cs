@@ -25,11 +25,24 @@ public static class StartScene
     }
 
     /// <summary>
-    /// The start scene: the launcher and the objects its fields reference. The checkers start inactive;
-    /// the launcher turns one of them on.
+    /// The start scene: the NGUI root that alerts go under, the loading tip, the launcher and the
+    /// objects its fields reference. The checkers start inactive; the launcher turns one of them on.
     /// </summary>
     public static Launcher Build()
     {
+        GameObject uiRoot = new GameObject("UI Root");
+        GameObject tip = new GameObject("MainTip", typeof(UILoadingTip));
+        tip.transform.parent = uiRoot.transform;
+        UILoadingTip mainTip = tip.GetComponent<UILoadingTip>();
+        mainTip.m_LblTip = new GameObject("LblTip", typeof(UILabel)).GetComponent<UILabel>();
+        mainTip.m_LblTip.transform.parent = tip.transform;
+        mainTip.m_FrameList = new UISprite[8];
+        for (int i = 0; i < mainTip.m_FrameList.Length; i++)
+        {
+            mainTip.m_FrameList[i] = new GameObject("Frame" + i, typeof(UISprite)).GetComponent<UISprite>();
+            mainTip.m_FrameList[i].transform.parent = tip.transform;
+        }
+
         GameObject main = new GameObject("Main");
         main.SetActive(false);
 
@@ -41,7 +54,7 @@ public static class StartScene
 
         GameObject checker = new GameObject("VersionChecker");
         checker.SetActive(false);
-        checker.AddComponent<VersionChecker>();
+        checker.AddComponent<VersionChecker>().m_MainTip = mainTip;
         GameObject checker2 = new GameObject(VersionChecker2.VERSIONCHECKER_OBJECT);
         checker2.SetActive(false);
         checker2.AddComponent<VersionChecker2>();
