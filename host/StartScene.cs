@@ -9,7 +9,8 @@ using UnityEngine;
 public static class StartScene
 {
     /// <summary>
-    /// Points the engine at the app's packaged assets and a folder for its saved data.
+    /// Points the engine at the app's packaged assets and a folder for its saved data, and hands it
+    /// the start scene as the level "Main", which a reload builds again.
     /// </summary>
     public static void Setup(string assetsPath, string resourcesPath, string dataPath)
     {
@@ -21,6 +22,7 @@ public static class StartScene
         Application.streamingAssetsPath = assetsPath;
         AndroidJavaObject.AssetsPath = assetsPath;
         Resources.Root = resourcesPath;
+        Application.LevelBuilders["Main"] = () => Build();
         Directory.CreateDirectory(dataPath);
     }
 

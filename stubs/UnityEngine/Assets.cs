@@ -337,14 +337,16 @@ namespace UnityEngine
         public static bool ready { get { return true; } }
     }
 
-    // Levels: loading one destroys the scene's objects that are not kept by DontDestroyOnLoad, builds the
-    // level's prefab from Resources ("Levels/<name>") when there is one, and sends OnLevelWasLoaded.
+    // Levels: loading one destroys the scene's objects that are not kept by DontDestroyOnLoad, runs the
+    // builder that the host gave for the level (LevelBuilders) and builds the level's prefab from
+    // Resources ("Levels/<name>") when there is one, and sends OnLevelWasLoaded.
     public static partial class Application
     {
         public static string loadedLevelName { get; private set; } = "";
         public static int loadedLevel { get; private set; }
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
         public static List<string> Levels = new List<string>();
+        public static Dictionary<string, Action> LevelBuilders = new Dictionary<string, Action>();
 
         public static void LoadLevel(string name)
         {
@@ -374,6 +376,11 @@ namespace UnityEngine
                 }
                 loadedLevelName = name;
                 loadedLevel = Math.Max(0, Levels.IndexOf(name));
+            }
+            Action builder;
+            if (LevelBuilders.TryGetValue(name, out builder))
+            {
+                builder();
             }
             GameObject level = Resources.Load("Levels/" + name) as GameObject;
             if (level != null)

@@ -182,7 +182,10 @@ namespace UnityEngine
                     }
                 }
             }
-            return found.ToArray();
+            // An array of the type asked for, as Unity returns, so that callers may cast it.
+            Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(result);
+            return result;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object

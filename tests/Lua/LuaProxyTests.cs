@@ -112,4 +112,16 @@ public class LuaProxyTests : LuaTest
         Assert.Null(lua.CallFunctionNoGCWithReturn("t4.calls.Get", new object[] { "name" }));
         Assert.NotNull(GameObject.Find("LuaDisposer"));
     }
+
+    [Fact]
+    public void AResetForAScriptErrorReloadsTheStartScene_WhoseVersionCheckStartsLuaAgain()
+    {
+        m_Lua.Reset("scripterr", string.Empty);
+
+        Assert.True(Engine.RunUntil(() => { lock (m_Log) return m_Log.FindAll(s => s == "libs.resmgr.OnVersionCheck").Count == 2; }, 3000), string.Join("\n", m_Log));
+        LuaProxy lua = LuaProxy.GetInstance();
+        Assert.NotSame(m_Lua, lua);
+        Assert.Null(lua.CallFunctionNoGCWithReturn("t4.calls.Get", new object[] { "name" }));
+        Assert.NotNull(GameObject.Find("Launcher"));
+    }
 }
