@@ -530,7 +530,8 @@ namespace UnityEngine
             Component comp = original as Component;
             if (go == null && comp == null)
             {
-                Object copy = original.Copy();
+                // A material gets a property table of its own, not the one of its template.
+                Object copy = original is Material ? new Material((Material)original) : original.Copy();
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
