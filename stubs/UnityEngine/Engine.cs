@@ -15,6 +15,7 @@ namespace UnityEngine
         static List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
         static List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
         static Dictionary<string, MethodInfo> s_MethodCache = new Dictionary<string, MethodInfo>();
+        static float s_FixedTime;
 
         // Real milliseconds slept per frame, so that sockets and HTTP on other threads make progress.
         public static int FrameSleepMs = 1;
@@ -38,6 +39,7 @@ namespace UnityEngine
             s_Invokes.Clear();
             s_DestroyQueue.Clear();
             s_NextFrame.Clear();
+            s_FixedTime = 0f;
             Time.Reset();
         }
 
@@ -79,8 +81,15 @@ namespace UnityEngine
                 a();
             }
             CallStarts();
-            ForEachBehaviour("FixedUpdate");
-            Physics.Simulate();
+            // One FixedUpdate and physics step for each fixed step that has passed by this frame's time.
+            while (s_FixedTime + Time.fixedDeltaTime <= Time.time)
+            {
+                s_FixedTime += Time.fixedDeltaTime;
+                Time.InFixedStep = true;
+                ForEachBehaviour("FixedUpdate");
+                Physics.Simulate();
+                Time.InFixedStep = false;
+            }
             ForEachBehaviour("Update");
             RunInvokes();
             RunCoroutines(false);

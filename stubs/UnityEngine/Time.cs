@@ -10,7 +10,10 @@ namespace UnityEngine
         public static float frameDeltaTime = 1f / 30f;
 
         public static float time { get { return s_Time; } }
-        public static float deltaTime { get { return frameDeltaTime * timeScale; } }
+        // Set by the engine while FixedUpdate runs, where deltaTime is the fixed step, as in Unity.
+        internal static bool InFixedStep;
+
+        public static float deltaTime { get { return InFixedStep ? fixedDeltaTime : frameDeltaTime * timeScale; } }
         public static float unscaledDeltaTime { get { return frameDeltaTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
