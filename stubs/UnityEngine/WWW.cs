@@ -27,6 +27,8 @@ namespace UnityEngine
         volatile bool m_Done;
         string m_Error;
         byte[] m_Bytes = new byte[0];
+        long m_Received;
+        long m_Length = -1;
         Dictionary<string, string> m_Headers = new Dictionary<string, string>();
 
         public string url { get; private set; }
@@ -37,7 +39,8 @@ namespace UnityEngine
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
         public int size { get { return m_Bytes.Length; } }
         public int bytesDownloaded { get { return m_Bytes.Length; } }
-        public float progress { get { return m_Done ? 1f : 0f; } }
+        // The bytes received over the length that the answer announced (0 until it announced one).
+        public float progress { get { return m_Done ? 1f : (m_Length > 0 ? (float)m_Received / m_Length : 0f); } }
         public float uploadProgress { get { return m_Done ? 1f : 0f; } }
         public Dictionary<string, string> responseHeaders { get { return m_Headers; } }
 
@@ -123,7 +126,11 @@ namespace UnityEngine
             {
                 if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
                 {
-                    m_Bytes = File.ReadAllBytes(new Uri(url).LocalPath);
+                    using (FileStream file = File.OpenRead(new Uri(url).LocalPath))
+                    {
+                        m_Length = file.Length;
+                        m_Bytes = await Receive(file);
+                    }
                     return;
                 }
                 HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
@@ -146,7 +153,7 @@ namespace UnityEngine
                         }
                     }
                 }
-                using (HttpResponseMessage resp = await s_Client.SendAsync(req))
+                using (HttpResponseMessage resp = await s_Client.SendAsync(req, HttpCompletionOption.ResponseHeadersRead))
                 {
                     m_Headers["STATUS"] = "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
                     foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Headers)
@@ -157,7 +164,8 @@ namespace UnityEngine
                     {
                         m_Headers[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
                     }
-                    m_Bytes = await resp.Content.ReadAsByteArrayAsync();
+                    m_Length = resp.Content.Headers.ContentLength ?? -1;
+                    m_Bytes = await Receive(await resp.Content.ReadAsStreamAsync());
                     if (!resp.IsSuccessStatusCode)
                     {
                         m_Error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
@@ -172,6 +180,20 @@ namespace UnityEngine
             {
                 m_Done = true;
             }
+        }
+
+        // Reads the answer to its end, counting the bytes received for progress.
+        async Task<byte[]> Receive(Stream stream)
+        {
+            MemoryStream ms = new MemoryStream();
+            byte[] buffer = new byte[16384];
+            int n;
+            while ((n = await stream.ReadAsync(buffer, 0, buffer.Length)) > 0)
+            {
+                ms.Write(buffer, 0, n);
+                m_Received += n;
+            }
+            return ms.ToArray();
         }
 
         public void LoadImageIntoTexture(Texture2D tex)
