@@ -24,6 +24,7 @@ public abstract class EngineTest : IDisposable
         Application.platform = RuntimePlatform.Android;
         Application.isEditor = false;
         AndroidJavaObject.Calls.Clear();
+        AndroidJavaObject.Answers.Clear();
         Input.Touches.Clear();
         Input.Axes.Clear();
         Input.KeysDown.Clear();

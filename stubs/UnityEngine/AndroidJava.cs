@@ -1,6 +1,7 @@
 // Stand-in for the Android device bridge (AndroidJavaClass/AndroidJavaObject): every call is recorded in
-// AndroidJavaObject.Calls and logged, and answers the default value. The activity's LoadFromAssets(path)
-// reads the file from the folder AndroidJavaObject.AssetsPath (the app's packaged assets).
+// AndroidJavaObject.Calls and logged, and answers what AndroidJavaObject.Answers holds for the method (set
+// by a run, empty by default), else the default value. The activity's LoadFromAssets(path) reads the file
+// from the folder AndroidJavaObject.AssetsPath (the app's packaged assets).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +23,7 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         public static List<AndroidJavaCall> Calls = new List<AndroidJavaCall>();
+        public static Dictionary<string, object> Answers = new Dictionary<string, object>();
         public static string AssetsPath = Path.Combine(Path.GetTempPath(), "unity-assets");
 
         protected string m_ClassName;
@@ -44,6 +46,11 @@ namespace UnityEngine
 
         protected T Answer<T>(string method, object[] args)
         {
+            object answer;
+            if (Answers.TryGetValue(method, out answer))
+            {
+                return (T)answer;
+            }
             if (method == "LoadFromAssets" && typeof(T) == typeof(byte[]))
             {
                 string path = Path.Combine(AssetsPath, (string)args[0]);

@@ -48,6 +48,22 @@ public class DeviceBridgeTests : LuaTest
     }
 
     [Fact]
+    public void DeviceInfosGettersHandLuaWhatTheDeviceAnswered()
+    {
+        AndroidJavaObject.Answers["InternalGetAndroidID"] = "a-17";
+        AndroidJavaObject.Answers["InternalGetImei"] = "865000";
+        AndroidJavaObject.Answers["getBatteryLevel"] = 0.75;
+        AndroidJavaObject.Answers["isBatteryUnplugged"] = true;
+        AndroidJavaObject.Answers["getBrightness"] = 0.5f;
+        AndroidJavaObject.Answers["getSafeInsetTop"] = 44;
+        LuaProxy.GetInstance().DoString(@"
+            local d = luanet.import_type('DeviceInfo')
+            print('device', d.GetAndroidID(), d.GetImei(), d.GetBatteryLevel(), d.IsBatteryUnplugged(), d.GetBrightness(), d.GetSafeInsetTop())");
+
+        Assert.True(Logged("device\ta-17\t865000\t0.75\ttrue\t0.5\t44"), string.Join("\n", m_Log));
+    }
+
+    [Fact]
     public void AnswersThatTheDeviceSendsBackReachTheirLuaFunctions()
     {
         string photo = Path.Combine(m_Dir, "photo.jpg");
