@@ -124,7 +124,12 @@ namespace UnityEngine
 
         public Component AddComponent(string className)
         {
-            return AddComponent(Types.FindType(className));
+            Type type = Types.FindType(className);
+            if (type == null)
+            {
+                Debug.LogError("Can't add component because class '" + className + "' doesn't exist!");
+            }
+            return AddComponent(type);
         }
 
         public Component GetComponent(Type type)
