@@ -12,7 +12,11 @@ void login(void *context, const char *customParams) { log_call("login", customPa
 void logout(void *context, const char *customParams) { log_call("logout", customParams, 0, 0); }
 void exit(void *context, const char *gameObject, const char *listener) { log_call("exit", gameObject, listener, 0); }
 void setLoginListener(void *context, const char *gameObject, const char *listener) { log_call("setLoginListener", gameObject, listener, 0); }
-void setRoleData(void *context, const char *roleId, const char *roleName, const char *roleLevel, const char *zoneId, const char *zoneName) { log_call("setRoleData", roleId, roleName, roleLevel); }
+void setRoleData(void *context, const char *roleId, const char *roleName, const char *roleLevel, const char *zoneId, const char *zoneName)
+{
+    printf("gangaOnlineUnityHelper setRoleData(%s, %s, %s, %s, %s)\n", roleId, roleName, roleLevel, zoneId, zoneName);
+    fflush(stdout);
+}
 void setData(void *context, const char *key, const char *value) { log_call("setData", key, value, 0); }
 void extend(void *context, const char *data, const char *gameObject, const char *listener) { log_call("extend", data, gameObject, listener); }
 
