@@ -113,10 +113,11 @@ public class ConnectionTests : LuaTest
             Assert.Contains(m_Log, l => l.StartsWith("CheckHeart Disconnect"));
             Assert.True(echo.IsConnected());
             Assert.Contains("heartbeat", m_Server.Log);
+            int accepted = silent.Accepted;
 
             // Connection tries again 20 s after the drop; Connection2 never does on its own.
-            Assert.True(Engine.RunUntil(() => conn.IsConnected(), 30 * 30), string.Join("\n", m_Log));
-            Assert.Equal(3, silent.Accepted);
+            Assert.True(Engine.RunUntil(() => conn.IsConnected() && silent.Accepted > accepted, 30 * 30), string.Join("\n", m_Log));
+            Assert.Equal(accepted + 1, silent.Accepted);
             Assert.False(conn2.IsValidate());
         }
     }
