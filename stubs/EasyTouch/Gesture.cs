@@ -9,5 +9,4 @@ public class Gesture
     public Vector2 startPosition;
     public Vector2 position;
     public Vector2 deltaPosition;
-    public GameObject pickObject;
 }

@@ -10,5 +10,4 @@ public enum FingerHoverPhase
 public class FingerHoverEvent
 {
     public FingerHoverPhase Phase;
-    public UnityEngine.GameObject Selection;
 }

@@ -81,11 +81,6 @@ namespace LuaInterface
             return lua_checkstack_(L, extra) != 0;
         }
 
-        public static void lua_pop(IntPtr L, int amount)
-        {
-            lua_settop(L, -amount - 1);
-        }
-
         // reading values
         [DllImport(LUADLL, CallingConvention = CallingConvention.Cdecl, EntryPoint = "lua_type")]
         static extern int lua_type_(IntPtr L, int index);
@@ -95,8 +90,6 @@ namespace LuaInterface
         static extern int lua_isstring_(IntPtr L, int index);
         [DllImport(LUADLL, CallingConvention = CallingConvention.Cdecl)]
         public static extern int lua_isuserdata(IntPtr L, int index);
-        [DllImport(LUADLL, CallingConvention = CallingConvention.Cdecl)]
-        public static extern int lua_rawequal(IntPtr L, int index1, int index2);
         [DllImport(LUADLL, CallingConvention = CallingConvention.Cdecl)]
         public static extern double lua_tonumber(IntPtr L, int index);
         [DllImport(LUADLL, CallingConvention = CallingConvention.Cdecl, EntryPoint = "lua_toboolean")]
@@ -185,8 +178,6 @@ namespace LuaInterface
         static extern void lua_pushboolean_(IntPtr L, int value);
         [DllImport(LUADLL, CallingConvention = CallingConvention.Cdecl)]
         static extern void lua_pushlstring(IntPtr L, byte[] str, UIntPtr size);
-        [DllImport(LUADLL, CallingConvention = CallingConvention.Cdecl)]
-        public static extern void lua_pushlightuserdata(IntPtr L, IntPtr udata);
         [DllImport(LUADLL, CallingConvention = CallingConvention.Cdecl)]
         public static extern void lua_pushcclosure(IntPtr L, IntPtr fn, int n);
         [DllImport(LUADLL, CallingConvention = CallingConvention.Cdecl)]
@@ -312,16 +303,6 @@ namespace LuaInterface
             index = absIndex(L, index);
             lua_pushstring(L, k);
             lua_gettable(L, index);
-        }
-
-        public static void lua_getglobal(IntPtr L, string name)
-        {
-            lua_getfield(L, LuaIndexes.LUA_GLOBALSINDEX, name);
-        }
-
-        public static void lua_setglobal(IntPtr L, string name)
-        {
-            lua_setfield(L, LuaIndexes.LUA_GLOBALSINDEX, name);
         }
 
         static int absIndex(IntPtr L, int index)

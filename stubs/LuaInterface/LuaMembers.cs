@@ -41,14 +41,6 @@ namespace LuaInterface
         internal static readonly LuaCSFunction s_StaticIndex = staticIndex;
         internal static readonly LuaCSFunction s_StaticNewIndex = staticNewIndex;
         internal static readonly LuaCSFunction s_Construct = construct;
-        internal static readonly Dictionary<string, LuaCSFunction> s_Operators = new Dictionary<string, LuaCSFunction>
-        {
-            { "__add", operatorFunction("op_Addition", 2) },
-            { "__sub", operatorFunction("op_Subtraction", 2) },
-            { "__mul", operatorFunction("op_Multiply", 2) },
-            { "__div", operatorFunction("op_Division", 2) },
-            { "__unm", operatorFunction("op_UnaryNegation", 1) },
-        };
 
         const BindingFlags Public = BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
         // Shared by every state; states may live on different threads.
@@ -330,12 +322,6 @@ namespace LuaInterface
                 translator.push(L, set.m_Nested);
                 return 1;
             }
-            PropertyInfo own = typeof(Type).GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-            if (own != null && own.GetIndexParameters().Length == 0)
-            {
-                translator.push(L, own.GetValue(t));
-                return 1;
-            }
             LuaDLL.lua_pushnil(L);
             return 1;
         }
@@ -417,35 +403,6 @@ namespace LuaInterface
                 throw new LuaException("no constructor of " + t.FullName + " takes (" + describe(L, 2, top) + ")");
             }
             return invoke(translator, L, choice, top);
-        }
-
-        static LuaCSFunction operatorFunction(string name, int count)
-        {
-            return delegate (IntPtr L)
-            {
-                ObjectTranslator translator = ObjectTranslator.FromState(L);
-                Choice choice = new Choice();
-                for (int i = 1; i <= 2; ++i)
-                {
-                    object o = translator.getRawNetObject(L, i);
-                    if (o == null)
-                    {
-                        continue;
-                    }
-                    foreach (MethodInfo method in o.GetType().GetMethods(BindingFlags.Public | BindingFlags.Static))
-                    {
-                        if (method.Name == name)
-                        {
-                            consider(translator, L, choice, method, 1, count, null);
-                        }
-                    }
-                }
-                if (choice.m_Method == null)
-                {
-                    throw new LuaException("no " + name + " takes (" + describe(L, 1, count) + ")");
-                }
-                return invoke(translator, L, choice, count);
-            };
         }
 
         static void consider(ObjectTranslator translator, IntPtr L, Choice choice, MethodBase method, int from, int last, object target)

@@ -39,20 +39,10 @@ namespace UnityEngine
         public static string streamingAssetsPath = Path.Combine(Path.GetTempPath(), "unity-streaming");
         public static string dataPath = Path.Combine(Path.GetTempPath(), "unity-data");
         public static string version = "1.0";
-        public static string bundleIdentifier = "com.example.game";
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static int QuitCount { get; private set; }
 
         public static void Quit()
         {
-            QuitCount++;
             Debug.Log("Application.Quit");
-        }
-
-        public static void OpenURL(string url)
-        {
-            Debug.Log("Application.OpenURL " + url);
         }
 
         public static void RegisterLogCallback(LogCallback handler)
@@ -77,15 +67,7 @@ namespace UnityEngine
     public static partial class SystemInfo
     {
         public static bool supportsImageEffects = true;
-        public static bool supportsRenderTextures = true;
         public static string deviceUniqueIdentifier = "0123456789abcdef";
-        public static string deviceModel = "Stand-in Device";
-        public static string deviceName = "stand-in";
-        public static string operatingSystem = Environment.OSVersion.ToString();
-        public static int systemMemorySize = 2048;
-        public static int graphicsMemorySize = 512;
-        public static int processorCount = Environment.ProcessorCount;
-        public static string graphicsDeviceName = "Stand-in GPU";
     }
 
     // Looks types up by name in a named assembly, as firstpass reaches Assembly-CSharp.

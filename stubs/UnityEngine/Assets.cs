@@ -187,10 +187,6 @@ namespace UnityEngine
         {
             return new AsyncOperation();
         }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
     }
 
     public class AssetBundle : Object
@@ -305,16 +301,6 @@ namespace UnityEngine
             return r;
         }
 
-        public Object[] LoadAll()
-        {
-            List<Object> all = new List<Object>();
-            foreach (string name in m_Entries.Keys)
-            {
-                all.Add(Load(name));
-            }
-            return all.ToArray();
-        }
-
         public void Unload(bool unloadAllLoadedObjects)
         {
             Unloaded = true;
@@ -349,11 +335,6 @@ namespace UnityEngine
         public static void LoadLevel(string name)
         {
             LoadLevel(name, false);
-        }
-
-        public static void LoadLevel(int index)
-        {
-            LoadLevel(index < Levels.Count ? Levels[index] : index.ToString(), false);
         }
 
         public static void LoadLevelAdditive(string name)

@@ -25,7 +25,6 @@ namespace UnityEngine
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float orthographicSize { get; set; } = 5f;
         public bool orthographic { get; set; }
         public float depth { get; set; }
@@ -41,7 +40,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
         public Material material
@@ -107,8 +105,6 @@ namespace UnityEngine
     public partial class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
         public bool freezeRotation { get; set; }
         public RigidbodyConstraints constraints { get; set; }
     }

@@ -8,32 +8,19 @@ namespace UnityEngine
     public enum TouchPhase
     {
         Began = 0,
-        Moved = 1,
-        Stationary = 2,
-        Ended = 3,
-        Canceled = 4
+        Moved = 1
     }
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        A = 97,
-        F = 102,
-        F5 = 286,
-        Menu = 319
+        F5 = 286
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -49,9 +36,6 @@ namespace UnityEngine
     {
         public float latitude { get; set; }
         public float longitude { get; set; }
-        public float altitude { get; set; }
-        public float horizontalAccuracy { get; set; }
-        public double timestamp { get; set; }
     }
 
     public class LocationService
@@ -82,15 +66,12 @@ namespace UnityEngine
         public static HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
         public static bool[] MouseButtons = new bool[3];
         public static bool[] MouseButtonsDown = new bool[3];
-        public static bool[] MouseButtonsUp = new bool[3];
         public static Dictionary<string, float> Axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; set; }
         public static LocationService location { get; } = new LocationService();
-        public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount { get { return Touches.Count; } }
         public static Touch[] touches { get { return Touches.ToArray(); } }
-        public static Vector3 acceleration { get; set; }
 
         public static Touch GetTouch(int index)
         {
@@ -98,11 +79,6 @@ namespace UnityEngine
         }
 
         public static bool GetKeyDown(KeyCode key)
-        {
-            return KeysDown.Contains(key);
-        }
-
-        public static bool GetKey(KeyCode key)
         {
             return KeysDown.Contains(key);
         }
@@ -117,11 +93,6 @@ namespace UnityEngine
             return MouseButtonsDown[button];
         }
 
-        public static bool GetMouseButtonUp(int button)
-        {
-            return MouseButtonsUp[button];
-        }
-
         public static float GetAxis(string axisName)
         {
             float v;
@@ -133,7 +104,6 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     public static class SleepTimeout
@@ -146,10 +116,9 @@ namespace UnityEngine
     {
         public static int width = 1280;
         public static int height = 720;
-        public static float dpi = 160f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static bool fullScreen { get; set; }
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+        public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
 
         public static void SetResolution(int w, int h, bool full)
         {
@@ -157,23 +126,6 @@ namespace UnityEngine
             height = h;
             fullScreen = full;
         }
-    }
-
-    public static class PlayerPrefs
-    {
-        static Dictionary<string, object> s_Values = new Dictionary<string, object>();
-
-        public static void SetString(string key, string value) { s_Values[key] = value; }
-        public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { object v; return s_Values.TryGetValue(key, out v) ? (string)v : defaultValue; }
-        public static void SetInt(string key, int value) { s_Values[key] = value; }
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue) { object v; return s_Values.TryGetValue(key, out v) ? (int)v : defaultValue; }
-        public static void SetFloat(string key, float value) { s_Values[key] = value; }
-        public static float GetFloat(string key) { object v; return s_Values.TryGetValue(key, out v) ? (float)v : 0f; }
-        public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { s_Values.Remove(key); }
-        public static void Save() { }
     }
 
     public static class Random
@@ -189,8 +141,6 @@ namespace UnityEngine
         {
             return max <= min ? min : s_Random.Next(min, max);
         }
-
-        public static float value { get { return (float)s_Random.NextDouble(); } }
     }
 
     public enum UserAuthorization

@@ -27,28 +27,7 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        public float radius { get; set; } = 0.5f;
-    }
-
-    public class CapsuleCollider : Collider
-    {
-    }
-
-    public class MeshCollider : Collider
-    {
-    }
-
-    public class CharacterController : Collider
-    {
-    }
-
     public class Collider2D : Behaviour
-    {
-    }
-
-    public class Rigidbody2D : Component
     {
     }
 
@@ -65,7 +44,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider;
-        public Vector3 relativeVelocity;
         public Transform transform { get { return collider == null ? null : collider.transform; } }
         public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
     }
@@ -211,20 +189,6 @@ namespace UnityEngine
         {
             RaycastHit hit;
             return Raycast(ray, out hit, distance, layerMask);
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
-        {
-            List<RaycastHit> hits = new List<RaycastHit>();
-            foreach (Collider c in Object.FindObjectsOfType<Collider>())
-            {
-                float d;
-                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.IntersectRay(ray, out d) && d <= distance)
-                {
-                    hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = -ray.direction });
-                }
-            }
-            return hits.ToArray();
         }
     }
 }

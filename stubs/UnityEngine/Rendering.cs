@@ -12,7 +12,6 @@ namespace UnityEngine
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
         public int anisoLevel { get; set; } = 1;
     }
 
@@ -21,12 +20,6 @@ namespace UnityEngine
         Point = 0,
         Bilinear = 1,
         Trilinear = 2
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat = 0,
-        Clamp = 1
     }
 
     public enum TextureFormat
@@ -95,11 +88,6 @@ namespace UnityEngine
             return Color.Lerp(a, b, fy);
         }
 
-        public Color[] GetPixels()
-        {
-            return Array.ConvertAll(m_Pixels, c => (Color)c);
-        }
-
         public void SetPixels(Color[] colors)
         {
             m_Pixels = Array.ConvertAll(colors, c => (Color32)c);
@@ -108,11 +96,6 @@ namespace UnityEngine
         public Color32[] GetPixels32()
         {
             return (Color32[])m_Pixels.Clone();
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            m_Pixels = (Color32[])colors.Clone();
         }
 
         public void Apply()
@@ -260,27 +243,11 @@ namespace UnityEngine
 
     public partial class Shader : Object
     {
-        static Dictionary<string, int> s_Ids = new Dictionary<string, int>();
-
         public bool isSupported { get { return true; } }
 
         public static Shader Find(string name)
         {
             return new Shader { name = name };
-        }
-
-        public static int PropertyToID(string name)
-        {
-            lock (s_Ids)
-            {
-                int id;
-                if (!s_Ids.TryGetValue(name, out id))
-                {
-                    id = s_Ids.Count + 1;
-                    s_Ids[name] = id;
-                }
-                return id;
-            }
         }
     }
 
@@ -312,7 +279,6 @@ namespace UnityEngine
         }
 
         public void SetMatrix(string name, Matrix4x4 value) { m_Properties[name] = value; }
-        public Matrix4x4 GetMatrix(string name) { return Get<Matrix4x4>(name); }
 
         public Material(Material source)
         {
@@ -331,21 +297,14 @@ namespace UnityEngine
             return m_Properties.TryGetValue(name, out v) && v is T ? (T)v : default(T);
         }
 
-        public bool HasProperty(string name) { return m_Properties.ContainsKey(name); }
         public void SetFloat(string name, float value) { m_Properties[name] = value; }
         public float GetFloat(string name) { return Get<float>(name); }
-        public void SetInt(string name, int value) { m_Properties[name] = (float)value; }
-        public int GetInt(string name) { return (int)Get<float>(name); }
         public void SetColor(string name, Color value) { m_Properties[name] = value; }
         public Color GetColor(string name) { return Get<Color>(name); }
         public void SetVector(string name, Vector4 value) { m_Properties[name] = value; }
-        public Vector4 GetVector(string name) { return Get<Vector4>(name); }
         public void SetTexture(string name, Texture value) { m_Properties[name] = value; }
         public Texture GetTexture(string name) { return Get<Texture>(name); }
         public void SetTextureOffset(string name, Vector2 value) { m_Properties[name + "_ST_Offset"] = value; }
-        public Vector2 GetTextureOffset(string name) { return Get<Vector2>(name + "_ST_Offset"); }
-        public void SetTextureScale(string name, Vector2 value) { m_Properties[name + "_ST_Scale"] = value; }
-        public Vector2 GetTextureScale(string name) { object v; return m_Properties.TryGetValue(name + "_ST_Scale", out v) ? (Vector2)v : Vector2.one; }
     }
 
     public static partial class Graphics

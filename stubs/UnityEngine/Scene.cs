@@ -10,31 +10,16 @@ namespace UnityEngine
     public class Mesh : Object
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
-        public Vector2[] uv { get; set; } = new Vector2[0];
-        public Color[] colors { get; set; } = new Color[0];
-        public int[] triangles { get; set; } = new int[0];
 
         public void Clear()
         {
             vertices = new Vector3[0];
-            uv = new Vector2[0];
-            colors = new Color[0];
-            triangles = new int[0];
-        }
-
-        public void RecalculateBounds()
-        {
-        }
-
-        public void RecalculateNormals()
-        {
         }
     }
 
     public class MeshFilter : Component
     {
         public Mesh mesh { get; set; }
-        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
     }
 
     public class MeshRenderer : Renderer
@@ -43,7 +28,6 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh { get; set; }
     }
 
     public class ParticleSystemRenderer : Renderer
@@ -51,27 +35,14 @@ namespace UnityEngine
         public Mesh mesh { get; set; }
     }
 
-    public class TrailRenderer : Renderer
-    {
-        public float time { get; set; } = 5f;
-    }
-
-    public class LineRenderer : Renderer
-    {
-    }
-
     public partial class ParticleSystem : Component
     {
         public bool loop { get; set; } = true;
         public float startSize { get; set; } = 1f;
         public float startDelay { get; set; }
-        public float startSpeed { get; set; } = 5f;
         public float startLifetime { get; set; } = 5f;
-        public float playbackSpeed { get; set; } = 1f;
         public float duration { get; set; } = 5f;
-        public bool playOnAwake { get; set; } = true;
         public bool isPlaying { get; private set; }
-        public bool isStopped { get { return !isPlaying; } }
 
         public void Play()
         {
@@ -106,14 +77,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public void Clear()
-        {
-        }
-
-        public void Simulate(float t)
-        {
-        }
     }
 
     public struct CharacterInfo
@@ -141,7 +104,6 @@ namespace UnityEngine
     public class LightmapData
     {
         public Texture2D lightmapFar { get; set; }
-        public Texture2D lightmapNear { get; set; }
     }
 
     public static class LightmapSettings
@@ -152,7 +114,6 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public Color color { get; set; }
-        public float intensity { get; set; } = 1f;
     }
 
     public class Projector : Behaviour
@@ -160,37 +121,22 @@ namespace UnityEngine
         public Material material { get; set; }
     }
 
-    public enum FogMode
-    {
-        Linear = 1,
-        Exponential = 2,
-        ExponentialSquared = 3
-    }
-
     public static class RenderSettings
     {
         public static bool fog { get; set; }
         public static Color fogColor { get; set; }
         public static float fogDensity { get; set; }
-        public static float fogStartDistance { get; set; }
-        public static float fogEndDistance { get; set; }
-        public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
         public static Color ambientLight { get; set; }
     }
 
     public static class GL
     {
         public const int LINES = 1;
-        public const int TRIANGLES = 4;
-        public const int QUADS = 7;
 
         public static void Begin(int mode) { }
         public static void End() { }
-        public static void Vertex(Vector3 v) { }
         public static void Vertex3(float x, float y, float z) { }
         public static void Color(Color c) { }
-        public static void PushMatrix() { }
-        public static void PopMatrix() { }
     }
 
     public class AnimationClip : Object
@@ -205,11 +151,9 @@ namespace UnityEngine
         public AnimationClip clip;
         public float speed = 1f;
         public float time;
-        public float weight;
         public bool enabled;
         public WrapMode wrapMode;
         public float length { get { return clip == null ? 0f : clip.length; } }
-        public float normalizedTime { get { return length == 0f ? 0f : time / length; } set { time = value * length; } }
     }
 
     // Animation keeps its states and plays them on the frame clock: a played state advances by its speed each
@@ -219,7 +163,6 @@ namespace UnityEngine
         List<AnimationState> m_States = new List<AnimationState>();
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
 
         public AnimationState this[string name]
@@ -279,7 +222,6 @@ namespace UnityEngine
             }
             s.enabled = true;
             s.time = 0f;
-            s.weight = 1f;
             return true;
         }
 
@@ -291,16 +233,6 @@ namespace UnityEngine
         public bool Play(string name, PlayMode mode)
         {
             return Play(name);
-        }
-
-        public void CrossFade(string name)
-        {
-            Play(name);
-        }
-
-        public void CrossFade(string name, float fadeLength)
-        {
-            Play(name);
         }
 
         public void Stop()
@@ -320,10 +252,6 @@ namespace UnityEngine
                 s.enabled = false;
                 s.time = 0f;
             }
-        }
-
-        public void Sample()
-        {
         }
 
         void Update()
@@ -355,70 +283,8 @@ namespace UnityEngine
         StopAll = 4
     }
 
-    public class RuntimeAnimatorController : Object
-    {
-    }
-
-    public struct AnimatorStateInfo
-    {
-        public float normalizedTime { get; set; }
-        public int nameHash { get; set; }
-
-        public bool IsName(string name)
-        {
-            return nameHash == Animator.StringToHash(name);
-        }
-    }
-
-    public enum AvatarIKGoal
-    {
-        LeftFoot = 0,
-        RightFoot = 1,
-        LeftHand = 2,
-        RightHand = 3
-    }
-
     public class Animator : Behaviour
     {
-        Dictionary<string, object> m_Params = new Dictionary<string, object>();
-        int m_State;
-
-        public float speed { get; set; } = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public bool applyRootMotion { get; set; }
-
-        public static int StringToHash(string name)
-        {
-            return name == null ? 0 : name.GetHashCode();
-        }
-
-        public void Play(string stateName)
-        {
-            m_State = StringToHash(stateName);
-        }
-
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            Play(stateName);
-        }
-
-        public void CrossFade(string stateName, float transitionDuration)
-        {
-            Play(stateName);
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            return new AnimatorStateInfo { nameHash = m_State };
-        }
-
-        public void SetBool(string name, bool value) { m_Params[name] = value; }
-        public bool GetBool(string name) { object v; return m_Params.TryGetValue(name, out v) && (bool)v; }
-        public void SetFloat(string name, float value) { m_Params[name] = value; }
-        public float GetFloat(string name) { object v; return m_Params.TryGetValue(name, out v) ? (float)v : 0f; }
-        public void SetInteger(string name, int value) { m_Params[name] = value; }
-        public int GetInteger(string name) { object v; return m_Params.TryGetValue(name, out v) ? (int)v : 0; }
-        public void SetTrigger(string name) { m_Params[name] = true; }
     }
 
     // Navigation: the agent walks straight to its destination at its speed, once a frame.
@@ -427,16 +293,9 @@ namespace UnityEngine
         Vector3 m_Destination;
 
         public float speed { get; set; } = 3.5f;
-        public float angularSpeed { get; set; } = 120f;
-        public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public bool updateRotation { get; set; } = true;
-        public bool updatePosition { get; set; } = true;
         public bool hasPath { get; private set; }
         public bool isStopped { get; set; }
-        public int avoidancePriority { get; set; } = 50;
         public bool pathPending { get { return false; } }
         public Vector3 velocity { get; set; }
 
@@ -461,26 +320,9 @@ namespace UnityEngine
             isStopped = true;
         }
 
-        public void Resume()
-        {
-            isStopped = false;
-        }
-
-        public void ResetPath()
-        {
-            hasPath = false;
-        }
-
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            hasPath = false;
-            return true;
-        }
-
         void Update()
         {
-            if (!hasPath || isStopped || !updatePosition)
+            if (!hasPath || isStopped)
             {
                 velocity = Vector3.zero;
                 return;
@@ -496,10 +338,7 @@ namespace UnityEngine
             }
             velocity = to.normalized * speed;
             transform.position = transform.position + to.normalized * step;
-            if (updateRotation)
-            {
-                transform.rotation = Quaternion.LookRotation(new Vector3(to.x, 0f, to.z));
-            }
+            transform.rotation = Quaternion.LookRotation(new Vector3(to.x, 0f, to.z));
         }
     }
 

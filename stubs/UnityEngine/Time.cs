@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float realtimeSinceStartup { get { return s_Unscaled; } }
-        public static float timeSinceLevelLoad { get { return s_Time; } }
         public static int frameCount { get; private set; }
         public static int renderedFrameCount { get { return frameCount; } }
 

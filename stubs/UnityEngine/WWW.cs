@@ -36,9 +36,7 @@ namespace UnityEngine
         public byte[] bytes { get { return m_Bytes; } }
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
         public int size { get { return m_Bytes.Length; } }
-        public int bytesDownloaded { get { return m_Bytes.Length; } }
         public float progress { get { return m_Done ? 1f : 0f; } }
-        public float uploadProgress { get { return m_Done ? 1f : 0f; } }
         public Dictionary<string, string> responseHeaders { get { return m_Headers; } }
 
         public Texture2D texture
@@ -172,21 +170,6 @@ namespace UnityEngine
             {
                 m_Done = true;
             }
-        }
-
-        public void LoadImageIntoTexture(Texture2D tex)
-        {
-            tex.LoadImage(m_Bytes);
-        }
-
-        public static string EscapeURL(string s)
-        {
-            return Uri.EscapeDataString(s);
-        }
-
-        public static string UnEscapeURL(string s)
-        {
-            return Uri.UnescapeDataString(s);
         }
 
         public void Dispose()
