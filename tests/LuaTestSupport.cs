@@ -16,7 +16,7 @@ public abstract class LuaTest : EngineTest
     protected LuaTest()
     {
         m_OnLog = (text, stack, type) => { lock (m_Log) m_Log.Add(text); };
-        Application.logMessageReceived += m_OnLog;
+        Application.RegisterLogCallback(m_OnLog);
         string lua = Path.Combine(m_Dir, "lua");
         Copy(Path.Combine(StandInServer.Repo, "002_LuaInterface", "lua"), lua);
         Copy(Path.Combine(StandInServer.Repo, "tests", "data", "lua"), lua);
@@ -55,7 +55,7 @@ public abstract class LuaTest : EngineTest
 
     public override void Dispose()
     {
-        Application.logMessageReceived -= m_OnLog;
+        Application.RegisterLogCallback(null);
         if (LuaProxy.HasInstance())
         {
             LuaProxy.GetInstance().Release();

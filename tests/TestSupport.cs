@@ -18,6 +18,9 @@ public abstract class EngineTest : IDisposable
     protected EngineTest()
     {
         Engine.Reset();
+        // The engine keeps one log callback, and DebugView takes it when first used: let it take it now, so
+        // that a test's own callback replaces it rather than the other way round.
+        DebugView.PopDeviceLostMessage();
         m_Dir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(m_Dir);
         Application.persistentDataPath = m_Dir;

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class APM
 {
-    public static WWW Submit(string url, int code, int serverid, string uid, string code_msg, string device_id, string device_type, string device_model, string app_ver, string os, string os_ver, string opr, string net_type, string ex, string exl)
+    public static void Submit(string url, int code, int serverid, string uid, string code_msg, string device_id, string device_type, string device_model, string app_ver, string os, string os_ver, string opr, string net_type, string ex, string exl)
     {
         WWWForm form = new WWWForm();
         form.AddField("code", code);
@@ -23,6 +23,6 @@ public class APM
         form.AddField("net_type", net_type);
         form.AddField("ex", ex);
         form.AddField("exl", exl);
-        return new WWW(url, form);
+        new WWW(url, form);
     }
 }

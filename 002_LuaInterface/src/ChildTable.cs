@@ -6,7 +6,6 @@ using System.Collections.Generic;
 /// hierarchy each time (see ChildTableWrapper). Index i of the three lists is the same child: its
 /// name, its path below this object ("a/b/c", as Transform.Find takes it) and its Transform.
 /// </summary>
-[AddComponentMenu("CodeEdit/ChildTable")]
 public class ChildTable : MonoBehaviour
 {
     public List<string> nameList;

@@ -11,7 +11,7 @@ public class DebugView : MonoBehaviour
 
     static DebugView()
     {
-        Application.logMessageReceived += HandleLog;
+        Application.RegisterLogCallback(HandleLog);
     }
 
     static void HandleLog(string sLog, string sStackTrace, LogType type)

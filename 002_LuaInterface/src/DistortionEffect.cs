@@ -6,7 +6,6 @@ using UnityEngine;
 /// m_NoiseTex offsetting the picture by _Force: the DistortionObj's value along its curve when it
 /// controls the force, else m_Force.
 /// </summary>
-[AddComponentMenu("Image Effects/Distortion")]
 public class DistortionEffect : ImageEffectBase
 {
     public Texture m_NoiseTex;

@@ -51,9 +51,6 @@ public class VersionChecker : UnityEngine.MonoBehaviour
 	private static System.Collections.Generic.Dictionary<string, int> m_UrlFailedTimes = new System.Collections.Generic.Dictionary<string, int>();
 	private static VersionChecker m_Instance;
 	public UILoadingTip m_MainTip;                  // 加载提示
-	public VersionChecker()
-	{
-	}
 	private void Awake()
 	{
 		VersionChecker.m_Instance = this;

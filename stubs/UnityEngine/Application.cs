@@ -27,7 +27,6 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
-        public static event LogCallback logMessageReceived;
         static LogCallback s_Handler;
 
         public static RuntimePlatform platform = RuntimePlatform.Android;
@@ -52,11 +51,6 @@ namespace UnityEngine
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
-            LogCallback a = logMessageReceived;
-            if (a != null)
-            {
-                a(condition, stackTrace, type);
-            }
             if (s_Handler != null)
             {
                 s_Handler(condition, stackTrace, type);

@@ -13,7 +13,7 @@ public class StartTests : EngineTest
         {
             List<string> log = new List<string>();
             Application.LogCallback onLog = (text, stack, type) => { lock (log) log.Add(text); };
-            Application.logMessageReceived += onLog;
+            Application.RegisterLogCallback(onLog);
             try
             {
                 Config.UPDATE_URL = "http://127.0.0.1:" + server.Port + "/";
@@ -30,7 +30,7 @@ public class StartTests : EngineTest
             }
             finally
             {
-                Application.logMessageReceived -= onLog;
+                Application.RegisterLogCallback(null);
             }
         }
     }

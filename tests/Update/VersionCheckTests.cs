@@ -19,12 +19,12 @@ public class VersionCheckTests : EngineTest
     public VersionCheckTests()
     {
         m_OnLog = (text, stack, type) => { lock (m_Log) m_Log.Add(text); };
-        Application.logMessageReceived += m_OnLog;
+        Application.RegisterLogCallback(m_OnLog);
     }
 
     public override void Dispose()
     {
-        Application.logMessageReceived -= m_OnLog;
+        Application.RegisterLogCallback(null);
         if (LuaProxy.HasInstance())
         {
             LuaProxy.GetInstance().Release();
