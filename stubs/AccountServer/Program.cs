@@ -16,10 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
 using System.Web;
 
 static class Program
@@ -39,67 +36,33 @@ static class Program
         {
             return 2;
         }
-        ServerHost.Serve(port, "account server on http://127.0.0.1:" + port + "/gameweb/account/", Handle);
+        ServerHost.ServeHttp(port, "account server on http://127.0.0.1:" + port + "/gameweb/account/", Handle);
         return 0;
     }
 
-    /// <summary>
-    /// One request per connection, answered with "Connection: close".
-    /// </summary>
-    static void Handle(TcpClient client)
+    static void Handle(Request request, Stream stream)
     {
-        try
+        NameValueCollection form = HttpUtility.ParseQueryString(Encoding.UTF8.GetString(request.Body));
+        int status = 200;
+        string answer;
+        lock (s_Accounts)
         {
-            using (client)
-            using (NetworkStream stream = client.GetStream())
+            if (request.Method == "POST" && request.Path == "/gameweb/account/register")
             {
-                StreamReader reader = new StreamReader(stream, Encoding.ASCII);
-                string[] request = (reader.ReadLine() ?? "").Split(' ');
-                int length = 0;
-                string line;
-                while (!string.IsNullOrEmpty(line = reader.ReadLine()))
-                {
-                    if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
-                    {
-                        length = int.Parse(line.Substring(15).Trim());
-                    }
-                }
-                char[] body = new char[length];
-                for (int read = 0, n; read < length && (n = reader.Read(body, read, length - read)) > 0; read += n)
-                {
-                }
-                string path = request.Length > 1 ? request[1].Split('?')[0] : "/";
-                NameValueCollection form = HttpUtility.ParseQueryString(new string(body));
-                int status = 200;
-                string answer;
-                lock (s_Accounts)
-                {
-                    if (request[0] == "POST" && path == "/gameweb/account/register")
-                    {
-                        answer = Register(form["account"], form["password"]);
-                    }
-                    else if (request[0] == "POST" && path == "/gameweb/account/login")
-                    {
-                        answer = Login(form["account"], form["password"]);
-                    }
-                    else
-                    {
-                        status = 404;
-                        answer = "not found";
-                    }
-                }
-                Console.WriteLine(request[0] + " " + path + " account=" + form["account"] + " " + status + " " + answer);
-                byte[] bytes = Encoding.UTF8.GetBytes(answer);
-                byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + (status == 200 ? " OK" : " Not Found") +
-                    "\r\nContent-Type: application/json\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n");
-                stream.Write(head, 0, head.Length);
-                stream.Write(bytes, 0, bytes.Length);
+                answer = Register(form["account"], form["password"]);
+            }
+            else if (request.Method == "POST" && request.Path == "/gameweb/account/login")
+            {
+                answer = Login(form["account"], form["password"]);
+            }
+            else
+            {
+                status = 404;
+                answer = "not found";
             }
         }
-        catch (Exception e)
-        {
-            Console.WriteLine("error: " + e.Message);
-        }
+        Console.WriteLine(request.Method + " " + request.Path + " account=" + form["account"] + " " + status + " " + answer);
+        ServerHost.Answer(stream, status, "application/json", Encoding.UTF8.GetBytes(answer));
     }
 
     static string Register(string account, string password)

@@ -14,8 +14,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
-using System.Threading.Tasks;
-using System.Web;
 
 static class Program
 {
@@ -26,47 +24,16 @@ static class Program
         {
             return 2;
         }
-        ServerHost.Serve(port, "ip lookup on http://127.0.0.1:" + port + "/iplookup/iplookup.php", Handle);
+        ServerHost.ServeHttp(port, "ip lookup on http://127.0.0.1:" + port + "/iplookup/iplookup.php", Handle);
         return 0;
     }
 
-    /// <summary>
-    /// One GET per connection, answered with "Connection: close".
-    /// </summary>
-    static void Handle(TcpClient client)
+    static void Handle(Request request, Stream stream)
     {
-        string line = "?";
-        try
-        {
-            using (client)
-            using (NetworkStream stream = client.GetStream())
-            {
-                StreamReader reader = new StreamReader(stream, Encoding.ASCII);
-                line = reader.ReadLine();
-                if (string.IsNullOrEmpty(line))
-                {
-                    return;
-                }
-                while (!string.IsNullOrEmpty(reader.ReadLine()))
-                {
-                }
-                string[] request = line.Split(' ');
-                string target = request.Length > 1 ? request[1] : "/";
-                int q = target.IndexOf('?');
-                string ip = HttpUtility.ParseQueryString(q < 0 ? string.Empty : target.Substring(q + 1))["ip"];
-                int status = 200;
-                byte[] body = Lookup(ip, ref status);
-                string head = "HTTP/1.1 " + status + (status == 200 ? " OK" : " Bad Request") + "\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n";
-                byte[] h = Encoding.ASCII.GetBytes(head);
-                stream.Write(h, 0, h.Length);
-                stream.Write(body, 0, body.Length);
-                Console.WriteLine(line + " " + status + " " + Encoding.UTF8.GetString(body));
-            }
-        }
-        catch (Exception e)
-        {
-            Console.WriteLine("error " + line + ": " + e.Message);
-        }
+        int status = 200;
+        byte[] body = Lookup(request.Query["ip"], ref status);
+        ServerHost.Answer(stream, status, "application/json; charset=utf-8", body);
+        Console.WriteLine(request.Method + " " + request.Target + " " + status + " " + Encoding.UTF8.GetString(body));
     }
 
     static byte[] Lookup(string ip, ref int status)

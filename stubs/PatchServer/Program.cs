@@ -7,21 +7,17 @@
 // default), then serves --out over plain HTTP/1.1 on 127.0.0.1:PORT (the patch folder is
 // /patch/GAME/), whatever host name the request carries (names such as eventlog.example are pointed
 // here by a setting):
-//   GET/HEAD  a file under --out; "X.gz" for a file X that exists is X gzipped on the fly. A Range
+//   GET       a file under --out; "X.gz" for a file X that exists is X gzipped on the fly. A Range
 //             header ("bytes=N-" or "bytes=N-M") is answered with that part (206).
 //   POST      .../eventslog: the event log that GameDataCollect.SendEvent posts (a form with client,
 //             serverid, json and key). Each event is written as one line on the console, with
 //             whether key is the MD5 of json and the client's signing secret, and answered "ok".
 // Every request is logged on the console.
 using System;
-using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.IO.Compression;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
 using System.Web;
 
 static class Program
@@ -58,7 +54,7 @@ static class Program
         Site.Build(root, lua, outDir);
         s_Out = outDir;
 
-        ServerHost.Serve(port, "patch server on http://127.0.0.1:" + port + "/patch/" + Site.GameName + "/ serving " + outDir, Handle);
+        ServerHost.ServeHttp(port, "patch server on http://127.0.0.1:" + port + "/patch/" + Site.GameName + "/ serving " + outDir, Handle);
         return 0;
     }
 
@@ -81,78 +77,52 @@ static class Program
         return Directory.GetCurrentDirectory();
     }
 
-    /// <summary>
-    /// One request per connection: it is answered with "Connection: close".
-    /// </summary>
-    static void Handle(TcpClient client)
+    static void Handle(Request request, Stream stream)
     {
-        string line = "?";
-        try
+        string path = Uri.UnescapeDataString(request.Path);
+        int status;
+        byte[] body;
+        if (request.Method == "POST" && path.EndsWith("/eventslog"))
         {
-            using (client)
-            using (NetworkStream stream = client.GetStream())
+            LogEvent(Encoding.UTF8.GetString(request.Body));
+            status = 200;
+            body = Encoding.UTF8.GetBytes("ok");
+            ServerHost.Answer(stream, status, "text/plain", body);
+        }
+        else if (request.Method == "GET")
+        {
+            byte[] bytes = Find(path);
+            if (bytes == null)
             {
-                string head = ServerHost.ReadHead(stream);
-                if (head == null)
-                {
-                    return;
-                }
-                string[] lines = head.Split("\r\n");
-                line = lines[0];
-                string[] request = line.Split(' ');
-                Dictionary<string, string> headers = ServerHost.Headers(lines);
-                string method = request[0];
-                string target = request.Length > 1 ? request[1] : "/";
-                int query = target.IndexOf('?');
-                string path = Uri.UnescapeDataString(query < 0 ? target : target.Substring(0, query));
-
-                byte[] body = ServerHost.ReadBody(stream, headers);
-
-                int status;
-                long sent;
-                if (method == "POST" && path.EndsWith("/eventslog"))
-                {
-                    LogEvent(Encoding.UTF8.GetString(body));
-                    status = 200;
-                    sent = Answer(stream, 200, "text/plain", Encoding.UTF8.GetBytes("ok"), null, true);
-                }
-                else if (method == "GET" || method == "HEAD")
-                {
-                    byte[] bytes = Find(path);
-                    if (bytes == null)
-                    {
-                        status = 404;
-                        sent = Answer(stream, 404, "text/plain", Encoding.UTF8.GetBytes("not found"), null, method == "GET");
-                    }
-                    else
-                    {
-                        string range;
-                        headers.TryGetValue("Range", out range);
-                        status = AnswerFile(stream, bytes, range, method == "GET", out sent);
-                    }
-                }
-                else
-                {
-                    status = 405;
-                    sent = Answer(stream, 405, "text/plain", new byte[0], null, true);
-                }
-                Console.WriteLine(method + " " + target + " " + status + " " + sent);
+                status = 404;
+                body = Encoding.UTF8.GetBytes("not found");
+                ServerHost.Answer(stream, status, "text/plain", body);
+            }
+            else
+            {
+                string range;
+                request.Headers.TryGetValue("Range", out range);
+                status = AnswerFile(stream, bytes, range, out body);
             }
         }
-        catch (Exception e)
+        else
         {
-            Console.WriteLine("error " + line + ": " + e.Message);
+            status = 405;
+            body = new byte[0];
+            ServerHost.Answer(stream, status, "text/plain", body);
         }
+        Console.WriteLine(request.Method + " " + request.Target + " " + status + " " + body.Length);
     }
 
     /// <summary>
     /// The whole file, or the part a Range header asks for ("bytes=N-" or "bytes=N-M") as 206.
     /// </summary>
-    static int AnswerFile(Stream stream, byte[] bytes, string range, bool withBody, out long sent)
+    static int AnswerFile(Stream stream, byte[] bytes, string range, out byte[] sent)
     {
+        sent = bytes;
         if (string.IsNullOrEmpty(range) || !range.StartsWith("bytes="))
         {
-            sent = Answer(stream, 200, "application/octet-stream", bytes, null, withBody);
+            ServerHost.Answer(stream, 200, "application/octet-stream", bytes);
             return 200;
         }
         string[] parts = range.Substring(6).Split('-');
@@ -166,34 +136,14 @@ static class Program
         }
         if (from >= bytes.Length || from > to)
         {
-            sent = Answer(stream, 416, "text/plain", new byte[0], "bytes */" + bytes.Length, withBody);
+            sent = new byte[0];
+            ServerHost.Answer(stream, 416, "text/plain", sent, "Content-Range: bytes */" + bytes.Length + "\r\n");
             return 416;
         }
-        byte[] part = new byte[to - from + 1];
-        Array.Copy(bytes, from, part, 0, part.Length);
-        sent = Answer(stream, 206, "application/octet-stream", part, "bytes " + from + "-" + to + "/" + bytes.Length, withBody);
+        sent = new byte[to - from + 1];
+        Array.Copy(bytes, from, sent, 0, sent.Length);
+        ServerHost.Answer(stream, 206, "application/octet-stream", sent, "Content-Range: bytes " + from + "-" + to + "/" + bytes.Length + "\r\n");
         return 206;
-    }
-
-    static long Answer(Stream stream, int status, string type, byte[] body, string contentRange, bool withBody)
-    {
-        string reason = status == 200 ? "OK" : status == 206 ? "Partial Content" : status == 404 ? "Not Found" : status == 416 ? "Range Not Satisfiable" : "Method Not Allowed";
-        StringBuilder sb = new StringBuilder();
-        sb.Append("HTTP/1.1 ").Append(status).Append(' ').Append(reason).Append("\r\n");
-        sb.Append("Content-Type: ").Append(type).Append("\r\n");
-        sb.Append("Content-Length: ").Append(body.Length).Append("\r\n");
-        if (contentRange != null)
-        {
-            sb.Append("Content-Range: ").Append(contentRange).Append("\r\n");
-        }
-        sb.Append("Connection: close\r\n\r\n");
-        ServerHost.Write(stream, Encoding.ASCII.GetBytes(sb.ToString()));
-        if (withBody)
-        {
-            ServerHost.Write(stream, body);
-            return body.Length;
-        }
-        return 0;
     }
 
     /// <summary>

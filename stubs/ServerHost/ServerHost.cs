@@ -1,12 +1,28 @@
 // Shared by the plain stand-in servers in stubs/ (compiled into each of them): the --port option, the
-// accept loop on 127.0.0.1, and reading an HTTP request's head, headers and body.
+// accept loop on 127.0.0.1, and for the HTTP ones reading each request and writing its answer.
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
+using System.Web;
+
+/// <summary>
+/// One HTTP request: the method and target of its request line, the target's path and query, the
+/// headers by name whatever their case, and the body.
+/// </summary>
+sealed class Request
+{
+    public string Method;
+    public string Target;
+    public string Path;
+    public NameValueCollection Query;
+    public Dictionary<string, string> Headers;
+    public byte[] Body;
+}
 
 static class ServerHost
 {
@@ -45,10 +61,60 @@ static class ServerHost
     }
 
     /// <summary>
+    /// Serves HTTP on 127.0.0.1:port: one request per connection, which handle answers on the stream
+    /// (with "Connection: close"); an error is logged on the console with the request line.
+    /// </summary>
+    public static void ServeHttp(int port, string banner, Action<Request, Stream> handle)
+    {
+        Serve(port, banner, delegate (TcpClient client)
+        {
+            string line = "?";
+            try
+            {
+                using (client)
+                using (NetworkStream stream = client.GetStream())
+                {
+                    string head = ReadHead(stream);
+                    if (head == null)
+                    {
+                        return;
+                    }
+                    string[] lines = head.Split("\r\n");
+                    line = lines[0];
+                    string[] parts = line.Split(' ');
+                    Request request = new Request { Method = parts[0], Target = parts.Length > 1 ? parts[1] : "/", Headers = Headers(lines) };
+                    int q = request.Target.IndexOf('?');
+                    request.Path = q < 0 ? request.Target : request.Target.Substring(0, q);
+                    request.Query = HttpUtility.ParseQueryString(q < 0 ? string.Empty : request.Target.Substring(q + 1));
+                    request.Body = ReadBody(stream, request.Headers);
+                    handle(request, stream);
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("error " + line + ": " + e.Message);
+            }
+        });
+    }
+
+    /// <summary>
+    /// Writes an answer: the status line, Content-Type, Content-Length, the lines of more (each ending
+    /// in CRLF), "Connection: close" and the body.
+    /// </summary>
+    public static void Answer(Stream stream, int status, string type, byte[] body, string more = "")
+    {
+        string reason = status == 200 ? "OK" : status == 206 ? "Partial Content" : status == 400 ? "Bad Request" : status == 401 ? "Unauthorized" :
+            status == 404 ? "Not Found" : status == 416 ? "Range Not Satisfiable" : "Method Not Allowed";
+        Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " " + reason + "\r\nContent-Type: " + type + "\r\nContent-Length: " + body.Length +
+            "\r\n" + more + "Connection: close\r\n\r\n"));
+        Write(stream, body);
+    }
+
+    /// <summary>
     /// Reads up to and including the blank line after the headers, one byte at a time so nothing of
     /// the body is taken; null when the connection closes first.
     /// </summary>
-    public static string ReadHead(Stream stream)
+    static string ReadHead(Stream stream)
     {
         MemoryStream ms = new MemoryStream();
         int last4 = 0;
@@ -75,7 +141,7 @@ static class ServerHost
     /// <summary>
     /// The header lines after the request line, by name whatever their case.
     /// </summary>
-    public static Dictionary<string, string> Headers(string[] lines)
+    static Dictionary<string, string> Headers(string[] lines)
     {
         Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         for (int i = 1; i < lines.Length; i++)
@@ -93,7 +159,7 @@ static class ServerHost
     /// The body of Content-Length bytes (none without one), after a "100 Continue" when the client
     /// expects it.
     /// </summary>
-    public static byte[] ReadBody(Stream stream, Dictionary<string, string> headers)
+    static byte[] ReadBody(Stream stream, Dictionary<string, string> headers)
     {
         string length;
         if (!headers.TryGetValue("Content-Length", out length))
@@ -119,7 +185,7 @@ static class ServerHost
         return body;
     }
 
-    public static void Write(Stream stream, byte[] bytes)
+    static void Write(Stream stream, byte[] bytes)
     {
         stream.Write(bytes, 0, bytes.Length);
         stream.Flush();

@@ -18,12 +18,9 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
-using System.Threading.Tasks;
 using System.Web;
 
 static class Program
@@ -40,60 +37,30 @@ static class Program
         {
             return 2;
         }
-        ServerHost.Serve(port, "voice server on http://127.0.0.1:" + port + "/", Handle);
+        ServerHost.ServeHttp(port, "voice server on http://127.0.0.1:" + port + "/", Handle);
         return 0;
     }
 
-    /// <summary>
-    /// One request per connection: it is answered with "Connection: close".
-    /// </summary>
-    static void Handle(TcpClient client)
+    static void Handle(Request request, Stream stream)
     {
-        string line = "?";
-        try
+        string type;
+        request.Headers.TryGetValue("Content-Type", out type);
+        int status = 200;
+        byte[] answer;
+        if (request.Path.EndsWith("/oauth/2.0/token"))
         {
-            using (client)
-            using (NetworkStream stream = client.GetStream())
-            {
-                string head = ServerHost.ReadHead(stream);
-                if (head == null)
-                {
-                    return;
-                }
-                string[] lines = head.Split("\r\n");
-                line = lines[0];
-                string[] request = line.Split(' ');
-                Dictionary<string, string> headers = ServerHost.Headers(lines);
-                string target = request.Length > 1 ? request[1] : "/";
-                int q = target.IndexOf('?');
-                string path = q < 0 ? target : target.Substring(0, q);
-                NameValueCollection query = HttpUtility.ParseQueryString(q < 0 ? string.Empty : target.Substring(q + 1));
-                byte[] body = ServerHost.ReadBody(stream, headers);
-                string type;
-                headers.TryGetValue("Content-Type", out type);
-
-                int status = 200;
-                byte[] answer;
-                if (path.EndsWith("/oauth/2.0/token"))
-                {
-                    answer = IssueToken(query, ref status);
-                }
-                else if (path.EndsWith("/server_api"))
-                {
-                    answer = Recognise(query["token"], type, body);
-                }
-                else
-                {
-                    answer = Voice(ReadForm(type, body), ref status);
-                }
-                Answer(stream, status, answer);
-                Console.WriteLine(request[0] + " " + target + " " + status + " " + answer.Length);
-            }
+            answer = IssueToken(request.Query, ref status);
         }
-        catch (Exception e)
+        else if (request.Path.EndsWith("/server_api"))
         {
-            Console.WriteLine("error " + line + ": " + e.Message);
+            answer = Recognise(request.Query["token"], type, request.Body);
         }
+        else
+        {
+            answer = Voice(ReadForm(type, request.Body), ref status);
+        }
+        ServerHost.Answer(stream, status, "application/octet-stream", answer);
+        Console.WriteLine(request.Method + " " + request.Target + " " + status + " " + answer.Length);
     }
 
     static byte[] IssueToken(NameValueCollection query, ref int status)
@@ -196,13 +163,5 @@ static class Program
     static byte[] Json(Dictionary<string, object> o)
     {
         return JsonSerializer.SerializeToUtf8Bytes(o, new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
-    }
-
-    static void Answer(Stream stream, int status, byte[] body)
-    {
-        string reason = status == 200 ? "OK" : status == 401 ? "Unauthorized" : "Not Found";
-        string head = "HTTP/1.1 " + status + " " + reason + "\r\nContent-Type: application/octet-stream\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n";
-        ServerHost.Write(stream, Encoding.ASCII.GetBytes(head));
-        ServerHost.Write(stream, body);
     }
 }
