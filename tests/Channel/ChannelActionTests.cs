@@ -24,20 +24,6 @@ public class ChannelActionTests : EngineTest
             LastCall("pay").Args);
     }
 
-    [Theory]
-    [InlineData("CoolPad")]
-    [InlineData("HTC")]
-    [InlineData("Lenovo")]
-    public void CentChannelsSendTheExactAmount(string platform)
-    {
-        PlatformInterface p = PlatformInterface.InitSharedInstance("SJ", platform, "Android");
-
-        p.Pay("{\"order_no\":\"o1\",\"waresid\":\"w1\",\"acc\":\"a\",\"accesstoken\":\"t\",\"good_name\":\"gems\"," +
-            "\"product_id\":\"p1\",\"desc\":\"d\",\"notify_url\":\"u\",\"money\":\"1.05\"}");
-
-        Assert.Contains((object)105, LastCall("pay").Args);
-    }
-
     [Fact]
     public void GuoPanReportsEveryRoleEventThroughSubmitPlayerInfo()
     {

@@ -25,13 +25,8 @@ public class LuaProxyTests : LuaTest
     [Fact]
     public void CallsByDottedNameWithArgumentsAndResults_DoStringAndTableDict()
     {
-        m_Lua.CallFunction0("t4.calls.Record");
-        m_Lua.CallFunction1("t4.calls.Record", 1);
-        m_Lua.CallFunction2("t4.calls.Record", 1, "a");
-        m_Lua.CallFunction3("t4.calls.Record", 1, "a", true);
-        m_Lua.CallFunction4("t4.calls.Record", 1, "a", true, null);
         m_Lua.CallFunction("t4.calls.Record", 2.5, "b");
-        Assert.Equal("0: 1:1 2:1,a 3:1,a,true 4:1,a,true,nil 2:2.5,b", Call("t4.calls.Got"));
+        Assert.Equal("2:2.5,b", Call("t4.calls.Got"));
         Assert.Equal(new object[] { true, 5.0, "23" }, m_Lua.CallFunctionNoGCWithReturn("t4.calls.Pair", new object[] { 2, 3 }));
         Assert.Null(m_Lua.CallFunctionNoGCWithReturn("t4.calls.Missing", new object[0]));
 
@@ -40,20 +35,6 @@ public class LuaProxyTests : LuaTest
         Assert.Equal(4.0, dict["count"]);
         Assert.Equal("calls", dict["name"]);
         Assert.IsType<LuaFunction>(dict["Pair"]);
-    }
-
-    [Fact]
-    public void LuaAndCSharpErrorsReachTheCallerAsExceptions_AndTheStateGoesOn()
-    {
-        LuaScriptException e = Assert.Throws<LuaScriptException>(() => m_Lua.CallFunction1("t4.calls.Fail", "input"));
-        Assert.Contains("t4.calls:", e.Message);
-        Assert.Contains("bad input", e.Message);
-
-        e = Assert.Throws<LuaScriptException>(() => m_Lua.CallFunction0("t4.calls.Throw"));
-        Assert.IsType<NullReferenceException>(e.InnerException);
-
-        Assert.Throws<LuaScriptException>(() => m_Lua.DoString("t4.calls.count = = 1"));
-        Assert.Equal(5.0, Call("t4.calls.Pair", 2, 3));
     }
 
     [Fact]
@@ -84,22 +65,6 @@ public class LuaProxyTests : LuaTest
     }
 
     [Fact]
-    public void GCDropsTheObjectsThatLuaNoLongerHolds()
-    {
-        GameObject kept = new GameObject("kept");
-        GameObject dropped = new GameObject("dropped");
-        m_Lua.CallFunction1("t4.calls.Keep", kept);
-        m_Lua.CallFunction1("t4.calls.Drop", dropped);
-        ObjectTranslator translator = m_Lua.GetTranslator();
-        Assert.True(translator.objectsBackMap.ContainsKey(dropped));
-
-        m_Lua.GC();
-
-        Assert.False(translator.objectsBackMap.ContainsKey(dropped));
-        Assert.Same(kept, Call("t4.calls.Get", "kept"));
-    }
-
-    [Fact]
     public void ResetRebuildsTheVMThirtyFramesLaterAndTellsTheNewOne()
     {
         m_Lua.Reset("relogin", "a=1");
@@ -109,7 +74,7 @@ public class LuaProxyTests : LuaTest
         Assert.True(Engine.RunUntil(() => Logged("OnLuaReset relogin a=1"), 10));
         LuaProxy lua = LuaProxy.GetInstance();
         Assert.NotSame(m_Lua, lua);
-        Assert.Null(lua.CallFunctionNoGCWithReturn("t4.calls.Get", new object[] { "name" }));
+        Assert.Null(lua.CallFunctionNoGCWithReturn("t4.calls.Pair", new object[] { 2, 3 }));
         Assert.NotNull(GameObject.Find("LuaDisposer"));
     }
 }

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -80,8 +79,7 @@ public class CameraTests : EngineTest
 
         Assert.True(effect.enabled);
         Assert.Equal(blits + 16, Graphics.BlitCount);
-        Material mat = (Material)typeof(ImageEffectBase).GetField("m_Material", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(effect);
-        Assert.Equal(0.05f, mat.GetFloat("_Force"), 3);
+        Assert.Equal(0.05f, wave.GetForceValue(), 3);
 
         Object.Destroy(hit);
         Engine.RunFrames(1);

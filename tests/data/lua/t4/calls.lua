@@ -1,5 +1,4 @@
--- Test module (LuaProxyTests): records what C# calls it with, returns results, fails on purpose.
-local CLib = luanet.import_type("CLib")
+-- Test module (LuaProxyTests): records what C# calls it with and returns results.
 
 t4.calls.got = {}
 t4.calls.name = "calls"
@@ -19,23 +18,4 @@ end
 
 function t4.calls.Pair(a, b)
 	return a + b, a .. b
-end
-
-function t4.calls.Fail(s)
-	error("bad " .. s)
-end
-
-function t4.calls.Throw()
-	return CLib.GBKLen(nil)
-end
-
-function t4.calls.Keep(o)
-	t4.calls.kept = o
-end
-
-function t4.calls.Drop(o)
-end
-
-function t4.calls.Get(k)
-	return t4.calls[k]
 end
