@@ -1,4 +1,4 @@
-// Plain stand-in for the game server that Connection (J8) talks to, on 127.0.0.1.
+// Plain stand-in for the game server that Connection (the game-server link) talks to, on 127.0.0.1.
 //
 //   dotnet run --project stubs/GameServer -- [--port 18090]
 //

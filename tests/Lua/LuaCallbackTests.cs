@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J6: callbacks from C# to Lua (tests/data/lua/t4/ui.lua, life.lua).
+/// Callbacks from C# to Lua (tests/data/lua/t4/ui.lua, life.lua).
 /// </summary>
 public class LuaCallbackTests : LuaTest
 {

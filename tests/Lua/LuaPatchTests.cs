@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J3: require served from the script packages (tests/data/lua/t4/ns, t4/pkg).
+/// Script loading: require served from the script packages (tests/data/lua/t4/ns, t4/pkg).
 /// </summary>
 public class LuaPatchTests : LuaTest
 {

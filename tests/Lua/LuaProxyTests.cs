@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J4: the Lua VM as LuaProxy runs it (tests/data/lua/t4/calls.lua).
+/// The Lua VM as LuaProxy runs it (tests/data/lua/t4/calls.lua).
 /// </summary>
 public class LuaProxyTests : LuaTest
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J5: Lua modules bound to GameObjects (tests/data/lua/t4/mover.lua, broken.lua, badawake.lua,
+/// Lua-bound objects: Lua modules bound to GameObjects (tests/data/lua/t4/mover.lua, broken.lua, badawake.lua,
 /// three.lua).
 /// </summary>
 public class LuaScriptTests : LuaTest

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J7: the LuaWrap fast paths, and CLib and LuaTool, called from Lua (tests/data/lua/t4/wrap.lua).
+/// Fast Lua bindings: the LuaWrap fast paths, and CLib and LuaTool, called from Lua (tests/data/lua/t4/wrap.lua).
 /// </summary>
 public class LuaWrapTests : LuaTest
 {

@@ -3,8 +3,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J9 against the patch stand-in: its runtime bundle "blank" (stubs/PatchServer/site/RuntimeBundle/blank,
-/// holding Prefabs/Blank, which its ResInPack.json puts in "blank") and the app's Resources.
+/// Resource loading against the patch stand-in: its runtime bundle "blank"
+/// (stubs/PatchServer/site/RuntimeBundle/blank, holding Prefabs/Blank, which its ResInPack.json puts in "blank")
+/// and the app's Resources.
 /// </summary>
 public class ResourceTests : LuaTest
 {
@@ -134,7 +135,7 @@ public class ResourceTests : LuaTest
 }
 
 /// <summary>
-/// J9 without Lua: test resources in tests/data/t9/Resources, textures in the save path.
+/// Resource loading without Lua: test resources in tests/data/t9/Resources, textures in the save path.
 /// </summary>
 public class ResourceLocalTests : EngineTest
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J20 cameras: touch input and gestures move them; image effects run as the cameras draw.
+// Cameras: touch input and gestures move them; image effects run as the cameras draw.
 public class CameraTests : EngineTest
 {
     [Fact]

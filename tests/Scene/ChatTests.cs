@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J19 chat bubbles: the layout of a chat line, and a talk bubble telling Lua that it is gone.
+// Chat bubbles: the layout of a chat line, and a talk bubble telling Lua that it is gone.
 public class UIChatItemTests : EngineTest
 {
     // The loaded templates, under UIChatItem2's paths: the face atlas, and a label whose font is 10

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J22 effects: material properties along curves, grey models, hover gestures.
+// Effects: material properties along curves, grey models, hover gestures.
 public class EffectTests : EngineTest
 {
     [Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J21 input to Lua: touches, joysticks, taps (ray casts on layers), nav agents and contacts reach the
+// Input to Lua: touches, joysticks, taps (ray casts on layers), nav agents and contacts reach the
 // scene modules (002_LuaInterface/lua: map, home.homecontroller, ui.uitouchmask, jiuguan, ...).
 public class InputTests : LuaTest
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J23 motion and lifetime: frames and time move, shake and switch objects.
+// Motion and lifetime: frames and time move, shake and switch objects.
 public class MotionTests : EngineTest
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// J24 UI widgets, driven by NGUI events (UICamera.Notify) and the frame clock.
+// UI widgets, driven by NGUI events (UICamera.Notify) and the frame clock.
 public class WidgetTests : EngineTest
 {
     static GameObject Child(GameObject parent, string name, System.Type type)

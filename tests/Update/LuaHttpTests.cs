@@ -6,7 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J2 and J11 once Lua runs: the server info refresh and HTTP requests for Lua (libs.resmgr hooks).
+/// The update and HTTP jobs once Lua runs: the server info refresh and HTTP requests for Lua (libs.resmgr
+/// hooks).
 /// </summary>
 public class LuaHttpTests : LuaTest
 {

@@ -6,8 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J2 and J10: the start's version check against the patch stand-in, its script-only variant and the
-/// background download. The stand-in builds its script packages from the shipped Lua modules plus a
+/// Version check and hot update: the start's check against the patch stand-in, its script-only variant,
+/// and the background download. The stand-in builds its script packages from the shipped Lua modules plus a
 /// module t5.ver whose one value each test picks ("old", "new": the same length, so only the data
 /// package changes, not the index).
 /// </summary>
