@@ -78,26 +78,10 @@ namespace UnityEngine
             return Answer<T>(methodName, args);
         }
 
-        public T Get<T>(string fieldName)
-        {
-            Record("get " + fieldName, null);
-            return Answer<T>(fieldName, null);
-        }
-
-        public void Set<T>(string fieldName, T val)
-        {
-            Record("set " + fieldName, new object[] { val });
-        }
-
         public T GetStatic<T>(string fieldName)
         {
             Record("get " + fieldName, null);
             return Answer<T>(fieldName, null);
-        }
-
-        public void SetStatic<T>(string fieldName, T val)
-        {
-            Record("set " + fieldName, new object[] { val });
         }
 
         public IntPtr GetRawObject()

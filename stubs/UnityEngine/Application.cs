@@ -36,8 +36,6 @@ namespace UnityEngine
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-persistent");
         public static string temporaryCachePath = Path.Combine(Path.GetTempPath(), "unity-cache");
         public static string streamingAssetsPath = Path.Combine(Path.GetTempPath(), "unity-streaming");
-        public static string dataPath = Path.Combine(Path.GetTempPath(), "unity-data");
-        public static string version = "1.0";
 
         public static void Quit()
         {

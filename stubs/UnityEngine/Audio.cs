@@ -12,7 +12,6 @@ namespace UnityEngine
         public int samples { get; private set; }
         public int channels { get; private set; }
         public int frequency { get; private set; }
-        public float length { get { return frequency == 0 ? 0f : (float)samples / frequency; } }
         public bool isReadyToPlay { get { return true; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
@@ -24,11 +23,6 @@ namespace UnityEngine
             c.frequency = frequency;
             c.m_Data = new float[lengthSamples * channels];
             return c;
-        }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            return Create(name, lengthSamples, channels, frequency, false, stream);
         }
 
         public bool GetData(float[] data, int offsetSamples)
@@ -52,30 +46,10 @@ namespace UnityEngine
 
     public partial class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
-        public bool loop { get; set; }
-        public bool isPlaying { get; private set; }
-        public float time { get; set; }
-
-        public void Play()
-        {
-            isPlaying = clip != null;
-        }
-
-        public void Play(ulong delay)
-        {
-            Play();
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
-        }
     }
 
     public class AudioListener : Behaviour
     {
-        public static bool pause { get; set; }
     }
 
     public static class Microphone

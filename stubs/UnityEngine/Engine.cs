@@ -487,11 +487,6 @@ namespace UnityEngine
             s_Invokes.RemoveAll(e => e.m_Owner == (object)owner && (method == null || e.m_Method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invokes.Exists(e => e.m_Owner == (object)owner && (method == null || e.m_Method == method));
-        }
-
         static void RunInvokes()
         {
             foreach (InvokeEntry e in s_Invokes.ToArray())

@@ -34,8 +34,6 @@ namespace UnityEngine
     {
         Color32[] m_Pixels;
 
-        public TextureFormat format { get; private set; }
-
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false)
         {
         }
@@ -51,7 +49,6 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
-            this.format = format;
             Resize(width, height);
         }
 
@@ -99,10 +96,6 @@ namespace UnityEngine
         }
 
         public void Apply()
-        {
-        }
-
-        public void Apply(bool updateMipmaps)
         {
         }
 
@@ -222,8 +215,6 @@ namespace UnityEngine
 
     public partial class RenderTexture : Texture
     {
-        public static RenderTexture active { get; set; }
-
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite, int antiAliasing)
         {
             return new RenderTexture(width, height, depthBuffer);
@@ -310,11 +301,6 @@ namespace UnityEngine
     public static partial class Graphics
     {
         public static int BlitCount { get; private set; }
-
-        public static void Blit(Texture source, RenderTexture dest)
-        {
-            BlitCount++;
-        }
 
         public static void Blit(Texture source, RenderTexture dest, Material mat)
         {

@@ -10,11 +10,6 @@ namespace UnityEngine
     public class Mesh : Object
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
-
-        public void Clear()
-        {
-            vertices = new Vector3[0];
-        }
     }
 
     public class MeshFilter : Component
@@ -41,7 +36,6 @@ namespace UnityEngine
         public float startSize { get; set; } = 1f;
         public float startDelay { get; set; }
         public float startLifetime { get; set; } = 5f;
-        public float duration { get; set; } = 5f;
         public bool isPlaying { get; private set; }
 
         public void Play()
@@ -113,19 +107,15 @@ namespace UnityEngine
 
     public class Light : Behaviour
     {
-        public Color color { get; set; }
     }
 
     public class Projector : Behaviour
     {
-        public Material material { get; set; }
     }
 
     public static class RenderSettings
     {
         public static bool fog { get; set; }
-        public static Color fogColor { get; set; }
-        public static float fogDensity { get; set; }
         public static Color ambientLight { get; set; }
     }
 

@@ -35,7 +35,6 @@ namespace UnityEngine
         public string error { get { return m_Done ? m_Error : null; } }
         public byte[] bytes { get { return m_Bytes; } }
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
-        public int size { get { return m_Bytes.Length; } }
         public float progress { get { return m_Done ? 1f : 0f; } }
         public Dictionary<string, string> responseHeaders { get { return m_Headers; } }
 
@@ -54,10 +53,6 @@ namespace UnityEngine
         }
 
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers)
-        {
-        }
-
-        public WWW(string url, byte[] postData) : this(url, postData, null)
         {
         }
 
