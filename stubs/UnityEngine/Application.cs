@@ -27,7 +27,6 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
-        public static event LogCallback logMessageReceived;
         static LogCallback s_Handler;
 
         public static RuntimePlatform platform = RuntimePlatform.Android;
@@ -37,22 +36,10 @@ namespace UnityEngine
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-persistent");
         public static string temporaryCachePath = Path.Combine(Path.GetTempPath(), "unity-cache");
         public static string streamingAssetsPath = Path.Combine(Path.GetTempPath(), "unity-streaming");
-        public static string dataPath = Path.Combine(Path.GetTempPath(), "unity-data");
-        public static string version = "1.0";
-        public static string bundleIdentifier = "com.example.game";
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static int QuitCount { get; private set; }
 
         public static void Quit()
         {
-            QuitCount++;
             Debug.Log("Application.Quit");
-        }
-
-        public static void OpenURL(string url)
-        {
-            Debug.Log("Application.OpenURL " + url);
         }
 
         public static void RegisterLogCallback(LogCallback handler)
@@ -62,11 +49,6 @@ namespace UnityEngine
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
-            LogCallback a = logMessageReceived;
-            if (a != null)
-            {
-                a(condition, stackTrace, type);
-            }
             if (s_Handler != null)
             {
                 s_Handler(condition, stackTrace, type);
@@ -77,15 +59,7 @@ namespace UnityEngine
     public static partial class SystemInfo
     {
         public static bool supportsImageEffects = true;
-        public static bool supportsRenderTextures = true;
         public static string deviceUniqueIdentifier = "0123456789abcdef";
-        public static string deviceModel = "Stand-in Device";
-        public static string deviceName = "stand-in";
-        public static string operatingSystem = Environment.OSVersion.ToString();
-        public static int systemMemorySize = 2048;
-        public static int graphicsMemorySize = 512;
-        public static int processorCount = Environment.ProcessorCount;
-        public static string graphicsDeviceName = "Stand-in GPU";
     }
 
     // Looks types up by name in a named assembly, as firstpass reaches Assembly-CSharp.

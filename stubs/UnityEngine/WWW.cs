@@ -37,11 +37,8 @@ namespace UnityEngine
         public string error { get { return m_Done ? m_Error : null; } }
         public byte[] bytes { get { return m_Bytes; } }
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
-        public int size { get { return m_Bytes.Length; } }
-        public int bytesDownloaded { get { return m_Bytes.Length; } }
         // The bytes received over the length that the answer announced (0 until it announced one).
         public float progress { get { return m_Done ? 1f : (m_Length > 0 ? (float)m_Received / m_Length : 0f); } }
-        public float uploadProgress { get { return m_Done ? 1f : 0f; } }
         public Dictionary<string, string> responseHeaders { get { return m_Headers; } }
 
         public Texture2D texture
@@ -59,10 +56,6 @@ namespace UnityEngine
         }
 
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers)
-        {
-        }
-
-        public WWW(string url, byte[] postData) : this(url, postData, null)
         {
         }
 
@@ -194,21 +187,6 @@ namespace UnityEngine
                 m_Received += n;
             }
             return ms.ToArray();
-        }
-
-        public void LoadImageIntoTexture(Texture2D tex)
-        {
-            tex.LoadImage(m_Bytes);
-        }
-
-        public static string EscapeURL(string s)
-        {
-            return Uri.EscapeDataString(s);
-        }
-
-        public static string UnEscapeURL(string s)
-        {
-            return Uri.UnescapeDataString(s);
         }
 
         public void Dispose()

@@ -1,8 +1,7 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// J20 cameras: touch input and gestures move them; image effects run as the cameras draw.
+// Cameras: touch input and gestures move them; image effects run as the cameras draw.
 public class CameraTests : EngineTest
 {
     [Fact]
@@ -80,8 +79,7 @@ public class CameraTests : EngineTest
 
         Assert.True(effect.enabled);
         Assert.Equal(blits + 16, Graphics.BlitCount);
-        Material mat = (Material)typeof(ImageEffectBase).GetField("m_Material", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(effect);
-        Assert.Equal(0.05f, mat.GetFloat("_Force"), 3);
+        Assert.Equal(0.05f, wave.GetForceValue(), 3);
 
         Object.Destroy(hit);
         Engine.RunFrames(1);
