@@ -86,7 +86,7 @@ public class LuaProxyTests : LuaTest
         Assert.True(Engine.RunUntil(() => { lock (m_Log) return m_Log.FindAll(s => s == "libs.resmgr.OnVersionCheck").Count == 2; }, 3000), string.Join("\n", m_Log));
         LuaProxy lua = LuaProxy.GetInstance();
         Assert.NotSame(m_Lua, lua);
-        Assert.Null(lua.CallFunctionNoGCWithReturn("t4.calls.Get", new object[] { "name" }));
+        Assert.Null(lua.CallFunctionNoGCWithReturn("t4.calls.Pair", new object[] { 2, 3 }));
         Assert.NotNull(GameObject.Find("Launcher"));
     }
 }
