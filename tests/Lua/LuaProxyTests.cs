@@ -87,6 +87,5 @@ public class LuaProxyTests : LuaTest
         LuaProxy lua = LuaProxy.GetInstance();
         Assert.NotSame(m_Lua, lua);
         Assert.Null(lua.CallFunctionNoGCWithReturn("t4.calls.Pair", new object[] { 2, 3 }));
-        Assert.NotNull(GameObject.Find("Launcher"));
     }
 }

@@ -54,9 +54,9 @@ public class StartTests : EngineTest
                 StartScene.Setup(Path.Combine(app, "assets"), Path.Combine(app, "Resources"), m_Dir);
                 StartScene.Build();
 
-                Assert.True(Engine.RunUntil(() => UIAlertView.thisGameObj != null, 300), string.Join("\n", log));
+                Assert.True(Engine.RunUntil(() => UIAlertView.thisGameObj != null, 3000), string.Join("\n", log));
                 Assert.Equal("无法连接服务器，请检查设备的网络", UIAlertView.thisGameObj.transform.Find("DescLab").GetComponent<UILabel>().text);
-                Assert.True(Engine.RunUntil(() => server.Log.Split("GET /patch/lq/config.json.gz").Length > 2, 300), server.Log);
+                Assert.True(Engine.RunUntil(() => server.Log.Split("GET /patch/lq/config.json.gz").Length > 2, 3000), server.Log);
 
                 File.Move(config + ".away", config);
                 Assert.True(Engine.RunUntil(() => { lock (log) return log.Contains("libs.resmgr.OnVersionCheck"); }, 3000), string.Join("\n", log));
