@@ -21,10 +21,7 @@ public abstract class LuaTest : EngineTest
         Copy(Path.Combine(StandInServer.Repo, "002_LuaInterface", "lua"), lua);
         Copy(Path.Combine(StandInServer.Repo, "tests", "data", "lua"), lua);
         m_Patch = new StandInServer("PatchServer", "--lua", lua, "--out", Path.Combine(m_Dir, "patch"));
-        Config.UPDATE_URL = "http://127.0.0.1:" + m_Patch.Port + "/";
-        string app = Path.Combine(StandInServer.Repo, "002_LuaInterface");
-        StartScene.Setup(Path.Combine(app, "assets"), Path.Combine(app, "Resources"), m_Dir);
-        StartScene.Build();
+        Start(m_Patch);
         if (!Engine.RunUntil(() => Logged("libs.resmgr.OnVersionCheck"), 3000))
         {
             throw new System.InvalidOperationException("Lua did not start:\n" + string.Join("\n", m_Log));

@@ -35,6 +35,18 @@ public abstract class EngineTest : IDisposable
         UICamera.mHasNotifyThisFrame = false;
     }
 
+    /// <summary>
+    /// Builds the start scene as the host does, against the patch stand-in, with the app's packaged assets
+    /// unless others are given.
+    /// </summary>
+    protected Launcher Start(StandInServer server, string assets = null)
+    {
+        string app = Path.Combine(StandInServer.Repo, "002_LuaInterface");
+        Config.UPDATE_URL = "http://127.0.0.1:" + server.Port + "/";
+        StartScene.Setup(assets ?? Path.Combine(app, "assets"), Path.Combine(app, "Resources"), m_Dir);
+        return StartScene.Build();
+    }
+
     public virtual void Dispose()
     {
         Engine.Reset();

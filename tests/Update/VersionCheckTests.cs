@@ -113,13 +113,6 @@ public class VersionCheckTests : EngineTest
         return assets;
     }
 
-    Launcher Start(StandInServer server, string assets)
-    {
-        Config.UPDATE_URL = "http://127.0.0.1:" + server.Port + "/";
-        StartScene.Setup(assets, Path.Combine(StandInServer.Repo, "002_LuaInterface", "Resources"), m_Dir);
-        return StartScene.Build();
-    }
-
     string ScriptValue()
     {
         LuaProxy.GetInstance().Require("t5.ver");
@@ -152,7 +145,7 @@ public class VersionCheckTests : EngineTest
             string sNew = Directory.GetFiles(Patch("new"), "script_data_zip_*")[0];
             string sOld = Directory.GetFiles(Patch("old"), "script_data_zip_*")[0];
             File.Copy(sOld, sNew, true);
-            Start(server, Path.Combine(StandInServer.Repo, "002_LuaInterface", "assets"));
+            Start(server);
 
             Assert.True(Engine.RunUntil(() => VersionChecker.m_VersionError, 3000), Log);
             Assert.True(Logged("md5 mismatch script_data_zip"), Log);
@@ -197,7 +190,7 @@ public class VersionCheckTests : EngineTest
         File.WriteAllBytes(Path.Combine(root, "RuntimeBundle", "big", "noise.bin"), noise);
         using (StandInServer server = Serve("new", "new", "--root", root))
         {
-            Start(server, Path.Combine(StandInServer.Repo, "002_LuaInterface", "assets"));
+            Start(server);
             Assert.True(Engine.RunUntil(() => Logged("libs.resmgr.OnVersionCheck"), 3000), Log);
 
             RuntimeBundle.StartDownload();
