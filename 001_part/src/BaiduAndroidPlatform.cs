@@ -116,7 +116,7 @@ public class BaiduAndroidPlatform : PlatformInterface
 		string strNotifyUrl = obj["notify_url"].Str;
 		// Truncated toward zero and sent unscaled, so "6.5" becomes 6. float.Parse throws if money
 		// is not numeric.
-		int iMoney = (int)float.Parse(obj["money"].Str);
+		int iMoney = (int)float.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture);
         // Positional order must match the Java pay method: order, charge type, product name,
         // money, notify URL.
         this.GetInstance().Call("pay", new object[] { strOrderId, charge_type, strProductName, iMoney, strNotifyUrl});

@@ -116,7 +116,7 @@ public class CoolPadAndroidPlatform : PlatformInterface
         string strProductName = obj["good_name"].Str;
         // Sent as an integer number of hundredths, so "6.5" becomes 650; any fraction below a
         // hundredth is truncated.
-        int iMoney = (int)(decimal.Parse(obj["money"].Str) * 100);
+        int iMoney = (int)(decimal.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture) * 100);
         // Positional order must match the Java pay method: order, wares id, account, access token,
         // product name, money.
         this.GetInstance().Call("pay", new object[] { strOrderId, strWaresid, strAcc, strAccesstoken, strProductName, iMoney });

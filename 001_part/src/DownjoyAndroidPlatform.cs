@@ -113,7 +113,7 @@ public class DownjoyAndroidPlatform : PlatformInterface
         string strRoleId = obj["player_id"].Str;
         // Passed as a float without scaling or rounding, unlike the integer amounts of the other
         // adapters.
-        float fMoney = float.Parse(obj["money"].Str);
+        float fMoney = float.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture);
         string strServerName = obj["server_name"].Str;
         string strRoleName = obj["player_name"].Str;
         string strServerId = obj["server_id"].Str;

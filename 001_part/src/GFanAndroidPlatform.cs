@@ -65,7 +65,7 @@ public class GFanAndroidPlatform : PlatformInterface
 		string desc = obj["desc"].Str;
 		
 		// 元转角
-		int goodsfee = (int)(float.Parse(obj["money"].Str) * 10);
+		int goodsfee = (int)(decimal.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture) * 10);
         GetInstance().Call("pay", orderno, goodsfee, goodsname, desc);
 	}
 }

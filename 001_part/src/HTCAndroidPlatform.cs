@@ -62,7 +62,7 @@ public class HTCAndroidPlatform : PlatformInterface
 		string desc = obj["desc"].Str;
 		string notify_url = obj["notify_url"].Str;
 		// Converts yuan to cents as an int, e.g. "6.5" becomes 650. A non-numeric "money" throws.
-		int money = (int)(decimal.Parse(obj["money"].Str) * 100);
+		int money = (int)(decimal.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture) * 100);
 
         GetInstance().Call("pay", order_no, product_id, good_name, desc, notify_url, money);
 	}

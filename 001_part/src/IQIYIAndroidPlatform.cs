@@ -86,7 +86,7 @@ public class IQIYIAndroidPlatform : PlatformInterface
 		string serverId = obj["server_id"].Str;
 		string orderno = obj["order_no"].Str;
 		// The int cast drops any fraction, e.g. "6.5" becomes 6. The amount stays in whole yuan.
-		int money = (int)(float.Parse(obj["money"].Str));
+		int money = (int)(float.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture));
 		
         GetInstance().Call("pay", money, roleId, serverId, orderno);
 	}

@@ -64,7 +64,7 @@ public class LenovoAndroidPlatform : PlatformInterface
         string waresid = obj["waresid"].Str;
 
         // 元转分
-        int money = (int)(decimal.Parse(obj["money"].Str) * 100);
+        int money = (int)(decimal.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture) * 100);
 
         GetInstance().Call("pay", orderno, waresid, money);
     }

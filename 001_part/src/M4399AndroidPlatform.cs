@@ -60,7 +60,7 @@ public class M4399AndroidPlatform : PlatformInterface
 		string orderno = obj["order_no"].Str;
 		string good_name = obj["good_name"].Str; ;
 		// The int cast drops any fraction, e.g. "6.5" becomes 6.
-		int money = (int)(float.Parse(obj["money"].Str));
+		int money = (int)(float.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture));
 		
         GetInstance().Call("pay", orderno, money, good_name);
 	}

@@ -62,7 +62,7 @@ public class M8868AndroidPlatform : PlatformInterface
 		string playerId = obj["player_id"].Str;
 		string serverId = obj["server_id"].Str;
 		// Money is passed as a float in yuan with no conversion, e.g. "6.5" stays 6.5.
-		float money = float.Parse(obj["money"].Str);
+		float money = float.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture);
 		
         GetInstance().Call("pay", orderno, playerId, good_name, serverId, money);
 	}

@@ -74,7 +74,7 @@ public class MIAndroidPlatform : PlatformInterface
 		string payType = obj["charge_type"].ToString();
 		string vip = obj["vip"].Str;
         // The int cast drops any fraction, e.g. "6.5" becomes 6.
-        int money = (int)float.Parse(obj["money"].Str);	//购物币金额，单位为元，取值为大于0的整数
+        int money = (int)float.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture);	//购物币金额，单位为元，取值为大于0的整数
 		
 		string roleName = obj["server_name"].Str;    //角色所属服务器名称
 		string guildName = obj["guild"].Str;     //角色所属帮派名称

@@ -115,6 +115,7 @@ public class PlatformWWWTask : MonoBehaviour
                 else
                 {
                     GameObject go = new GameObject(PLATFORMWWWTASK_GLOBAL_OBJECT);
+                    DontDestroyOnLoad(go);
 
                     PlatformWWWTask task = go.AddComponent<PlatformWWWTask>();
                     task.m_Url = sLocation;

@@ -64,7 +64,7 @@ public class VivoAndroidPlatform : PlatformInterface
         string p_app_id = info.m_AppId;
         string order_no = obj["order_no"].Str;
         // Money arrives as a decimal string and is sent in hundredths, so "6.00" becomes 600.
-        int money = (int)(decimal.Parse(obj["money"].Str) * 100);
+        int money = (int)(decimal.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture) * 100);
         string good_name = obj["good_name"].Str;
         string desc = obj["desc"].Str;
         string balance = obj["balance"].Str;

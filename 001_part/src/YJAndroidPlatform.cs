@@ -57,7 +57,7 @@ public class YJAndroidPlatform : PlatformInterface
     { 
         string order_no = obj["order_no"].Str;
         // Sent in hundredths, so "12.5" becomes 1250.
-        int money = (int)(decimal.Parse(obj["money"].Str) * 100);
+        int money = (int)(decimal.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture) * 100);
         string good_name = obj["good_name"].Str;
         string notify_url = obj["notify_url"].Str;
         // Only change_money equal to "1" selects charge. A missing key or any other value takes

@@ -84,8 +84,8 @@ public class YYBAndroidPlatform : PlatformInterface
         int charge_ratio = int.Parse(obj["charge_ratio"].Str);
         // Money is rounded half up before the ratio is applied: "6.5" with ratio 10 gives 7 × 10 =
         // 70.
-        string pay_itemnum = ((int)((float.Parse(obj["money"].Str)) + 0.5) * charge_ratio).ToString();
-        string charge_type = obj["charge_type"].ToString();
+        string pay_itemnum = ((int)((float.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture)) + 0.5) * charge_ratio).ToString();
+        string charge_type = obj["charge_type"].Str ?? obj["charge_type"].ToString();
         
         string good_name = "Textures/goodpic/" + charge_type;
 

@@ -88,14 +88,14 @@ public class SJHTCAndroidGamePlatform : MonoBehaviour {
         //检查sdk返回的相关信息
         lock(m_Locker){
             if(m_FocuseFrame >= 30 && m_Event.Count > 0){
+                if ( LuaProxy.HasInstance() == false ){
+                    return;
+                }
                 // The copies are dispatched; the live queues are emptied in the same locked step.
                 List<string> events = new List<string>(m_Event);                
                 List<string> param = new List<string>(m_Param);
                 m_Event.Clear();
                 m_Param.Clear();
-                if ( LuaProxy.HasInstance() == false ){
-                    return;
-                }
 
                 LuaProxy luaProxy = LuaProxy.GetInstance ();
                 if (luaProxy != null) {

@@ -89,14 +89,14 @@ public class SJLeShiAndroidGamePlatform : MonoBehaviour {
         lock(m_Locker){
             // Once past 30 the counter keeps rising, so later events dispatch on the next frame.
             if(m_FocuseFrame >= 30 && m_Event.Count > 0){
+                // Without a LuaProxy the events stay queued until there is one.
+                if ( LuaProxy.HasInstance() == false ){
+                    return;
+                }
                 List<string> events = new List<string>(m_Event);                
                 List<string> param = new List<string>(m_Param);
                 m_Event.Clear();
                 m_Param.Clear();
-                // Without a LuaProxy the cleared events are not restored.
-                if ( LuaProxy.HasInstance() == false ){
-                    return;
-                }
 
                 LuaProxy luaProxy = LuaProxy.GetInstance ();
                 if (luaProxy != null) {

@@ -1,4 +1,5 @@
 using System.Collections.Specialized;
+using System.Globalization;
 using System.Linq;
 using System.Web;
 using UnityEngine;
@@ -22,6 +23,27 @@ public class ChannelActionTests : EngineTest
 
         Assert.Equal(new object[] { "p1", "k1", "VIVO_APP_ID", "o1", 105, "gems", "60 gems", "30", "2", 12, "77", "Ann", "G", "S1" },
             LastCall("pay").Args);
+    }
+
+    [Fact]
+    public void PayReadsTheDottedMoneyOnADeviceWithACommaLocale()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            PlatformInterface.InitSharedInstance("SJ", "HTC", "Android").Pay("{\"order_no\":\"o1\",\"product_id\":\"p1\"," +
+                "\"good_name\":\"gems\",\"desc\":\"60 gems\",\"notify_url\":\"u\",\"money\":\"19.99\"}");
+            PlatformInterface.InitSharedInstance("SJ", "Downjoy", "Android").Pay("{\"order_no\":\"o2\",\"good_name\":\"gems\"," +
+                "\"desc\":\"60 gems\",\"player_id\":\"77\",\"money\":\"6.5\",\"server_name\":\"S1\",\"player_name\":\"Ann\",\"server_id\":\"1\"}");
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+
+        AndroidJavaCall[] pays = AndroidJavaObject.Calls.Where(c => c.Method == "pay").ToArray();
+        Assert.Equal(new object[] { 1999, 6.5f }, new[] { pays[0].Args[5], pays[1].Args[0] });
     }
 
     [Fact]

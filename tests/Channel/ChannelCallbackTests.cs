@@ -22,6 +22,20 @@ public class ChannelCallbackTests : LuaTest
     }
 
     [Fact]
+    public void AnSdkAnswerQueuedWhileLuaIsDownReachesItOnceLuaIsBack()
+    {
+        Object.DestroyImmediate(GameObject.Find("GamePlatform"));
+        PlatformInterface.InitSharedInstance("SJ", "Vivo", "Android");
+        LuaProxy.GetInstance().Release();
+
+        GameObject.Find("GamePlatform").SendMessage("OnInitSDK", "0");
+        Engine.RunFrames(40);
+        LuaProxy.GetInstance();
+
+        Assert.True(LoggedAfter("gameplatform.OnInitSDK 0"));
+    }
+
+    [Fact]
     public void MeldarixWindowsRegistersAndLogsInAtTheAccountServer()
     {
         using (StandInServer server = new StandInServer("AccountServer"))

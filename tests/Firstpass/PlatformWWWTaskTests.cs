@@ -1,3 +1,4 @@
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -6,6 +7,7 @@ public class PlatformWWWTaskTests : EngineTest
     [Fact]
     public void FetchesFollowingARedirect_AndCallsEveryWaitingCallback()
     {
+        ManualResetEventSlim asked = new ManualResetEventSlim(), loaded = new ManualResetEventSlim();
         using (LocalHttp http = new LocalHttp((req, resp) =>
         {
             if (req.Url.AbsolutePath == "/old")
@@ -14,12 +16,18 @@ public class PlatformWWWTaskTests : EngineTest
                 resp.RedirectLocation = req.Url.GetLeftPart(System.UriPartial.Authority) + "/new";
                 return "";
             }
+            asked.Set();
+            loaded.Wait(3000);
             return "answer from " + req.Url.AbsolutePath;
         }))
         {
             string first = null, second = null;
             PlatformWWWTask.StartWWWTask(http.Url + "old", null, w => first = w.text, e => first = "error " + e);
             PlatformWWWTask.StartWWWTask(http.Url + "old", null, w => second = w.text, e => second = "error " + e);
+            // A scene is loaded while the redirected request is in flight.
+            Assert.True(Engine.RunUntil(() => asked.IsSet, 3000));
+            Application.LoadLevel("Main");
+            loaded.Set();
 
             Assert.True(Engine.RunUntil(() => first != null && second != null, 3000));
             Assert.Equal("answer from /new", first);
