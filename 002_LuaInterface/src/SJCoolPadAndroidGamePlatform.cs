@@ -80,14 +80,14 @@ public class SJCoolPadAndroidGamePlatform : MonoBehaviour {
         {
 			// Waits 30 frames after focus returns; a pause sets -1, which freezes the count.
 			if (m_FocuseFrame >= 30 && m_Event.Count > 0) {
+				// Without a LuaProxy the events stay queued until there is one.
+				if(!LuaProxy.HasInstance()) return;
+				
                 List<String> lEvent = new List<String>(m_Event);
                 List<String> lParam = new List<String>(m_Param);
 
                 m_Event.Clear();
 				m_Param.Clear();
-				
-				// The queue is already cleared, so these events are lost when no LuaProxy exists.
-				if(!LuaProxy.HasInstance()) return;
 				
 				LuaProxy lua = LuaProxy.GetInstance();
 				if (lua != null) {

@@ -80,14 +80,14 @@ public class SJDownjoyAndroidGamePlatform : MonoBehaviour {
 			// Drains 30 frames after focus returns; a pause sets -1 and holds it until focus
 			// returns.
 			if (m_FocuseFrame >= 30 && m_Event.Count > 0) {
+				// Without a LuaProxy the events stay queued until there is one.
+				if(!LuaProxy.HasInstance()) return;
+				
 				List<String> lEvent = new List<String>(m_Event);
 				List<String> lParam = new List<String>(m_Param);
 				
 				m_Event.Clear();
 				m_Param.Clear();
-				
-				// Events cleared above are dropped if no LuaProxy exists.
-				if(!LuaProxy.HasInstance()) return;
 				
 				LuaProxy lua = LuaProxy.GetInstance();
 				if (lua != null) {

@@ -86,14 +86,14 @@ public class SJGioneeAndroidGamePlatform : MonoBehaviour
         //检查sdk返回的相关信息
         lock(m_Locker){
             if(m_FocuseFrame >= 30 && m_Event.Count > 0){
-                List<string> events = new List<string>(m_Event);                
-                List<string> param = new List<string>(m_Param);
-                // Cleared first, so without a LuaProxy the batch is dropped.
-                m_Event.Clear();
-                m_Param.Clear();
+                // Without a LuaProxy the batch stays queued until there is one.
                 if ( LuaProxy.HasInstance() == false ){
                     return;
                 }
+                List<string> events = new List<string>(m_Event);                
+                List<string> param = new List<string>(m_Param);
+                m_Event.Clear();
+                m_Param.Clear();
 
                 LuaProxy luaProxy = LuaProxy.GetInstance ();
                 if (luaProxy != null) {

@@ -88,14 +88,14 @@ public class SJGuoPanAndroidGamePlatform : MonoBehaviour {
         lock(m_Locker){
             // At 60 fps, 30 frames is about half a second after focus returns.
             if(m_FocuseFrame >= 30 && m_Event.Count > 0){
+                // The queues are not cleared yet, so without a LuaProxy this batch stays queued.
+                if ( LuaProxy.HasInstance() == false ){
+                    return;
+                }
                 List<string> events = new List<string>(m_Event);                
                 List<string> param = new List<string>(m_Param);
                 m_Event.Clear();
                 m_Param.Clear();
-                // The queues are already cleared here, so this batch is lost.
-                if ( LuaProxy.HasInstance() == false ){
-                    return;
-                }
 
                 LuaProxy luaProxy = LuaProxy.GetInstance ();
                 if (luaProxy != null) {

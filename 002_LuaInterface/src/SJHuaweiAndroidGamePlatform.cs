@@ -87,14 +87,14 @@ public class SJHuaweiAndroidGamePlatform : MonoBehaviour {
             // Nothing is sent until 30 counted frames, so focus on frame 100 allows dispatch from
             // frame 130.
             if(m_FocuseFrame >= 30 && m_Event.Count > 0){
+                // No LuaProxy means the batch stays queued until there is one.
+                if ( LuaProxy.HasInstance() == false ){
+                    return;
+                }
                 List<string> events = new List<string>(m_Event);                
                 List<string> param = new List<string>(m_Param);
                 m_Event.Clear();
                 m_Param.Clear();
-                // No LuaProxy means the batch just cleared is discarded.
-                if ( LuaProxy.HasInstance() == false ){
-                    return;
-                }
 
                 LuaProxy luaProxy = LuaProxy.GetInstance ();
                 if (luaProxy != null) {

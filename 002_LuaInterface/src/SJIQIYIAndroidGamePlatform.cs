@@ -88,14 +88,14 @@ public class SJIQIYIAndroidGamePlatform : MonoBehaviour {
         lock(m_Locker){
             // Checked under the lock so no callback lands between the copy and the clear.
             if(m_FocuseFrame >= 30 && m_Event.Count > 0){
+                // Returns with the lock released and the batch still queued.
+                if ( LuaProxy.HasInstance() == false ){
+                    return;
+                }
                 List<string> events = new List<string>(m_Event);                
                 List<string> param = new List<string>(m_Param);
                 m_Event.Clear();
                 m_Param.Clear();
-                // Returns with the lock released and the batch already gone.
-                if ( LuaProxy.HasInstance() == false ){
-                    return;
-                }
 
                 LuaProxy luaProxy = LuaProxy.GetInstance ();
                 if (luaProxy != null) {

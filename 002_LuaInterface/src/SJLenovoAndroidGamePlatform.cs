@@ -118,15 +118,15 @@ public class SJLenovoAndroidGamePlatform : MonoBehaviour
 			// The count starts at 0, so even the first 30 frames after launch hold events back.
 			if (this.m_FocuseFrame >= 30 && this.m_Event.Count > 0)
 			{
-				List<string> strs = new List<string>(this.m_Event);
-				List<string> strs1 = new List<string>(this.m_Param);
-				// Cleared before the proxy check, so events are lost if no proxy exists yet.
-				this.m_Event.Clear();
-				this.m_Param.Clear();
+				// Checked before the queues are cleared, so events wait until a proxy exists.
 				if (!LuaProxy.HasInstance())
 				{
 					return;
 				}
+				List<string> strs = new List<string>(this.m_Event);
+				List<string> strs1 = new List<string>(this.m_Param);
+				this.m_Event.Clear();
+				this.m_Param.Clear();
 				LuaProxy instance = LuaProxy.GetInstance();
 				if (instance != null)
 				{

@@ -83,14 +83,14 @@ public class SJWelnodorAndroidGamePlatform : MonoBehaviour
         {
             if (m_FocuseFrame >= 30 && m_Event.Count > 0)
             {
+                // Without a script instance, the batch stays queued until there is one.
+                if (!LuaProxy.HasInstance()) return;
                 // Copy, then clear, so events queued by a handler go to the next batch rather than
                 // into the list being walked.
                 List<string> evnt = new List<string>(m_Event);
                 List<string> param = new List<string>(m_Param);
                 m_Event.Clear();
                 m_Param.Clear();
-                // Without a script instance, this already-cleared batch is lost.
-                if (!LuaProxy.HasInstance()) return;
                 LuaProxy luaProxy = LuaProxy.GetInstance();
                 if (luaProxy != null)
                 {
