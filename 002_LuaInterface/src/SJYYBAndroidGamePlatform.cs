@@ -82,16 +82,17 @@ public class SJYYBAndroidGamePlatform:MonoBehaviour
 		{
 			if(m_FocuseFrame>=30 && m_Event.Count>0)
 			{
-				// Events are copied and cleared first, so any queued during dispatch go to the
-				// next batch. A batch taken with no LuaProxy is dropped.
-				List<string> pLocalEvent=new List<string>(m_Event);
-				List<string> pLocalParam=new List<string>(m_Param);
-				m_Event.Clear();
-				m_Param.Clear();
+				// Without a LuaProxy the batch stays queued until there is one.
 				if(!LuaProxy.HasInstance())
 				{
 					return;
 				}
+				// Events are copied and cleared first, so any queued during dispatch go to the
+				// next batch.
+				List<string> pLocalEvent=new List<string>(m_Event);
+				List<string> pLocalParam=new List<string>(m_Param);
+				m_Event.Clear();
+				m_Param.Clear();
 				LuaProxy pLuaProxy=LuaProxy.GetInstance();
 				if(pLuaProxy!=null)
 				{
