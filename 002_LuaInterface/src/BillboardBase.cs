@@ -8,6 +8,6 @@ public class BillboardBase : MonoBehaviour
 		// zeroed.
 		Vector3 v = this.cameraToLookAt.transform.position - base.transform.position;
 		v.x = (v.z = 0f);
-		base.transform.LookAt(v - this.cameraToLookAt.transform.position);
+		base.transform.LookAt(this.cameraToLookAt.transform.position - v);
 	}
 }

@@ -119,6 +119,16 @@ public class CameraRotate : MonoBehaviour
         m_transform = transform;
         m_go_Caminfo = GameObject.Find("MoZhenCamInfo");
         Init();
+        if (m_go_Caminfo != null)
+        {
+            Transform info = m_go_Caminfo.transform.FindChild("info");
+            m_go_pos = info.FindChild("CameraPos").gameObject;
+            m_lab_pos = m_go_pos.GetComponent<UILabel>();
+            m_go_rot = info.FindChild("CameraRot").gameObject;
+            m_lab_rot = m_go_rot.GetComponent<UILabel>();
+            m_go_dis = info.FindChild("CameraDis").gameObject;
+            m_lab_dis = m_go_dis.GetComponent<UILabel>();
+        }
     }
 
     /// <summary>

@@ -23,6 +23,6 @@ public class DelayPlayAni : MonoBehaviour {
 		
 		if(iName!= string.Empty) animation[iName].speed = iSpeed;
 		
-		animation.Play();
+		if(iName!= string.Empty) animation.Play(iName); else animation.Play();
 	}
 }

@@ -144,7 +144,7 @@ public class HomeMgrObj : MonoBehaviour
 
 	/// <summary>
 	/// True once a furniture press passes 0.6 s. Time only accrues on TouchDown calls. The move
-	/// test passes if either axis moved 10 pixels or less.
+	/// test passes if both axes moved 10 pixels or less.
 	/// </summary>
 	private bool CheckIsChoose(Gesture gesture)
 	{
@@ -157,7 +157,7 @@ public class HomeMgrObj : MonoBehaviour
 			{
 				Vector2 beginVec = gesture.startPosition;
 				Vector2 endVec = gesture.position;
-				if (Mathf.Abs(beginVec.x - endVec.x) <= 10f || Mathf.Abs(beginVec.y - endVec.y) <= 10f)
+				if (Mathf.Abs(beginVec.x - endVec.x) <= 10f && Mathf.Abs(beginVec.y - endVec.y) <= 10f)
 				{
 					return true;
 				}

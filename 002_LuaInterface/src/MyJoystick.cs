@@ -249,8 +249,8 @@ public class MyJoystick : MonoBehaviour {
 			return;
 		}
         
-		// Only the joystick finger stops the hero and hides with a delay. Any other release hides
-		// the root immediately.
+		// The joystick finger stops the hero and hides with a delay. Any other release stops it too
+		// and hides the root immediately.
 		if(gesture.fingerIndex == joystickIndex && virtualJoystick)
 		{
             joystickIndex = -1;
@@ -263,7 +263,10 @@ public class MyJoystick : MonoBehaviour {
 			fDelay = 0f;
             Hide();
 		}else{
-			
+			if (virtualJoystick && joystickAxis != Vector2.zero)
+			{
+				OnJoystickMoveEnd();
+			}
 			virtualJoystick = false;
 			root.active = false;
 			

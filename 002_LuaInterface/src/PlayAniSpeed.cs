@@ -8,9 +8,9 @@ public class PlayAniSpeed : MonoBehaviour {
     void Start () {
 	    if(iName != string.Empty)
         {
-            // The speed is set on the named state, while Play() starts the default clip.
+            // The speed is set on the named state, which is the one played.
             animation[iName].speed = iSpeed;
-            animation.Play();
+            animation.Play(iName);
         }
 	}	
 }

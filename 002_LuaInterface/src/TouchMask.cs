@@ -6,9 +6,9 @@ public class TouchMask:MonoBehaviour
 	private GameObject m_PickObj = null;//点击的对象
 	
 	/// <summary>
-	/// Runs in a field initializer, so it is resolved when the component is created.
+	/// Resolved in Awake, as the engine allows no layer lookup while the component is constructed.
 	/// </summary>
-	private int m_MapLayer = LayerMask.NameToLayer ("War UI");//云浮岛层
+	private int m_MapLayer;//云浮岛层
 
     private LuaProxy m_LuaProxy
     {
@@ -19,6 +19,11 @@ public class TouchMask:MonoBehaviour
             return LuaProxy.GetInstance();
         }
     }
+
+	void Awake()
+	{
+		m_MapLayer = LayerMask.NameToLayer ("War UI");
+	}
 
 	void LateUpdate()
 	{

@@ -731,8 +731,7 @@ public class UIChatItem : MonoBehaviour
 			this.positionY -= this.cellHeight;
 			this.crtLineCount++;
 			this.back.height += this.cellHeight;
-			this.CreateTextLabel(rest);
-			return false;
+			return this.CreateTextLabel(rest);
 		}
 		return false;
 	}
@@ -800,7 +799,8 @@ public class UIChatItem : MonoBehaviour
 			this.crtLineCount++;
 		}
 		// Only the digits are used as the sprite name. A code with no sprite of that name in the
-		// atlas is shown as plain text.
+		// atlas is shown as plain text, as typed.
+		string code = value;
 		Match match = UIChatItem.faceNumRegex.Match(value);
 		value = match.Value;
 		int spriteIndex = UIChatItem.Prefabs.IndexOf(value);
@@ -850,7 +850,7 @@ public class UIChatItem : MonoBehaviour
 			this.labelLenth += widget.width;
 			return false;
 		}
-		return this.CreateTextLabel(value);
+		return this.CreateTextLabel(code);
 	}
 
 	private void Reset()

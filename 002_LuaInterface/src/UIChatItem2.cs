@@ -243,11 +243,12 @@ public class UIChatItem2 : MonoBehaviour
 	private void CreateFace(string value)
 	{
 		string mStringsRegEx = @"\d+";
+		string code = value;
 		Match mMatch =Regex.Match(value,mStringsRegEx);
 		value =mMatch.Value;
 		UISpriteData spriteData = FaceAtlas.GetSprite(value);
-		// "100" is accepted even when the atlas lacks it. Any other unknown key is shown as its
-		// digits: "{7}" with no sprite "7" becomes text "7".
+		// "100" is accepted even when the atlas lacks it. Any other unknown key is shown as typed:
+		// "{7}" with no sprite "7" becomes text "{7}".
 		if(spriteData != null || value == "100")
 		{
 			GameObject go;
@@ -289,7 +290,7 @@ public class UIChatItem2 : MonoBehaviour
 			labelLenth		+=mUIWidget.width;
 			currLineWidth 	+= mUIWidget.width;
 		}else{
-			CreateTextLabel(value);
+			CreateTextLabel(code);
 		}
 	}
 	

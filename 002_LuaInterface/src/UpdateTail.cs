@@ -21,8 +21,8 @@ public class UpdateTail : MonoBehaviour
             float delta = Mathf.Clamp(Time.deltaTime, 0, t);
             if (delta > 0f)
             {
-                trail.Itterate(Time.time - t);
-                trail.UpdateTrail(Time.time, t);
+                trail.Itterate(Time.time - delta);
+                trail.UpdateTrail(Time.time, delta);
             }
         }
     }

@@ -34,6 +34,42 @@ public class CameraTests : EngineTest
     }
 
     [Fact]
+    public void CameraRotateWritesItsPlaceOnTheInfoPanelWhileItIsShown()
+    {
+        GameObject info = new GameObject("info");
+        info.transform.parent = new GameObject("MoZhenCamInfo").transform;
+        info.SetActive(false);
+        UILabel[] labels = new UILabel[3];
+        string[] names = { "CameraPos", "CameraRot", "CameraDis" };
+        for (int i = 0; i < 3; i++)
+        {
+            labels[i] = new GameObject(names[i], typeof(UILabel)).GetComponent<UILabel>();
+            labels[i].transform.parent = info.transform;
+        }
+        CameraRotate orbit = new GameObject("Camera", typeof(CameraRotate)).GetComponent<CameraRotate>();
+        Engine.RunFrames(1);
+        orbit.ShowCamInfo(true);
+        Engine.RunFrames(20);
+
+        Assert.Equal("position    x:0.0   y:0.0   z:0.0", labels[0].text);
+        Assert.Equal("distance   5.0", labels[2].text);
+    }
+
+    [Fact]
+    public void BillboardBaseTurnsOnlyAboutItsUprightToFaceTheCamera()
+    {
+        GameObject cam = new GameObject("Camera");
+        cam.transform.position = new Vector3(3f, 5f, -4f);
+        GameObject board = new GameObject("Board");
+        board.AddComponent<BillboardBase>().cameraToLookAt = cam;
+        Engine.RunFrames(1);
+
+        Assert.Equal(0.6f, board.transform.forward.x, 3);
+        Assert.Equal(0f, board.transform.forward.y, 3);
+        Assert.Equal(-0.8f, board.transform.forward.z, 3);
+    }
+
+    [Fact]
     public void ModelAnimationCameraDrawsIntoATextureItsParentShowsUntilItIsDestroyed()
     {
         UITexture view = new GameObject("ModelView", typeof(UITexture)).GetComponent<UITexture>();

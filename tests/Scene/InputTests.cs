@@ -69,6 +69,18 @@ public class InputTests : LuaTest
         Assert.True(Logged("map.MoveHero 0.25 -1"));
         Assert.False(Logged("map.MoveHero 1 1"));
         Assert.Equal(2, Count("map.StopHero"));
+
+        // A second finger that touches and lifts while the stick is held turns the stick off: the hero stops.
+        EasyTouch.RaiseTouchStart(touch);
+        Engine.RunFrames(4);
+        EasyTouch.RaiseTouchDown(touch);
+        EasyTouch.RaiseTouchDown(new Gesture { position = new Vector2(215f, 260f) });
+        Engine.RunFrames(2);
+        Gesture second = new Gesture { fingerIndex = 1, position = new Vector2(900f, 200f) };
+        EasyTouch.RaiseTouchStart(second);
+        EasyTouch.RaiseTouchUp(second);
+        EasyTouch.RaiseTouchUp(touch);
+        Assert.Equal(3, Count("map.StopHero"));
     }
 
     [Fact]
