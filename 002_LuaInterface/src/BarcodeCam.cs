@@ -34,16 +34,16 @@ public class BarcodeCam : MonoBehaviour
 		// when partly covered.
 		hints.Add(EncodeHintType.ERROR_CORRECTION, ErrorCorrectionLevel.H);
 		bitMatrix = new MultiFormatWriter().encode(url, BarcodeFormat.QR_CODE, uit.width, uit.height, hints);
-		// Only Width is read for both loops, which assumes a square matrix; QR output is square.
-		int height = bitMatrix.Width;
+		// The matrix takes the widget's size, which need not be square.
+		int height = bitMatrix.Height;
 		int width = bitMatrix.Width;
-		for (int y = 0; y < width; y++)
+		for (int y = 0; y < height; y++)
 		{
-			for (int x = 0; x < height; x++)
+			for (int x = 0; x < width; x++)
 			{
-				if (bitMatrix[y, x])
+				if (bitMatrix[x, height - 1 - y])
 				{
-					// Rows index y and columns index x in the matrix.
+					// The matrix is indexed [x, y] with rows top-down; the texture's rows run bottom-up.
 					this.encoded.SetPixel(x, y, Color.black);
 				}
 				else

@@ -1,5 +1,5 @@
 using Meldarix.Speak.Core;
-using System.Runtime.InteropServices;
+using System;
 using UnityEngine;
 
 public class SelectYuYin : MonoBehaviour
@@ -41,8 +41,7 @@ public class SelectYuYin : MonoBehaviour
 		{
 			var bs = GZip.UnZip(b, 0, -1);
 			var result = new short[bs.Length / 2];
-			var p = Marshal.UnsafeAddrOfPinnedArrayElement(bs, 0);
-			Marshal.Copy(p, result, 0, result.Length);
+			Buffer.BlockCopy(bs, 0, result, 0, result.Length * 2);
 			AudioClip Clip = SpeakAudioClipConverter.ShortsToAudioClip(result, 1, 22050, false, 1);
 
 			if (LuaProxy.HasInstance())

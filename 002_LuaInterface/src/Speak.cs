@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Boomlagoon.JSON;
 using Meldarix.Speak.Core;
-using System.Runtime.InteropServices;
 
 public enum SpeakState
 {
@@ -247,7 +246,7 @@ public class Speak : MonoBehaviour
     /// </summary>
     public void StartRecord(int recordId, string sUrl)
     {
-        if (Microphone.devices.Length < 0)
+        if (Microphone.devices.Length <= 0)
         {
             return;
         }
@@ -265,6 +264,7 @@ public class Speak : MonoBehaviour
     {
         if (m_State == SpeakState.Recording)
         {
+            Microphone.End(null);
             m_RecordClip = null;
             m_State = SpeakState.Idle;
         }
@@ -314,8 +314,7 @@ public class Speak : MonoBehaviour
         short[] shorts = SpeakAudioClipConverter.AudioDataToShorts(sample, 1, m_Gain);
         // convert shorts to bytes
         byte[] result = new byte[shorts.Length * 2];
-        var p = Marshal.UnsafeAddrOfPinnedArrayElement(shorts, 0);
-        Marshal.Copy(p, result, 0, result.Length);
+        Buffer.BlockCopy(shorts, 0, result, 0, result.Length);
         m_AudioBuffer = result;
         StartCoroutine(StartRecognitionByBuffer(result, result.Length, recordId));
         m_ProcessThread = new Thread(ProcSpeak);
@@ -498,6 +497,7 @@ public class Speak : MonoBehaviour
         else
         {
             w.Dispose();
+            this.m_State = SpeakState.Idle;
             Debug.LogError(err);
         }
     }
@@ -553,8 +553,7 @@ public class Speak : MonoBehaviour
             // 播放
             byte[] unzip = GZip.UnZip(b, 0, -1);
             var result = new short[unzip.Length / 2];
-            var p = Marshal.UnsafeAddrOfPinnedArrayElement(unzip, 0);
-            Marshal.Copy(p, result, 0, result.Length);
+            Buffer.BlockCopy(unzip, 0, result, 0, result.Length * 2);
             AudioClip Clip = SpeakAudioClipConverter.ShortsToAudioClip(result, 1, m_SampleRate, false, m_Gain);
             OnStartPlaySpeak(Clip, hashcode);
         }

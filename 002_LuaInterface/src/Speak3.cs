@@ -102,6 +102,7 @@ public class Speak3 : Speak
         else
         {
             w.Dispose();
+            this.m_State = SpeakState.Idle;
             Debug.LogError(err);
         }
     }

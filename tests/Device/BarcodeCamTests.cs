@@ -6,19 +6,21 @@ using ZXing.QrCode;
 
 public class BarcodeCamTests : EngineTest
 {
-    [Fact]
-    public void SetUrlDrawsAQrCodeIntoTheWidgetsTexture_ThatDecodesToTheSameText()
+    [Theory]
+    [InlineData(200, 200)]
+    [InlineData(200, 120)]
+    public void SetUrlDrawsAQrCodeIntoTheWidgetsTexture_ThatDecodesToTheSameText(int width, int height)
     {
         GameObject go = new GameObject("InviteCode");
         UITexture widget = go.AddComponent<UITexture>();
-        widget.width = 200;
-        widget.height = 200;
+        widget.width = width;
+        widget.height = height;
         string url = "http://invite.example/?code=7&name=流星";
 
         go.AddComponent<BarcodeCam>().SetUrl(url);
 
         Texture2D tex = (Texture2D)widget.mainTexture;
-        Assert.Equal(200, tex.width);
+        Assert.Equal(width, tex.width);
         Color32[] pixels = tex.GetPixels32();
         byte[] rgb = new byte[pixels.Length * 3];
         for (int i = 0; i < pixels.Length; i++)

@@ -53,12 +53,12 @@ public class VoiceChatTests : LuaTest
     }
 
     // Lua adds the component, records with the samples the microphone hears and ends the recording.
-    void Record(string type, string token, int recordId, int samples)
+    void Record(string type, string token, int recordId, int samples, string url = null)
     {
         LuaProxy.GetInstance().DoString(string.Format(@"
             speak = luanet.import_type('UnityEngine.GameObject')('{0}'):AddComponent('{0}')
             speak:SetAccessToken({1})
-            speak:StartRecord({2}, '{3}')", type, token, recordId, m_Url));
+            speak:StartRecord({2}, '{3}')", type, token, recordId, url ?? m_Url));
         Microphone.Feed(Tone(samples));
         LuaProxy.GetInstance().DoString("speak:EndRecord()");
     }
@@ -116,5 +116,17 @@ public class VoiceChatTests : LuaTest
         Assert.True(Logged("ui.uigmshenhe.OnStartPlaySpeak 6000 samples at 22050 Hz"));
         Assert.True(Engine.RunUntil(() => Logged("huodong.uibeauty.OnStartPlaySpeak " + hash + " 6000 samples"), 3000), m_Voice.Log);
         Assert.DoesNotContain("voice download", m_Voice.Log);
+    }
+
+    [Fact]
+    public void AFailedUploadLeavesSpeakAndSpeak3IdleAgain()
+    {
+        // A port that nothing listens on: the upload fails with a network error.
+        string closed = "http://127.0.0.1:" + StandInServer.FreePort() + "/voice";
+
+        Record("Speak", TokenArgs(), 31, 4000, closed);
+        Assert.True(Engine.RunUntil(() => GameObject.Find("Speak").GetComponent<Speak>().IsIdle(), 3000));
+        Record("Speak3", TokenArgs(), 32, 4000, closed);
+        Assert.True(Engine.RunUntil(() => GameObject.Find("Speak3").GetComponent<Speak3>().IsIdle(), 3000));
     }
 }
