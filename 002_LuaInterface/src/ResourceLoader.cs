@@ -1239,6 +1239,7 @@ public class ResourceLoader : MonoBehaviour
 				}
 				HttpDownloadCleanup (false);
 			}
+			HttpDownloadCleanup (true);
 		});
 		t.Priority = System.Threading.ThreadPriority.AboveNormal;
 		t.Start ();
@@ -1594,10 +1595,24 @@ public class ResourceLoader : MonoBehaviour
 					yield return new WaitForSeconds (0.5f);
 					while (!m_SceneAsyncOp.isDone) {
 						yield return new WaitForSeconds (0.5f);
+						if (m_SceneAsyncOp.progress >= 0.9f) {
+							m_SceneAsyncOp.allowSceneActivation = true;
+						}
 					}
 				}
 			} else {
 				m_SceneAsyncOp = Application.LoadLevelAsync (sSceneName);
+				if (m_SceneAsyncOp == null) {
+					foreach (OnFailedCallback callback in m_OnFailed) {
+						try {
+							callback (sPath, "can not load");
+						} catch (Exception e) {
+							Debug.LogException (e);
+						}
+					}
+					DestroySelf ();
+					yield break; //cancel task
+				}
 				if (m_SceneBackgroundLoad) {
 					m_SceneAsyncOp.allowSceneActivation = false;
 				}

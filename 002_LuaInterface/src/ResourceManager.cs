@@ -513,9 +513,6 @@ public class ResourceManager : MonoBehaviour
 
 			try
 			{
-				// 这里绑定的物体销毁会导致引用自动减一
-				LinkRefObj(sResPath, refObj);
-				
 				AnimationClip clip = null;
 				if(res is GameObject)
 				{
@@ -540,11 +537,14 @@ public class ResourceManager : MonoBehaviour
 				// 加入到控件中
 				if(ani.GetClip(clip.name) == null)
 					ani.AddClip(clip, clip.name);
+
+				// 这里绑定的物体销毁会导致引用自动减一
+				LinkRefObj(sResPath, refObj);
 			}
 			catch (Exception)
 			{
-				// When linking or adding the clip throws, the reference taken above is given back;
-				// a link already made still releases on destroy.
+				// When finding or adding the clip, or linking, throws, the reference taken above is
+				// given back; the link is made last, so no link holds a reference given back here.
 				SubRef(sResPath, 1);
 			}
 		});
@@ -616,6 +616,8 @@ public class ResourceManager : MonoBehaviour
 				UIAtlas atlas = atlasList[i];
 				
 				GameObject gameObject = GetResource(sStr, refObj) as GameObject;
+				if (gameObject == null)
+					continue;
 				UIAtlas tempAtlas = gameObject.GetComponent<UIAtlas>();
 
 				// The material and sprites are copied only when the material differs, so a widget

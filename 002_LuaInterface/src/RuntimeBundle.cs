@@ -74,7 +74,7 @@ public class RuntimeBundle : MonoBehaviour
     public static object m_Locker = new object();
     public static long m_DefaultSpeed = 1024 * 20;
     public static bool m_DownloadAuto = true;
-    public static bool m_IsNowDownloadAuto = true;
+    public static bool m_IsNowDownloadAuto = false;
 
     public static bool IsRuntimeBundle(string sPath)
     {
@@ -616,6 +616,7 @@ public class RuntimeBundle : MonoBehaviour
             m_LstAll.AddRange(lstTerrain);
             m_LstAll.AddRange(lstMusic);
             m_LstAll.AddRange(lstMapRuntime);
+            m_LstAll.AddRange(lstMozhen);
             m_LstAll.AddRange(lstOther);
         }
         else

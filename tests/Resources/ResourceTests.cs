@@ -190,6 +190,29 @@ public class ResourceLocalTests : EngineTest
     }
 
     [Fact]
+    public void AniPrefabWithoutTheClipGivesBackItsReferenceOnce()
+    {
+        // A prefab of two clips, neither named "walk", that a holder keeps loaded.
+        Directory.CreateDirectory(Path.Combine(m_Dir, "Anis"));
+        File.WriteAllText(Path.Combine(m_Dir, "Anis", "t9_pair.prefab"), "{\"name\": \"t9_pair\", \"clips\": [\"run\", \"jump\"]}");
+        Resources.Root = m_Dir;
+        Assert.NotNull(ResourceManager.GetResource("Anis/t9_pair", new GameObject("holder")));
+        GameObject model = new GameObject("model");
+        model.SetActive(false);
+        Animation anim = model.AddComponent<Animation>();
+        ModelAniPath path = model.AddComponent<ModelAniPath>();
+        path.m_AniName.Add("walk");
+        path.m_AniPath.Add("Anis/t9_pair");
+        model.SetActive(true);
+
+        ResourceManager.BindAni(anim, "walk", false);
+        Object.Destroy(model);
+        Engine.RunFrames(1);
+
+        Assert.Equal(1, ResourceManager.RefCount("Anis/t9_pair"));
+    }
+
+    [Fact]
     public void CachedResourceKeepsItsCountWithoutAnObject()
     {
         ResourceManager.CacheResource("Anis/t9_run");
@@ -213,6 +236,19 @@ public class ResourceLocalTests : EngineTest
         Engine.RunFrames(1);
 
         Assert.Null(ResourceLoader.GetLoader("Textures/t9_missing"));
+    }
+
+    [Fact]
+    public void AtlasThatFailsToLoadLeavesTheTexturesBound()
+    {
+        GameObject go = new GameObject("dep");
+        Dependence dep = go.AddComponent<Dependence>();
+        dep.AddUIAtlas(go.AddComponent<UIAtlas>(), "Atlas/t9_missing");
+        dep.AddUITexture(go.AddComponent<UITexture>(), "Textures/t9_missing");
+
+        ResourceManager.BindDependencies(dep);
+
+        Assert.NotNull(ResourceLoader.GetLoader("Textures/t9_missing"));
     }
 
     [Fact]
