@@ -27,7 +27,10 @@ public class ConfigIni : MonoBehaviour
 
     void OnDestroy()
     {
-        RealSave();
+        while (m_SaveList.Count > 0)
+        {
+            RealSave();
+        }
     }
 
     public void RealSave()
@@ -164,10 +167,7 @@ public class ConfigIni : MonoBehaviour
         {
             string fileName = Config.CONFIG_SAVE_PATH + sConfigFile;
 
-            if (!m_FileName2JSON.ContainsKey(fileName))
-            {
-                m_FileName2JSON[fileName] = obj;
-            }
+            m_FileName2JSON[fileName] = obj;
 
             if (m_SaveList.IndexOf(fileName) < 0)
             {

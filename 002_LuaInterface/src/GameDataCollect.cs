@@ -13,7 +13,7 @@ public class GameDataCollect : MonoBehaviour {
 
 	public IEnumerator StartSendEvent(string sEventId, string sServerId, string sJsonStr)
 	{
-        Int64 currentTicks = DateTime.Now.Ticks;
+        Int64 currentTicks = DateTime.UtcNow.Ticks;
         DateTime dtFrom = new DateTime(1970, 1, 1, 0, 0, 0, 0);
         // Ticks are 100 ns each, so dividing by 10000 gives milliseconds since 1970; one second
         // past 1970 is 10,000,000 ticks, or 1000 ms.

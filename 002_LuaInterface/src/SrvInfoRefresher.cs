@@ -73,6 +73,13 @@ public class SrvInfoRefresher : MonoBehaviour
                     Debug.LogException(ex);
                     bError = true;
                 }
+                if (bError)
+                {
+                    // An undecodable config is fetched again, from the next address, after a pause.
+                    ii = (ii + 1) % iLen;
+                    yield return new WaitForSeconds(2f);
+                    continue;
+                }
                 if (bError == false && sFlag == "config")
                 {
                     yield return StartCoroutine(VersionChecker.LoadConfig(this, sJson, false));

@@ -175,9 +175,12 @@ public class VersionChecker2 : UnityEngine.MonoBehaviour
 					UnityEngine.Debug.LogException(e);
 					bError = true;
 				}
-				// A decode failure skips LoadConfig but still leaves the loop, so no download is
-				// retried.
-				if (!bError && sFlag == "config")
+				// A decode failure is a version error, so the whole check runs again.
+				if (bError)
+				{
+					VersionChecker.m_VersionError = true;
+				}
+				else if (sFlag == "config")
 				{
 					yield return base.StartCoroutine(VersionChecker.LoadConfig(this, sJson, true));
 				}
@@ -301,14 +304,14 @@ public class VersionChecker2 : UnityEngine.MonoBehaviour
 						string sMd5 = pair.Value.Str;
 						if (sBundle.ToLower().IndexOf("script") >= 0)
 						{
-							// b32 is fixed to false, so only the non-"_32_zip" packages are
+							// b32 is fixed to false, so only the non-"_zip_32" packages are
 							// checked.
 							bool b32 = false;
-							if (!b32 && sBundle.ToLower().EndsWith("_32_zip"))
+							if (!b32 && sBundle.ToLower().EndsWith("_zip_32"))
 							{
 								continue;
 							}
-							if (b32 && !sBundle.ToLower().EndsWith("_32_zip"))
+							if (b32 && !sBundle.ToLower().EndsWith("_zip_32"))
 							{
 								continue;
 							}

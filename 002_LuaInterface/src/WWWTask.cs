@@ -20,6 +20,11 @@ public class WWWTask : MonoBehaviour
 	/// </summary>
 	public static void StartWWWTask(string sUrl, int idx, WWWForm wwform)
 	{
+		// A URL that an earlier request is being redirected to joins that request's list.
+		if (WWWTask.m_UrlRedirect2.ContainsKey(sUrl))
+		{
+			sUrl = WWWTask.m_UrlRedirect2[sUrl];
+		}
 		if (WWWTask.m_Url2IdxList.ContainsKey(sUrl))
 		{
 			List<int> lst1 = WWWTask.m_Url2IdxList[sUrl];
@@ -102,6 +107,11 @@ public class WWWTask : MonoBehaviour
 				{
 					sLocation = www.responseHeaders["LOCATION"];
 				}
+				if (!string.IsNullOrEmpty(sLocation))
+				{
+					// A relative target is taken from the URL that was asked for.
+					sLocation = new Uri(new Uri(this.m_Url), sLocation).AbsoluteUri;
+				}
 				if (string.IsNullOrEmpty(sLocation))
 				{
 					// With no redirect target every waiting index gets a null result, and the
@@ -129,6 +139,14 @@ public class WWWTask : MonoBehaviour
 					}
 					sHeaders += "responseHeaders end";
 					Debug.LogError(www.error + "\n" + sHeaders + "\n" + www.url);
+				}
+				else if (WWWTask.m_Url2IdxList.ContainsKey(sLocation) || WWWTask.m_UrlRedirect2.ContainsKey(sLocation))
+				{
+					// The target is already being requested, so the waiting indexes join its list.
+					foreach (int idx in lstIdx)
+					{
+						WWWTask.StartWWWTask(sLocation, idx, null);
+					}
 				}
 				else
 				{

@@ -35,6 +35,22 @@ public class ConfigIniTests : EngineTest
     }
 
     [Fact]
+    public void ANewObjectSavedForAFileAlreadyRead_IsWritten_AndEveryQueuedFileIsWrittenAtQuit()
+    {
+        Directory.CreateDirectory(Config.CONFIG_SAVE_PATH);
+        ConfigIni.m_SaveList.Clear();
+        Assert.Equal(string.Empty, ConfigIni.Get("account", "name"));
+        ConfigIni.Save2File("account", Boomlagoon.JSON.JSONObject.Parse("{\"name\":\"player-8\"}"));
+        ConfigIni.Set("settings", "music", "1");
+
+        // Quit within the first second: the saver object goes before its first delayed save.
+        Engine.Reset();
+        ConfigIni.m_FileName2JSON.Clear();
+        Assert.Equal("player-8", ConfigIni.Get("account", "name"));
+        Assert.Equal("1", ConfigIni.Get("settings", "music"));
+    }
+
+    [Fact]
     public void SaveNowWritesAtOnce_AndAFileThatIsNotJsonIsDroppedAndStartedAfresh()
     {
         Directory.CreateDirectory(Config.CONFIG_SAVE_PATH);

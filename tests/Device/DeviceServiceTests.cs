@@ -97,4 +97,29 @@ public class DeviceServiceTests : EngineTest
             }
         }
     }
+
+    [Fact]
+    public void AnEventIsStampedInMillisecondsSince1970_OnADeviceOutsideUtc()
+    {
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Asia/Shanghai");
+        TimeZoneInfo.ClearCachedData();
+        using (StandInServer log = new StandInServer("PatchServer", "--out", m_Dir + "/patch"))
+        {
+            WWW.HostMap["eventlog.example"] = "127.0.0.1:" + log.Port;
+            try
+            {
+                GameDataCollect.SendEvent("101", "0", string.Empty);
+                Assert.True(Engine.RunUntil(() => log.Log.Contains("eventslog?t="), 3000), log.Log);
+                long t = long.Parse(System.Text.RegularExpressions.Regex.Match(log.Log, @"eventslog\?t=(\d+)").Groups[1].Value);
+                Assert.InRange(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - t, 0, 60000);
+            }
+            finally
+            {
+                WWW.HostMap.Remove("eventlog.example");
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+    }
 }

@@ -51,6 +51,11 @@ public class LuaHttpTests : LuaTest
                 rsp.StatusCode = 404;
                 return "no";
             }
+            if (req.Url.AbsolutePath == "/second")
+            {
+                // Still being answered when the redirect to it comes back.
+                Thread.Sleep(500);
+            }
             return "answer " + req.Url.AbsolutePath;
         }))
         {
@@ -58,9 +63,11 @@ public class LuaHttpTests : LuaTest
             LuaProxy.GetInstance().DoString("local WWWTask = luanet.import_type('WWWTask')\n"
                 + "WWWTask.StartWWWTask('" + sBase + "first', 1, nil)\n"
                 + "WWWTask.StartWWWTask('" + sBase + "first', 2, nil)\n"
-                + "WWWTask.StartWWWTask('" + sBase + "missing', 3, nil)");
+                + "WWWTask.StartWWWTask('" + sBase + "missing', 3, nil)\n"
+                + "WWWTask.StartWWWTask('" + sBase + "second', 4, nil)");
             Assert.True(Engine.RunUntil(() => Logged("libs.resmgr.OnWWWTask 2 answer /second") && Logged("libs.resmgr.OnWWWTask 3 nil"), 3000), string.Join("\n", m_Log));
             Assert.True(Logged("libs.resmgr.OnWWWTask 1 answer /second"));
+            Assert.True(Logged("libs.resmgr.OnWWWTask 4 answer /second"));
             Assert.Equal(1, iFirst);
             Assert.Empty(WWWTask.m_Url2IdxList);
             Assert.Empty(WWWTask.m_UrlRedirect2);

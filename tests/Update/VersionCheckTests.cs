@@ -179,6 +179,26 @@ public class VersionCheckTests : EngineTest
     }
 
     [Fact]
+    public void TheScriptOnlyCheck_PassesOverThe32BitPackagesThatTheLocalVersionLists()
+    {
+        Serve("old", "old").Dispose();
+        string assets = AppAssets("old", "luapatch");
+        // The app's version also lists a 32-bit script package, which this build does not carry.
+        string file = Path.Combine(assets, VersionChecker.LOCAL_VERSION_FILE);
+        System.Text.Json.Nodes.JsonNode version = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(file));
+        version["Bundle"]["script_data_zip_32"] = "0123456789abcdef0123456789abcdef";
+        File.WriteAllText(file, version.ToJsonString());
+        using (StandInServer server = Serve("new", "new"))
+        {
+            Config.m_DontCheck = true;
+            Start(server, assets).m_VersionChecker2.SetActive(true);
+
+            Assert.True(Engine.RunUntil(() => Logged("libs.resmgr.OnVersionCheck2"), 3000), Log);
+            Assert.Equal("old", ScriptValue());
+        }
+    }
+
+    [Fact]
     public void TheBackgroundDownload_TestsTheSpeed_ThrottlesTheDownload_AndReportsItsProgress()
     {
         // A site with a second runtime bundle of 200 KB that does not compress.
