@@ -357,6 +357,11 @@ public class Connection : MonoBehaviour {
             return;
         }
             
+        // Without a connection there is no send event, and the packet is dropped.
+        if(m_SendEvent == null) {
+            return;
+        }
+
         Packet pkt = new Packet();
 
         pkt.m_Buff = new byte[iLength];
@@ -421,8 +426,8 @@ public class Connection : MonoBehaviour {
 
     void SendCallback(IAsyncResult result) {
         Socket sock = result.AsyncState as Socket;
-        // This blocks a socket callback thread until SendData signals m_SendEvent. CleanUp closes
-        // and nulls the event, and CheckSocket rejects the old socket, which together let a
+        // This blocks a socket callback thread until SendData signals m_SendEvent. CleanUp signals,
+        // closes and nulls the event, and CheckSocket rejects the old socket, which together let a
         // waiting chain end.
         while (m_SendList.IsEmpty()) {
             if (!CheckSocket(sock)) {
@@ -494,7 +499,7 @@ public class Connection : MonoBehaviour {
             sock.BeginSend(pkt.m_Buff, pkt.m_SendPos,
                    pkt.m_Buff.Length - pkt.m_SendPos, SocketFlags.None,
                    new AsyncCallback(MySendCallback), sock);
-        } catch(SocketException e) {
+        } catch(Exception e) {
             AddEvent("OnDisconnected", -16);
             Debug.LogException(e);
         }
@@ -600,6 +605,7 @@ public class Connection : MonoBehaviour {
 
         try {
             if(m_SendEvent != null) {
+                m_SendEvent.Set();
                 m_SendEvent.Close();
             }
         } catch(Exception e) {
@@ -841,7 +847,7 @@ public class Connection : MonoBehaviour {
             return;
         }
 
-        Datapack pack = Datapack.GetPackInst();
+        Datapack pack = GetPackInst();
         pack.PacketPrepare();
         pack.PackLong(C2GS_HEARTBEAT);
         pack.EncryptData();

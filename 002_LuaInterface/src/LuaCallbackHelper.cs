@@ -190,7 +190,6 @@ public class LuaCallbackHelper
 	public void CancelEventListener(GameObject go,string sEvent)
 	{
 		int id = go.GetInstanceID ();
-		m_ID2Obj.Remove (id);
 		if (!m_Callback.ContainsKey (id))
 			return;
 		Dictionary<string,OnCallback> ec = m_Callback [id];
@@ -204,6 +203,8 @@ public class LuaCallbackHelper
 			return;
 		ec.Remove (sEvent);
 		SetField (listener, sEvent, null);
+		if (ec.Count == 0 && !m_Delegate.ContainsKey (id))
+			m_ID2Obj.Remove (id);
 	}
 
 	public void SetEventDelegate(Component com,string sEvent,int iDelegateIdx)
@@ -243,14 +244,15 @@ public class LuaCallbackHelper
 	public void CancelEventDelegate(Component com,string sEvent)
 	{
 		int id = com.GetInstanceID ();
-		m_ID2Obj.Remove (id);
 		if (!m_Delegate.ContainsKey (id))
 			return;
 		Dictionary<string, Dictionary<int,EventDelegate.Callback>> cc = m_Delegate [id];
 		if (!cc.ContainsKey (sEvent))
 			return;
 		
-		cc [sEvent] = new Dictionary<int, EventDelegate.Callback>();
+		cc.Remove (sEvent);
+		if (cc.Count == 0 && !m_Callback.ContainsKey (id))
+			m_ID2Obj.Remove (id);
 
 		List<EventDelegate> delegateList = (List<EventDelegate>)GetField(com,sEvent);
 		if (delegateList == null)
@@ -368,7 +370,7 @@ public class LuaCallbackHelper
 			mapCB.Clear();
 		}
 		m_EasyTouch[sEvent] = new Dictionary<int, EasyTouch.EasyTouchHandler>();
-		SetField (EasyTouch.instance, sEvent, null);
+		SetField (EasyTouch.instance, sEvent, fun);
 	}
 
 	private void SetField(object o,string sFieldName,object value)

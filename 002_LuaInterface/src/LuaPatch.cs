@@ -37,21 +37,23 @@ public class LuaPatch : MonoBehaviour
         // Every occurrence of "_zip" is removed, so the output path is also changed if a directory
         // name contains it.
         string sNotZipPath = sZipPath.Replace("_zip", string.Empty);
-        FileStream fsNotZip = File.Create(sNotZipPath);
-        ZipInputStream s = new ZipInputStream(File.OpenRead(sZipPath));
-        ZipEntry theEntry = s.GetNextEntry();
-        // The password is set after GetNextEntry, before any data is read, so it applies to the
-        // entry that was just opened.
-        s.Password = sPassword;
-        int size = 0;
-        byte[] data = new byte[4096];
-        while ((size = s.Read(data, 0, data.Length)) > 0)
+        using (FileStream fsNotZip = File.Create(sNotZipPath))
+        using (ZipInputStream s = new ZipInputStream(File.OpenRead(sZipPath)))
         {
-            fsNotZip.Write(data, 0, size);
+            ZipEntry theEntry = s.GetNextEntry();
+            // The password is set after GetNextEntry, before any data is read, so it applies to the
+            // entry that was just opened.
+            s.Password = sPassword;
+            int size = 0;
+            byte[] data = new byte[4096];
+            while ((size = s.Read(data, 0, data.Length)) > 0)
+            {
+                fsNotZip.Write(data, 0, size);
+            }
+            fsNotZip.Flush();
+            fsNotZip.Close();
+            s.Close();
         }
-        fsNotZip.Flush();
-        fsNotZip.Close();
-        s.Close();
     }
 
  

@@ -167,7 +167,7 @@ public class LuaScript : MonoBehaviour
                 foreach (object key in dict.Keys)
                 {
                     string k = key as string;
-                    LuaBase luaBase = dict[k] as LuaBase;
+                    LuaBase luaBase = dict[key] as LuaBase;
                     if (luaBase != null)
                     {
                         // Only the key names are needed here. Lua references held by values are
@@ -176,7 +176,7 @@ public class LuaScript : MonoBehaviour
                     }
 
                     {
-                        if (m_MessageList.ContainsKey(k) == false || m_MessageList[k] == false)
+                        if (k == null || m_MessageList.ContainsKey(k) == false || m_MessageList[k] == false)
                         {                            
                             continue;
                         }

@@ -51,4 +51,17 @@ public class LuaScriptTests : LuaTest
         Assert.Throws<LuaScriptException>(() => lua.BindScript(new GameObject("other"), "t4.badawake"));
         Assert.Contains(m_Log, l => l.StartsWith("LuaScript Init Error t4.badawake.Awake"));
     }
+
+    [Fact]
+    public void AModuleWithAnArrayEntryStillGetsItsMessages()
+    {
+        LuaProxy lua = LuaProxy.GetInstance();
+        lua.Require("t4.mover");
+        lua.DoString("t4.mover[1] = 'first'");
+        GameObject go = new GameObject("hero");
+        lua.BindScript(go, "t4.mover");
+
+        Assert.NotNull(go.GetComponent<LuaUpdate>());
+        Assert.StartsWith("Awake hero", (string)lua.CallFunctionNoGCWithReturn("t4.mover.Log", new object[0])[1]);
+    }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -120,6 +121,24 @@ public class ConnectionTests : LuaTest
             Assert.Equal(accepted + 1, silent.Accepted);
             Assert.False(conn2.IsValidate());
         }
+    }
+
+    [Fact]
+    public void ADisconnectEndsTheSendChainThatWaitsForTheNextPacket()
+    {
+        int threads = Process.GetCurrentProcess().Threads.Count;
+        for (int i = 1; i <= 10; i++)
+        {
+            Connection conn = Connect(m_Server.Port);
+            Assert.True(Engine.RunUntil(conn.IsConnected, 3000), string.Join("\n", m_Log));
+            Send(conn, i);
+            Assert.True(Engine.RunUntil(() => Logged("t6.net 1001 " + i + " " + i * (i + 1) / 2), 3000), string.Join("\n", m_Log));
+            conn.Disconnect(false);
+        }
+        Thread.Sleep(200);
+
+        // Each disconnect wakes the send callback that waited on the empty queue, and its thread ends.
+        Assert.True(Process.GetCurrentProcess().Threads.Count < threads + 5);
     }
 
     public override void Dispose()

@@ -78,8 +78,7 @@ namespace LuaInterface
                 UnityEngine.Component component = translator.objects[comp] as UnityEngine.Component;
 
                 String sFieldName = null;
-                // With five or more arguments, the field name is also ignored and null is passed.
-                if (count == 4)
+                if (count >= 4)
                 {
                     sFieldName = LuaDLL.lua_tostring(L, 4);
                 }
