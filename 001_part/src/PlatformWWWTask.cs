@@ -93,6 +93,11 @@ public class PlatformWWWTask : MonoBehaviour
                     sLocation = www.responseHeaders["LOCATION"];
                 }
 
+                if (!string.IsNullOrEmpty(sLocation))
+                {
+                    // A relative target is taken from the URL that was asked for.
+                    sLocation = new System.Uri(new System.Uri(m_Url), sLocation).AbsoluteUri;
+                }
                 if (string.IsNullOrEmpty(sLocation))
                 {
                     string sError = www.error;
@@ -110,6 +115,14 @@ public class PlatformWWWTask : MonoBehaviour
                         {
                             Debug.LogException(ex);
                         }
+                    }
+                }
+                else if (m_Url2CallbackList.ContainsKey(sLocation) || m_UrlRedirect2.ContainsKey(sLocation))
+                {
+                    // The target is already being requested, so the waiting callbacks join its list.
+                    foreach (PlatformWWWTaskCallback c in callbacks)
+                    {
+                        StartWWWTask(sLocation, null, c.m_OnFinish, c.m_OnError);
                     }
                 }
                 else
@@ -163,6 +176,11 @@ public class PlatformWWWTask : MonoBehaviour
     {
         List<PlatformWWWTaskCallback> callbacks = null;
 
+        // A URL that an earlier request is being redirected to joins that request's list.
+        if (m_UrlRedirect2.ContainsKey(sUrl))
+        {
+            sUrl = m_UrlRedirect2[sUrl];
+        }
         if (m_Url2CallbackList.ContainsKey(sUrl))
         {
             callbacks = m_Url2CallbackList[sUrl];

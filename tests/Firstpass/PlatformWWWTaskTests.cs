@@ -21,17 +21,20 @@ public class PlatformWWWTaskTests : EngineTest
             return "answer from " + req.Url.AbsolutePath;
         }))
         {
-            string first = null, second = null;
+            string first = null, second = null, third = null;
             PlatformWWWTask.StartWWWTask(http.Url + "old", null, w => first = w.text, e => first = "error " + e);
             PlatformWWWTask.StartWWWTask(http.Url + "old", null, w => second = w.text, e => second = "error " + e);
             // A scene is loaded while the redirected request is in flight.
             Assert.True(Engine.RunUntil(() => asked.IsSet, 3000));
+            // The redirect's target is asked for directly while it is in flight.
+            PlatformWWWTask.StartWWWTask(http.Url + "new", null, w => third = w.text, e => third = "error " + e);
             Application.LoadLevel("Main");
             loaded.Set();
 
-            Assert.True(Engine.RunUntil(() => first != null && second != null, 3000));
+            Assert.True(Engine.RunUntil(() => first != null && second != null && third != null, 3000));
             Assert.Equal("answer from /new", first);
             Assert.Equal("answer from /new", second);
+            Assert.Equal("answer from /new", third);
             Assert.False(PlatformWWWTask.IsInTask(http.Url + "old"));
         }
     }
