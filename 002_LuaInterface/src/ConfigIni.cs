@@ -29,7 +29,7 @@ public class ConfigIni : MonoBehaviour
     {
         while (m_SaveList.Count > 0)
         {
-            RealSave();
+            SaveNow();
         }
     }
 
