@@ -172,18 +172,25 @@ public class ResourceLocalTests : EngineTest
         base.Dispose();
     }
 
-    [Fact]
-    public void BindAllAniLoadsEachClipOntoTheModel()
+    // A model whose ModelAniPath names one clip and the prefab it comes from.
+    static Animation AniModel(string sClip, string sPath)
     {
         GameObject model = new GameObject("model");
         model.SetActive(false);
         Animation anim = model.AddComponent<Animation>();
         ModelAniPath path = model.AddComponent<ModelAniPath>();
-        path.m_AniName.Add("run");
-        path.m_AniPath.Add("Anis/t9_run");
+        path.m_AniName.Add(sClip);
+        path.m_AniPath.Add(sPath);
         model.SetActive(true);
+        return anim;
+    }
 
-        ResourceManager.BindAllAni(model);
+    [Fact]
+    public void BindAllAniLoadsEachClipOntoTheModel()
+    {
+        Animation anim = AniModel("run", "Anis/t9_run");
+
+        ResourceManager.BindAllAni(anim.gameObject);
 
         Assert.True(Engine.RunUntil(() => anim["run"] != null, 60));
         Assert.Equal(1, ResourceManager.RefCount("Anis/t9_run"));
@@ -197,16 +204,10 @@ public class ResourceLocalTests : EngineTest
         File.WriteAllText(Path.Combine(m_Dir, "Anis", "t9_pair.prefab"), "{\"name\": \"t9_pair\", \"clips\": [\"run\", \"jump\"]}");
         Resources.Root = m_Dir;
         Assert.NotNull(ResourceManager.GetResource("Anis/t9_pair", new GameObject("holder")));
-        GameObject model = new GameObject("model");
-        model.SetActive(false);
-        Animation anim = model.AddComponent<Animation>();
-        ModelAniPath path = model.AddComponent<ModelAniPath>();
-        path.m_AniName.Add("walk");
-        path.m_AniPath.Add("Anis/t9_pair");
-        model.SetActive(true);
+        Animation anim = AniModel("walk", "Anis/t9_pair");
 
         ResourceManager.BindAni(anim, "walk", false);
-        Object.Destroy(model);
+        Object.Destroy(anim.gameObject);
         Engine.RunFrames(1);
 
         Assert.Equal(1, ResourceManager.RefCount("Anis/t9_pair"));
