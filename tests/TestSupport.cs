@@ -70,7 +70,7 @@ public sealed class LocalHttp : IDisposable
 
     public LocalHttp(Func<HttpListenerRequest, HttpListenerResponse, string> handler)
     {
-        int port = 20000 + new System.Random().Next(20000);
+        int port = StandInServer.FreePort();
         Url = "http://127.0.0.1:" + port + "/";
         m_Listener.Prefixes.Add(Url);
         m_Listener.Start();
