@@ -12,17 +12,15 @@ public class PlatformData
 
     public static string EncryptDES(string sEncryptString)
     {
-        byte[] rgbKey;
         byte[] bIn = Encoding.UTF8.GetBytes(sEncryptString);
         byte[] rgbIV = m_RGBIV;
-        rgbKey = Encoding.UTF8.GetBytes(m_Key);
+        byte[] rgbKey = Encoding.UTF8.GetBytes(m_Key);
         DESCryptoServiceProvider provider = new DESCryptoServiceProvider();
         MemoryStream stream = new MemoryStream();
-        CryptoStream stream2 = new CryptoStream(stream, provider.CreateEncryptor(rgbKey, rgbIV), CryptoStreamMode.Write);
-        stream2.Write(bIn, 0, bIn.Length);
-        stream2.FlushFinalBlock();
-        byte[] inArray = stream.ToArray();
-        return Convert.ToBase64String(inArray);
+        CryptoStream cryptoStream = new CryptoStream(stream, provider.CreateEncryptor(rgbKey, rgbIV), CryptoStreamMode.Write);
+        cryptoStream.Write(bIn, 0, bIn.Length);
+        cryptoStream.FlushFinalBlock();
+        return Convert.ToBase64String(stream.ToArray());
     }
 
     public static string DecryptDES(string sDecryptString)
@@ -32,9 +30,9 @@ public class PlatformData
         byte[] bInput = Convert.FromBase64String(sDecryptString);
         DESCryptoServiceProvider provider = new DESCryptoServiceProvider();
         MemoryStream stream = new MemoryStream();
-        CryptoStream stream2 = new CryptoStream(stream, provider.CreateDecryptor(rgbKey, rgbIV), CryptoStreamMode.Write);
-        stream2.Write(bInput, 0, bInput.Length);
-        stream2.FlushFinalBlock();
+        CryptoStream cryptoStream = new CryptoStream(stream, provider.CreateDecryptor(rgbKey, rgbIV), CryptoStreamMode.Write);
+        cryptoStream.Write(bInput, 0, bInput.Length);
+        cryptoStream.FlushFinalBlock();
         return Encoding.UTF8.GetString(stream.ToArray());
     }
 
