@@ -12,12 +12,12 @@ public class PlatformInterface
     protected bool m_Inited = false;
     private string m_GameName;
     private string m_OS;
-    private string m_Perform;
+    private string m_PlatformName;
     public JSONObject m_LoginArgs = new JSONObject();
 
     public static string PLATFORM_MESSAGE_OBJECT = "GamePlatform";
 
-    private static string AdjusClsName(string sClsName)
+    private static string AdjustClsName(string sClsName)
     {
         return sClsName;
     }
@@ -25,15 +25,15 @@ public class PlatformInterface
     public static byte[] LoadFromAssets(string sPath)
     {
         // 如果是分开的，那用动态加载
-        Type CsharpBindingType = Types.GetType("ResourceLoader", "Assembly-CSharp");
-        MethodInfo infoLoadFromAssets = CsharpBindingType.GetMethod("LoadFromAssets", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+        Type resourceLoaderType = Types.GetType("ResourceLoader", "Assembly-CSharp");
+        MethodInfo infoLoadFromAssets = resourceLoaderType.GetMethod("LoadFromAssets", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
         return (byte[])infoLoadFromAssets.Invoke(null, new object[] { sPath });
     }
 
     public static string LoadGamePlatformConfig()
     {
-        Type CsharpBindingType = Types.GetType("Config", "Assembly-CSharp");
-        PropertyInfo infopro = CsharpBindingType.GetProperty("PLATFORM_INFO_PATH", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+        Type configType = Types.GetType("Config", "Assembly-CSharp");
+        PropertyInfo infopro = configType.GetProperty("PLATFORM_INFO_PATH", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
         MethodInfo infoGet = infopro.GetGetMethod();
         string value = (string)infoGet.Invoke(null, null);
 
@@ -68,9 +68,9 @@ public class PlatformInterface
                 "YWChannelCode=FairyTail001\n" +
                 "PackageName=com.example.fairytail.internaltest";
 
-            Type CsharpBindingType = Types.GetType("Config", "Assembly-CSharp");
+            Type configType = Types.GetType("Config", "Assembly-CSharp");
             FieldInfo infoDEBUG_EDITORValue = null;
-            infoDEBUG_EDITORValue = CsharpBindingType.GetField("DEBUG_EDITOR", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            infoDEBUG_EDITORValue = configType.GetField("DEBUG_EDITOR", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
             //编辑器下走Shijiu通道打包
             if (Application.isEditor && (bool)infoDEBUG_EDITORValue.GetValue(null))
             {
@@ -89,10 +89,10 @@ public class PlatformInterface
         string os = string.Empty;
         string YWChannelCode = string.Empty;
         string PackageName = string.Empty;
-        string s1 = reader.ReadLine();
-        while (!string.IsNullOrEmpty(s1))
+        string line = reader.ReadLine();
+        while (!string.IsNullOrEmpty(line))
         {
-            string[] vs = s1.Split(new char[] { '=' });
+            string[] vs = line.Split(new char[] { '=' });
             if (vs.Length >= 2)
             {
                 string key = vs[0].Replace(" ", string.Empty);
@@ -119,7 +119,7 @@ public class PlatformInterface
                     PackageName = value;
                 }
             }
-            s1 = reader.ReadLine();
+            line = reader.ReadLine();
         }
         reader.Close();
         return InitSharedInstance(GameName, platformName, os, YWChannelCode, PackageName);
@@ -145,10 +145,10 @@ public class PlatformInterface
         string os = string.Empty;
         string YWChannelCode = string.Empty;
         string PackageName = string.Empty;
-        string s1 = reader.ReadLine();
-        while (!string.IsNullOrEmpty(s1))
+        string line = reader.ReadLine();
+        while (!string.IsNullOrEmpty(line))
         {
-            string[] vs = s1.Split(new char[] { '=' });
+            string[] vs = line.Split(new char[] { '=' });
             if (vs.Length >= 2)
             {
                 string key = vs[0].Replace(" ", string.Empty);
@@ -175,7 +175,7 @@ public class PlatformInterface
                     PackageName = value;
                 }
             }
-            s1 = reader.ReadLine();
+            line = reader.ReadLine();
         }
         reader.Close();
         return InitSharedInstance(GameName, platformName, os, YWChannelCode, PackageName);
@@ -196,10 +196,10 @@ public class PlatformInterface
         string os = string.Empty;
         string YWChannelCode = string.Empty;
         string PackageName = string.Empty;
-        string s1 = reader.ReadLine();
-        while (!string.IsNullOrEmpty(s1))
+        string line = reader.ReadLine();
+        while (!string.IsNullOrEmpty(line))
         {
-            string[] vs = s1.Split(new char[] { '=' });
+            string[] vs = line.Split(new char[] { '=' });
             if (vs.Length >= 2)
             {
                 string key = vs[0].Replace(" ", string.Empty);
@@ -226,7 +226,7 @@ public class PlatformInterface
                     PackageName = value;
                 }
             }
-            s1 = reader.ReadLine();
+            line = reader.ReadLine();
         }
         reader.Close();
         return InitSharedInstance(GameName, platformName, os, YWChannelCode, PackageName);
@@ -245,7 +245,7 @@ public class PlatformInterface
         }
 
         string sGameName = m_Interface.m_GameName;
-        string sPlatform = m_Interface.m_Perform;
+        string sPlatform = m_Interface.m_PlatformName;
         string sOS = m_Interface.m_OS;
 
         GameObject platformObj = GameObject.Find(PLATFORM_MESSAGE_OBJECT);
@@ -257,7 +257,7 @@ public class PlatformInterface
         //不随着new scene 删除 mono对象
         GameObject.DontDestroyOnLoad(platformObj);
 
-        string sClsName = AdjusClsName(sPlatform + sOS + "PlatformMessage");
+        string sClsName = AdjustClsName(sPlatform + sOS + "PlatformMessage");
         if (platformObj.GetComponent(sClsName) == null)
         {        
             m_Message = platformObj.AddComponent(sClsName) as PlatformMessage;
@@ -280,7 +280,7 @@ public class PlatformInterface
         // YWCode 保存全局信息
         AppInfo.m_YWChannelCode = sYWChannelCode;
         AppInfo.m_ThePackageName = sPackageName;
-        string sClsName = AdjusClsName(sPlatform + sOS + "Platform");
+        string sClsName = AdjustClsName(sPlatform + sOS + "Platform");
         // 类对象
         Type cls = Types.GetType(sClsName, "Assembly-CSharp");
         if (cls == null)
@@ -298,7 +298,7 @@ public class PlatformInterface
         }
 
         m_Interface.m_GameName = sGameName;
-        m_Interface.m_Perform =  sPlatform;
+        m_Interface.m_PlatformName =  sPlatform;
         m_Interface.m_OS = sOS;
 
         PlatformInterface.CreateMessageObject();
@@ -345,7 +345,7 @@ public class PlatformInterface
 
     public AppInfo GetAppInfo()
     {
-        return GetAppInfo(m_GameName, m_Perform, m_OS);
+        return GetAppInfo(m_GameName, m_PlatformName, m_OS);
     }
 
     public PlatformInterface() { }
@@ -363,7 +363,7 @@ public class PlatformInterface
 
     public virtual string GetPlatformName()
     {
-        return m_Perform;
+        return m_PlatformName;
     }
 
     public virtual string GetGameName()
@@ -602,9 +602,9 @@ public class PlatformInterface
 
     public string GetVerStr()
     {
-        Type CsharpBindingType = Types.GetType("Config", "Assembly-CSharp");
+        Type configType = Types.GetType("Config", "Assembly-CSharp");
         FieldInfo infoVerStrValue = null;
-        infoVerStrValue = CsharpBindingType.GetField("APP_VERSION", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+        infoVerStrValue = configType.GetField("APP_VERSION", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
 
         return (string)infoVerStrValue.GetValue(null);
     }
@@ -621,7 +621,7 @@ public class PlatformInterface
         login_json["pack_name"] = GetPackageName();
         login_json["device_model"] = DeviceInfo.GetDeviceModel();
         login_json["sys_ver"] = DeviceInfo.GetSystemVersion();
-        login_json["memory"] = (double)DeviceInfo.GetValidateMemory();
+        login_json["memory"] = DeviceInfo.GetValidateMemory();
         login_json["MAC"] = DeviceInfo.GetMAC();
         login_json["ver"] = GetVerStr();
         AppInfo info = GetAppInfo();
