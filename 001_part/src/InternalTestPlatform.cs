@@ -19,21 +19,21 @@ public class InternalTestPlatform : PlatformInterface
     public override string GetToken() { return "InternalTestToken"; }
     public override void InitSDK() 
     {
-        PlatformMessage item = GetMessageObject();
-        item.SendMessage( "OnInitSDK", string.Empty );
+        PlatformMessage msg = GetMessageObject();
+        msg.SendMessage( "OnInitSDK", string.Empty );
     }
 
     public override void Login() 
     {
-        PlatformMessage item = GetMessageObject();
+        PlatformMessage msg = GetMessageObject();
         // Sends OnLogin but does not set a user id. IsLogined stays false until SetUserId is
         // called.
-        item.SendMessage("OnLogin", string.Empty);
+        msg.SendMessage("OnLogin", string.Empty);
     }
     public override void Logout() 
     {
-        PlatformMessage item = GetMessageObject();
-        item.SendMessage("OnLogout", string.Empty);
+        PlatformMessage msg = GetMessageObject();
+        msg.SendMessage("OnLogout", string.Empty);
     }
     public override bool IsLogined()
     {

@@ -58,7 +58,7 @@ public class M4399AndroidPlatform : PlatformInterface
 	{
 		//支付
 		string orderno = obj["order_no"].Str;
-		string good_name = obj["good_name"].Str; ;
+		string good_name = obj["good_name"].Str;
 		// The int cast drops any fraction, e.g. "6.5" becomes 6.
 		int money = (int)(float.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture));
 		

@@ -76,11 +76,11 @@ public class MIAndroidPlatform : PlatformInterface
         // The int cast drops any fraction, e.g. "6.5" becomes 6.
         int money = (int)float.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture);	//购物币金额，单位为元，取值为大于0的整数
 		
-		string roleName = obj["server_name"].Str;    //角色所属服务器名称
+		string serverName = obj["server_name"].Str;    //角色所属服务器名称
 		string guildName = obj["guild"].Str;     //角色所属帮派名称
 
         // Ten arguments in a fixed order. The server name is passed in the slot after the player
         // id.
-        GetInstance().Call("pay", orderno, money, balance, vip, roleLevel, guildName, player_name, playerId, roleName, payType);
+        GetInstance().Call("pay", orderno, money, balance, vip, roleLevel, guildName, player_name, playerId, serverName, payType);
 	}
 }

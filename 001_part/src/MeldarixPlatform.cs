@@ -185,13 +185,13 @@ public class MeldarixPlatform {
             return null;
         }
 
-        JSONObject _loginInfo = JSONObject.Parse(strLoginInfo);
+        JSONObject loginInfo = JSONObject.Parse(strLoginInfo);
 
-        if (_loginInfo == null || !_loginInfo.ContainsKey("acc_lst")) {
+        if (loginInfo == null || !loginInfo.ContainsKey("acc_lst")) {
             return null;
         }
 
-        return _loginInfo.GetObject("acc_lst");        
+        return loginInfo.GetObject("acc_lst");        
     }
 
     /// <summary>

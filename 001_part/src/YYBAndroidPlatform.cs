@@ -87,11 +87,11 @@ public class YYBAndroidPlatform : PlatformInterface
         string pay_itemnum = ((int)((float.Parse(obj["money"].Str, System.Globalization.CultureInfo.InvariantCulture)) + 0.5) * charge_ratio).ToString();
         string charge_type = obj["charge_type"].Str ?? obj["charge_type"].ToString();
         
-        string good_name = "Textures/goodpic/" + charge_type;
+        string goodPicPath = "Textures/goodpic/" + charge_type;
 
         byte[] bmp_data = null;
 
-        Texture2D texture = GetResource(good_name) as Texture2D;
+        Texture2D texture = GetResource(goodPicPath) as Texture2D;
         if (texture != null)
         {
             bmp_data = GetTextureBytes(texture);
