@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -14,77 +13,47 @@ public class SJM4399AndroidGamePlatform : MonoBehaviour
 
 	public void PlatformOnLogin(string sResult)
 	{
-		object obj = this.m_Locker;
-		Monitor.Enter(obj);
-		try
+		lock (this.m_Locker)
 		{
 			this.m_Event.Add("OnLogin");
 			this.m_Param.Add(sResult);
-		}
-		finally
-		{
-			Monitor.Exit(obj);
 		}
 	}
 
 	public void PlatformOnInitSDK(string sResult)
 	{
-		object obj = this.m_Locker;
-		Monitor.Enter(obj);
-		try
+		lock (this.m_Locker)
 		{
 			this.m_Event.Add("OnInitSDK");
 			this.m_Param.Add(sResult);
-		}
-		finally
-		{
-			Monitor.Exit(obj);
 		}
 	}
 
 	public void PlatformOnLogout(string sResult)
 	{
-		object obj = this.m_Locker;
-		Monitor.Enter(obj);
-		try
+		lock (this.m_Locker)
 		{
 			this.m_Event.Add("OnLogout");
 			this.m_Param.Add(sResult);
-		}
-		finally
-		{
-			Monitor.Exit(obj);
 		}
 	}
 
 	public void PlatformOnSwitchAccount(string sResult)
 	{
-		object obj = this.m_Locker;
-		Monitor.Enter(obj);
-		try
+		lock (this.m_Locker)
 		{
 			this.m_Event.Add("OnSwitchAccount");
 			this.m_Param.Add(sResult);
-		}
-		finally
-		{
-			Monitor.Exit(obj);
 		}
 	}
 
 	public void PlatformOnGotoMyPlatformCenter()
 	{
-		object obj = this.m_Locker;
-		Monitor.Enter(obj);
-		try
+		lock (this.m_Locker)
 		{
 			this.m_Event.Add("OnGotoMyPlatformCenter");
 			// The empty parameter keeps m_Param aligned with m_Event by index.
 			this.m_Param.Add(string.Empty);
-		}
-		finally
-		{
-			Monitor.Exit(obj);
 		}
 	}
 
@@ -111,9 +80,7 @@ public class SJM4399AndroidGamePlatform : MonoBehaviour
 		{
 			this.m_FocuseFrame++;
 		}
-		object obj = this.m_Locker;
-		Monitor.Enter(obj);
-		try
+		lock (this.m_Locker)
 		{
 			// The count starts at 0, so even the first 30 frames after launch hold events back.
 			if (this.m_FocuseFrame >= 30 && this.m_Event.Count > 0)
@@ -123,25 +90,21 @@ public class SJM4399AndroidGamePlatform : MonoBehaviour
 				{
 					return;
 				}
-				List<string> strs = new List<string>(this.m_Event);
-				List<string> strs1 = new List<string>(this.m_Param);
+				List<string> events = new List<string>(this.m_Event);
+				List<string> param = new List<string>(this.m_Param);
 				this.m_Event.Clear();
 				this.m_Param.Clear();
-				LuaProxy instance = LuaProxy.GetInstance();
-				if (instance != null)
+				LuaProxy luaProxy = LuaProxy.GetInstance();
+				if (luaProxy != null)
 				{
-					instance.Require("gameplatform");
-					for (int i = 0; i < strs.Count; i++)
+					luaProxy.Require("gameplatform");
+					for (int i = 0; i < events.Count; i++)
 					{
-						string item = strs[i];
-						instance.CallFunction(string.Concat("gameplatform.", item), new object[] { strs1[i] });
+						string eventName = events[i];
+						luaProxy.CallFunction("gameplatform." + eventName, new object[] { param[i] });
 					}
 				}
 			}
-		}
-		finally
-		{
-			Monitor.Exit(obj);
 		}
 	}
 
