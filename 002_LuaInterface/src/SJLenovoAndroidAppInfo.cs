@@ -11,9 +11,10 @@ public class SJLenovoAndroidAppInfo : AppInfoInterface
 	/// </summary>
 	public override AppInfo GetAppInfo()
 	{
-        AppInfo t = new AppInfo();
-        t.m_AppId = "YOUR_APP_ID";
-        t.m_ApiKey = "YOUR_API_KEY";
-        t.m_WXAppId = "YOUR_WX_APP_ID";
-        return t;	}
+		AppInfo appInfo = new AppInfo();
+		appInfo.m_AppId = "YOUR_APP_ID";
+		appInfo.m_ApiKey = "YOUR_API_KEY";
+		appInfo.m_WXAppId = "YOUR_WX_APP_ID";
+		return appInfo;
+	}
 }

@@ -12,31 +12,31 @@ public class SJM65iOSGamePlatform : MonoBehaviour
 
 	public void PlatformOnLogin(string sResult)
 	{
-		LuaProxy instance = LuaProxy.GetInstance();
-		if (instance != null)
+		LuaProxy luaProxy = LuaProxy.GetInstance();
+		if (luaProxy != null)
 		{
-			instance.Require("gameplatform");
-			instance.CallFunction("gameplatform.OnLogin", new object[] { sResult });
+			luaProxy.Require("gameplatform");
+			luaProxy.CallFunction("gameplatform.OnLogin", new object[] { sResult });
 		}
 	}
 
 	public void PlatformOnLogout(string sResult)
 	{
-		LuaProxy instance = LuaProxy.GetInstance();
-		if (instance != null)
+		LuaProxy luaProxy = LuaProxy.GetInstance();
+		if (luaProxy != null)
 		{
-			instance.Require("gameplatform");
-			instance.CallFunction("gameplatform.OnLogout", new object[] { sResult });
+			luaProxy.Require("gameplatform");
+			luaProxy.CallFunction("gameplatform.OnLogout", new object[] { sResult });
 		}
 	}
 
 	public void PlatformOnInitSDK(string sResult)
 	{
-		LuaProxy instance = LuaProxy.GetInstance();
-		if (instance != null)
+		LuaProxy luaProxy = LuaProxy.GetInstance();
+		if (luaProxy != null)
 		{
-			instance.Require("gameplatform");
-			instance.CallFunction("gameplatform.OnInitSDK", new object[] { sResult });
+			luaProxy.Require("gameplatform");
+			luaProxy.CallFunction("gameplatform.OnInitSDK", new object[] { sResult });
 		}
 	}
 }

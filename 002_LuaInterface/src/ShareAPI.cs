@@ -23,9 +23,9 @@ public class ShareAPI : MonoBehaviour
             go = new GameObject("ShareAPI");
         }
 
-        ShareAPI execute = go.GetComponent<ShareAPI>();
+        ShareAPI shareApi = go.GetComponent<ShareAPI>();
 
-        if (execute == null)
+        if (shareApi == null)
         {
             go.AddComponent<ShareAPI>();
         } 
