@@ -27,46 +27,20 @@ public class CBDestory : MonoBehaviour
 		LuaProxy proxy = LuaProxy.GetInstance();
 		proxy.Require("cbmgr");
 		proxy.Require("prop");
-		using (List<CBDestoryData>.Enumerator enumerator = this.m_Data.GetEnumerator())
+		foreach (CBDestoryData data in this.m_Data)
 		{
-			while (enumerator.MoveNext())
-			{
-				CBDestoryData data = enumerator.Current;
-				proxy.CallFunction("cbmgr.RemoveCB", new object[]
-				{
-					data.m_MgrName,
-					data.m_CBName,
-					data.m_KeyName
-				});
-			}
+			proxy.CallFunction("cbmgr.RemoveCB", data.m_MgrName, data.m_CBName, data.m_KeyName);
 		}
 		this.m_Data.Clear();
 		if (this.m_Data2 != null)
 		{
-			using (Dictionary<int, Dictionary<string, List<string>>>.Enumerator enumerator2 = this.m_Data2.GetEnumerator())
+			foreach (KeyValuePair<int, Dictionary<string, List<string>>> node in this.m_Data2)
 			{
-				while (enumerator2.MoveNext())
+				foreach (KeyValuePair<string, List<string>> pair in node.Value)
 				{
-					KeyValuePair<int, Dictionary<string, List<string>>> node = enumerator2.Current;
-					using (Dictionary<string, List<string>>.Enumerator enumerator3 = node.Value.GetEnumerator())
+					foreach (string key in pair.Value)
 					{
-						while (enumerator3.MoveNext())
-						{
-							KeyValuePair<string, List<string>> pair = enumerator3.Current;
-							using (List<string>.Enumerator enumerator4 = pair.Value.GetEnumerator())
-							{
-								while (enumerator4.MoveNext())
-								{
-									string key = enumerator4.Current;
-									proxy.CallFunction("prop.RemovePropCB", new object[]
-									{
-										node.Key,
-										pair.Key,
-										key
-									});
-								}
-							}
-						}
+						proxy.CallFunction("prop.RemovePropCB", node.Key, pair.Key, key);
 					}
 				}
 			}
@@ -87,15 +61,11 @@ public class CBDestory : MonoBehaviour
 	public void RemoveData(string mgrName, string cbName, string keyName)
 	{
 		List<CBDestoryData> lst = new List<CBDestoryData>();
-		using (List<CBDestoryData>.Enumerator enumerator = this.m_Data.GetEnumerator())
+		foreach (CBDestoryData data in this.m_Data)
 		{
-			while (enumerator.MoveNext())
+			if (data.m_MgrName != mgrName || data.m_CBName != cbName || data.m_KeyName != keyName)
 			{
-				CBDestoryData data = enumerator.Current;
-				if (!(data.m_MgrName == mgrName) || !(data.m_CBName == cbName) || !(data.m_KeyName == keyName))
-				{
-					lst.Add(data);
-				}
+				lst.Add(data);
 			}
 		}
 		this.m_Data = lst;
