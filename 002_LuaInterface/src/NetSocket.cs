@@ -9,10 +9,10 @@ public class Packet
 
 public class NetEvent
 {
+    public string m_EV;
     /// <summary>
     /// The args array is kept as passed, not copied.
     /// </summary>
-    public string m_EV;
     public object[] m_Args;
     public NetEvent(string ev, object[] args)
     {

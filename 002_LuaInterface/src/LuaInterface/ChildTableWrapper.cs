@@ -60,7 +60,7 @@ namespace LuaInterface {
             try
             {
                 int objIdx = LuaDLL.luanet_rawnetobj(L, 1);
-                string param = LuaDLL.lua_tostring(L, 2);
+                string mode = LuaDLL.lua_tostring(L, 2);
                 ObjectTranslator translator = ObjectTranslator.FromState(L);
                 ChildTable obj = translator.objects[objIdx] as ChildTable;
                 obj.CreateTsData();
@@ -73,7 +73,7 @@ namespace LuaInterface {
                 string key;
                 // Modes: "ts2FullName" takes a Transform in slot 3. "name2Ts" and "fullName2Ts"
                 // take a string. An unrecognised mode leaves index at -1 and returns nothing.
-                if (param == "ts2FullName") {
+                if (mode == "ts2FullName") {
                     tsIndex = LuaDLL.luanet_rawnetobj(L, 3);
                     if (!translator.objects.ContainsKey(tsIndex)) {
                         translator.throwError(L, "The Transform is destroyed");
@@ -93,9 +93,9 @@ namespace LuaInterface {
                     translator.push(L, fullNameList[index]);
                 } else {
                     key = LuaDLL.lua_tostring(L, 3);
-                    if (param == "name2Ts") {
+                    if (mode == "name2Ts") {
                         index = nameList.LastIndexOf(key);
-                    } else if (param == "fullName2Ts") {
+                    } else if (mode == "fullName2Ts") {
                         index = fullNameList.LastIndexOf(key);
                     }
                     if (index < 0) {

@@ -70,8 +70,8 @@ namespace LuaInterface
                 Datapack self = translator.objects[index] as Datapack;
                 // The length arrives as a Lua number and the cast truncates it toward zero, so 3.9
                 // becomes 3. A value that is not a number reads as 0.
-                int lenth = (int)LuaDLL.lua_tonumber(L, 2);
-                translator.push(L, self.UnpackString(lenth));
+                int length = (int)LuaDLL.lua_tonumber(L, 2);
+                translator.push(L, self.UnpackString(length));
                 return 1;
             }
             catch (Exception e)

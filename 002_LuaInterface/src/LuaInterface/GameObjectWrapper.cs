@@ -32,23 +32,23 @@ namespace LuaInterface
                     return 0;
                 }
                 Component c = null;
-                string d;
+                string componentName;
                 int typeIndex;
                 Type type;
                 // Argument 2 may be a component name or a Type. lua_isstring is also true for
                 // numbers, so a number goes down the name path.
                 if (LuaDLL.lua_isstring(L, 2))
                 {
-                    d = LuaDLL.lua_tostring(L, 2);
+                    componentName = LuaDLL.lua_tostring(L, 2);
                     // An empty or missing name is rejected before it reaches GetComponent(string).
-                    if (string.IsNullOrEmpty(d))
+                    if (string.IsNullOrEmpty(componentName))
                     {
                         translator.throwError(L, "No Component Name");
                         return 0;
                     }
                     // GetComponent(string) gives null when no component of that name is attached,
                     // and that null is what gets pushed.
-                    c = self.GetComponent(d);
+                    c = self.GetComponent(componentName);
                 }
                 else
                 {
@@ -94,19 +94,19 @@ namespace LuaInterface
                 }
 
                 Component c = null;
-                string d;
+                string componentName;
                 int typeIndex;
                 Type type;
                 // AddComponent accepts the same two argument forms as GetComponent.
                 if (LuaDLL.lua_isstring(L, 2))
                 {
-                    d = LuaDLL.lua_tostring(L, 2);
-                    if (string.IsNullOrEmpty(d))
+                    componentName = LuaDLL.lua_tostring(L, 2);
+                    if (string.IsNullOrEmpty(componentName))
                     {
                         translator.throwError(L, "No Component Name");
                         return 0;
                     }
-                    c = self.AddComponent(d);
+                    c = self.AddComponent(componentName);
                 }
                 else
                 {
@@ -139,7 +139,7 @@ namespace LuaInterface
                 int index = LuaDLL.luanet_rawnetobj(L, 1);
                 // lua_toboolean uses Lua truthiness: only nil and false give false, so 0 activates
                 // the object.
-                bool flag = LuaDLL.lua_toboolean(L, 2);
+                bool active = LuaDLL.lua_toboolean(L, 2);
                 ObjectTranslator translator = ObjectTranslator.FromState(L);
                 if (!translator.objects.ContainsKey(index))
                 {
@@ -152,7 +152,7 @@ namespace LuaInterface
                     translator.throwError(L, "The GameObject is destroyed");
                     return 0;
                 }
-                self.SetActive(flag);
+                self.SetActive(active);
             }
             catch (Exception e)
             {

@@ -11,17 +11,17 @@ namespace LuaInterface
         {
             try
             {
-                int o1 = LuaDLL.luanet_rawnetobj(L, 1);
-                int go = LuaDLL.luanet_rawnetobj(L, 2);
+                int helperIndex = LuaDLL.luanet_rawnetobj(L, 1);
+                int goIndex = LuaDLL.luanet_rawnetobj(L, 2);
                 String sFunc = LuaDLL.lua_tostring(L, 3);
                 ObjectTranslator translator = ObjectTranslator.FromState(L);
 
-                if (!translator.objects.ContainsKey(o1))
+                if (!translator.objects.ContainsKey(helperIndex))
                 {
                     translator.throwError(L, "The LuaCallbackHelper is destroyed");
                     return 0;
                 }
-                if (!translator.objects.ContainsKey(go))
+                if (!translator.objects.ContainsKey(goIndex))
                 {
                     translator.throwError(L, "The GameObject is destroyed");
                     return 0;
@@ -32,12 +32,12 @@ namespace LuaInterface
                     return 0;
                 }
 
-                LuaCallbackHelper o = translator.objects[o1] as LuaCallbackHelper;
-                // If the handle is not a GameObject, o2 is null and is passed through to the
+                LuaCallbackHelper helper = translator.objects[helperIndex] as LuaCallbackHelper;
+                // If the handle is not a GameObject, go is null and is passed through to the
                 // helper as is.
-                UnityEngine.GameObject o2 = translator.objects[go] as UnityEngine.GameObject;
+                UnityEngine.GameObject go = translator.objects[goIndex] as UnityEngine.GameObject;
 
-                o.SetEventListener(o2, sFunc);
+                helper.SetEventListener(go, sFunc);
             } catch (Exception ex)
             {
                 UnityEngine.Debug.LogException(ex);
@@ -52,17 +52,17 @@ namespace LuaInterface
             {
                 int count = LuaDLL.lua_gettop(L);
 
-                int o1 = LuaDLL.luanet_rawnetobj(L, 1);
-                int comp = LuaDLL.luanet_rawnetobj(L, 2);
+                int helperIndex = LuaDLL.luanet_rawnetobj(L, 1);
+                int compIndex = LuaDLL.luanet_rawnetobj(L, 2);
                 String sFunc = LuaDLL.lua_tostring(L, 3);
                 ObjectTranslator translator = ObjectTranslator.FromState(L);
 
-                if (!translator.objects.ContainsKey(o1))
+                if (!translator.objects.ContainsKey(helperIndex))
                 {
                     translator.throwError(L, "The LuaCallbackHelper is destroyed");
                     return 0;
                 }
-                if (!translator.objects.ContainsKey(comp))
+                if (!translator.objects.ContainsKey(compIndex))
                 {
                     translator.throwError(L, "The Component is destroyed");
                     return 0;
@@ -73,9 +73,9 @@ namespace LuaInterface
                     return 0;
                 }
 
-                LuaCallbackHelper lch = translator.objects[o1] as LuaCallbackHelper;
+                LuaCallbackHelper lch = translator.objects[helperIndex] as LuaCallbackHelper;
                 // A handle of a non-Component type becomes null here and is passed on unchecked.
-                UnityEngine.Component component = translator.objects[comp] as UnityEngine.Component;
+                UnityEngine.Component component = translator.objects[compIndex] as UnityEngine.Component;
 
                 String sFieldName = null;
                 if (count >= 4)

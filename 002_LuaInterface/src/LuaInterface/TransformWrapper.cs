@@ -215,8 +215,8 @@ namespace LuaInterface
                         return 0;
                     }
 
-                    UnityEngine.Transform worldPosition = translator.objects[o2] as UnityEngine.Transform;
-                    if (worldPosition == null)
+                    UnityEngine.Transform target = translator.objects[o2] as UnityEngine.Transform;
+                    if (target == null)
                     {
                         translator.throwError(L, "The target is nil");
                         return 0;
@@ -227,7 +227,7 @@ namespace LuaInterface
                         if (0 != LuaDLL.lua_istable(L, 3))
                         {
                             UnityEngine.Vector3 worldUp = translator.getVector3(L, 3);
-                            t2.LookAt(worldPosition, worldUp);
+                            t2.LookAt(target, worldUp);
                         } else
                         {
                             if (0 != LuaDLL.lua_isuserdata(L, 3))
@@ -242,7 +242,7 @@ namespace LuaInterface
                                 // This is an unboxing cast. A userdata that is not a Vector3
                                 // throws InvalidCastException, which is only logged.
                                 UnityEngine.Vector3 worldUp = (UnityEngine.Vector3)translator.objects[o3];
-                                t2.LookAt(worldPosition, worldUp);
+                                t2.LookAt(target, worldUp);
                             } else
                             {
                                 translator.throwError(L, "miss up vector");
@@ -251,7 +251,7 @@ namespace LuaInterface
                         }
                     } else
                     {
-                        t2.LookAt(worldPosition);
+                        t2.LookAt(target);
                     }
                 } else if (0 != LuaDLL.lua_istable(L, 2))
                 {
