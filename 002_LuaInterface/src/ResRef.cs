@@ -54,17 +54,17 @@ public class ResRef : MonoBehaviour
 	{
 		int iCnt=0;
 		List<ResRef> cpylist=new List<ResRef>(m_ResRefList);
-		foreach(ResRef ref1 in cpylist)
+		foreach(ResRef rr in cpylist)
 		{
-			if(ref1.m_bReleased)
+			if(rr.m_bReleased)
 			{
-				m_ResRefList.Remove(ref1);
+				m_ResRefList.Remove(rr);
 				continue;
 			}
-			else if(CLib.IsDestroyObject(ref1))
+			else if(CLib.IsDestroyObject(rr))
 			{
-				ref1.Release();
-				m_ResRefList.Remove(ref1);
+				rr.Release();
+				m_ResRefList.Remove(rr);
 				++iCnt;
 			}
 		}

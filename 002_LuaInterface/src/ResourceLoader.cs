@@ -211,8 +211,8 @@ public class ResourceLoader : MonoBehaviour
 	/// </summary>
 	public static void CleanupAssetBundle ()
 	{
-		int cnt1 = ResRef.CheckResRefValidate ();
-		int cnt2 = ResourceManager.CheckReleaseRes ();
+		ResRef.CheckResRefValidate ();
+		ResourceManager.CheckReleaseRes ();
 		Dictionary<string, AssetBundle> tmpD = new Dictionary<string, AssetBundle> ();
 		foreach (KeyValuePair<string, AssetBundle> entry in m_AsyncLoadAssetBundle) {
 			string sBundle = entry.Key;
@@ -300,9 +300,7 @@ public class ResourceLoader : MonoBehaviour
 
 	public static AssetBundle CreateFromFile (string sPath)
 	{
-		AssetBundle assetBundle = null;
-		assetBundle = AssetBundle.CreateFromFile (sPath);
-		return assetBundle;
+		return AssetBundle.CreateFromFile (sPath);
 	}
 
 
@@ -696,7 +694,6 @@ public class ResourceLoader : MonoBehaviour
 	/// </summary>
 	public IEnumerator GuessAsyncLoadObject (int idx, string sDataPath, Type tGuess)
 	{
-		string sTmpPath = sDataPath;
 		if (!m_IsUnlimitDownload) {
 			int iMaxAsyncLoadCanUse = m_MaxAsyncLoadCanUse;
 			// The cap is read once on entry, so changing it later does not affect this wait.
@@ -709,7 +706,7 @@ public class ResourceLoader : MonoBehaviour
 	
 		ResourceRequest request = null;
 		try {
-			request = Resources.LoadAsync (sTmpPath, tGuess);
+			request = Resources.LoadAsync (sDataPath, tGuess);
 			if (m_ObjectBackgroundLoad) {
 				request.allowSceneActivation = false;
 			}
@@ -753,7 +750,7 @@ public class ResourceLoader : MonoBehaviour
 					continue;
 				}
 				try {
-					request = Resources.LoadAsync (sTmpPath, tTest);
+					request = Resources.LoadAsync (sDataPath, tTest);
 					if (m_ObjectBackgroundLoad) {
 						request.allowSceneActivation = false;
 					}
@@ -983,8 +980,7 @@ public class ResourceLoader : MonoBehaviour
 		}
 		m_AsyncLoading = true;
 	
-		AssetBundleRequest request = null;
-		request = CreateAssetBundleRequest (assetBundle, sObjectName, tGuess);
+		AssetBundleRequest request = CreateAssetBundleRequest (assetBundle, sObjectName, tGuess);
 		if (request != null) {
 			if (m_ObjectBackgroundLoad) {
 				request.allowSceneActivation = false;
@@ -2196,9 +2192,7 @@ public class ResourceLoader : MonoBehaviour
 
 	public static byte[] LoadBytesFromAssets (string sPath)
 	{
-		byte[] bytes = null;
-		bytes = LoadFromAssets (sPath);
-		return bytes;
+		return LoadFromAssets (sPath);
 	}
 
 	public static Texture2D LoadTextureFromAssets (string sPath)

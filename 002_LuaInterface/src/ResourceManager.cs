@@ -104,12 +104,12 @@ public class ResourceManager : MonoBehaviour
 	
 	public static int GetRef(string sName)
 	{
-		int num = 0;
+		int cnt = 0;
 		
 		if (m_ResCnt.ContainsKey(sName))
-			num = m_ResCnt[sName];
+			cnt = m_ResCnt[sName];
 
-		return num;
+		return cnt;
 	}
 	
 	public static int AddRef(string sName, int iAdd)
@@ -119,13 +119,13 @@ public class ResourceManager : MonoBehaviour
 		else
 			m_ResCnt[sName] += iAdd;
 		
-		int num = m_ResCnt[sName];
+		int cnt = m_ResCnt[sName];
 		
 		// The asset bundle count moves by the same amount as the per-path count, so the two stay
 		// in step.
 		ResourceLoader.AddAssetBundleRef(sName, iAdd);
 
-		return num;
+		return cnt;
 	}
 	
 	/// <summary>
@@ -152,16 +152,16 @@ public class ResourceManager : MonoBehaviour
 		
 		// The count may go below zero when iSub is larger than the count; the key is removed all
 		// the same.
-		int num = m_ResCnt[sName] -= iSub;
+		int cnt = m_ResCnt[sName] -= iSub;
 
 		ResourceLoader.SubAssetBundleRef(sName, iSub);
 
-		if (num <= 0)
+		if (cnt <= 0)
 		{
 			m_ResCnt.Remove(sName);
 		}
 
-		return num;
+		return cnt;
 	}
 	
 	/// <summary>
@@ -367,19 +367,19 @@ public class ResourceManager : MonoBehaviour
 	{
 		GameObject[] objects = (GameObject[])FindObjectsOfType(typeof(GameObject));
 		
-		foreach(GameObject gameObject in objects)
+		foreach(GameObject go in objects)
 		{
-			bool isMapCamera = gameObject.name == "MapCamera";
+			bool isMapCamera = go.name == "MapCamera";
 			// Only root objects are destroyed; their children go with them. MapCamera and
 			// LuaProxyReset are kept.
-			if(gameObject.transform.parent == null && !isMapCamera && gameObject.name != "LuaProxyReset")	
+			if(go.transform.parent == null && !isMapCamera && go.name != "LuaProxyReset")	
 			{
-				Destroy(gameObject);
+				Destroy(go);
 			}
 			else if(isMapCamera)
 			{
 				// 因为Destory之后摄像机有可能在渲染问题
-				gameObject.camera.backgroundColor = Color.black;
+				go.camera.backgroundColor = Color.black;
 			}
 		}
 	}
@@ -615,10 +615,10 @@ public class ResourceManager : MonoBehaviour
 
 				UIAtlas atlas = atlasList[i];
 				
-				GameObject gameObject = GetResource(sStr, refObj) as GameObject;
-				if (gameObject == null)
+				GameObject goAtlas = GetResource(sStr, refObj) as GameObject;
+				if (goAtlas == null)
 					continue;
-				UIAtlas tempAtlas = gameObject.GetComponent<UIAtlas>();
+				UIAtlas tempAtlas = goAtlas.GetComponent<UIAtlas>();
 
 				// The material and sprites are copied only when the material differs, so a widget
 				// already set up is left alone.
@@ -698,11 +698,7 @@ public class ResourceManager : MonoBehaviour
 				
 				Texture tex = GetResource(sPath, refObj) as Texture;
 				
-				// The index is copied so the callback keeps its own value instead of the shared
-				// loop variable.
-				int t = i;
-
-				UITexture uitex = textureList[t];
+				UITexture uitex = textureList[i];
 				
 				ResourceLoader.OnFinishCallback callback = new ResourceLoader.OnFinishCallback(delegate(string sResPath, object res)
 				{

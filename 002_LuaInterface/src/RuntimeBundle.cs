@@ -172,8 +172,7 @@ public class RuntimeBundle : MonoBehaviour
             else
             {
                 byte[] input = www.bytes;
-                byte[] bytes = null;
-                bytes = GZip.UnZip(input, 0, -1);
+                byte[] bytes = GZip.UnZip(input, 0, -1);
 
                 string sPath = VersionChecker.GetSavePath(sBundle);
                 yield return StartCoroutine(SaveBundle(sPath, bytes));
