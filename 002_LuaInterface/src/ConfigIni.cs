@@ -101,7 +101,7 @@ public class ConfigIni : MonoBehaviour
             {
                 string contentFromFile = File.ReadAllText(fileName, Encoding.UTF8);
                 char[] charArray = contentFromFile.ToCharArray();
-                if ( charArray.Length > 0 && (int)charArray[0] == 65279 ) {
+                if ( charArray.Length > 0 && charArray[0] == '\uFEFF' ) {
                     contentFromFile = new string(charArray, 1, charArray.Length-1);
                 }
                 jsonObj = JSONObject.Parse(contentFromFile);

@@ -27,7 +27,7 @@ public class Downloader : MonoBehaviour
 		Destroy(gameObject);
 	}
 
-	public static IEnumerator DownloadAssetBundle(Downloader checker, string sBundle)
+	public static IEnumerator DownloadAssetBundle(Downloader downloader, string sBundle)
 	{
 		while (Application.internetReachability == NetworkReachability.NotReachable)
 		{
@@ -131,7 +131,7 @@ public class Downloader : MonoBehaviour
 				}
 				else if (OpenCGCtrl.IsRunningCG())
 				{
-					yield return checker.StartCoroutine(GZip.AsyncUnZip(obj => bytes = obj, input, 0, 0, -1));
+					yield return downloader.StartCoroutine(GZip.AsyncUnZip(obj => bytes = obj, input, 0, 0, -1));
 				}
 				else
 				{
@@ -142,7 +142,7 @@ public class Downloader : MonoBehaviour
 				www = null;
 
 				string sPath = VersionChecker.GetSavePath(sBundle);
-				yield return checker.StartCoroutine(SaveBundle(sPath, bytes));
+				yield return downloader.StartCoroutine(SaveBundle(sPath, bytes));
 				bytes = null;
 				input = null;
 

@@ -14,7 +14,7 @@ public class HttpHelper
     private const int HTTP_DOWNLOADING = 1;
     private const int HTTP_OK = 2;
     private const int HTTP_STOP = 3;
-    private const int HTTP_ERR0R = -1;
+    private const int HTTP_ERROR = -1;
     private const int HTTP_ZIP_ERROR = -2;
     private const int HTTP_WRITE_ERROR = -5; // 写文件失败
 
@@ -72,7 +72,7 @@ public class HttpHelper
 
         // The whole response is kept in memory as the gzip payload, then unzipped and written to
         // m_SavePath.
-        Thread mThread = new Thread(delegate()
+        Thread thread = new Thread(delegate()
         {
             // 全部下载内容
             List<byte> bytes = new List<byte>();
@@ -140,7 +140,7 @@ public class HttpHelper
             }
             catch (Exception e)
             {
-                SetStatus(HTTP_ERR0R);
+                SetStatus(HTTP_ERROR);
                 RuntimeBundle.LogException(e);
             }
 
@@ -214,8 +214,8 @@ public class HttpHelper
                 }
             }
         });
-        mThread.Priority = System.Threading.ThreadPriority.Lowest;
-        mThread.Start();
+        thread.Priority = System.Threading.ThreadPriority.Lowest;
+        thread.Start();
     }
     public float GetProgress()
     {

@@ -21,8 +21,8 @@ public class Launcher : MonoBehaviour
 
     void Awake()
     {
-        // -1 is SleepTimeout.NeverSleep, which keeps the screen awake during loading.
-        Screen.sleepTimeout = -1;
+        // Keeps the screen awake during loading.
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         // Runs in Awake, so the replaced logo and backgrounds are in place before Start shows
         // m_BG.
@@ -76,7 +76,7 @@ public class Launcher : MonoBehaviour
 
 	IEnumerator Start()
     {
-        int iLaunchGame = AddLaunchTimes();
+        AddLaunchTimes();
         
         GameDataCollect.SendEvent("101", "0", string.Empty);
         Config.m_IsXinShouFight = false;

@@ -14,18 +14,18 @@ public class MD5Util
     {
         MD5 md5 = new MD5CryptoServiceProvider();
 
-        byte[] fileMD5Bytes = md5.ComputeHash(bytes);
-        StringBuilder psw = new StringBuilder(32);
-        for (int i = 0; i < fileMD5Bytes.Length; i++)
+        byte[] hashBytes = md5.ComputeHash(bytes);
+        StringBuilder hex = new StringBuilder(32);
+        for (int i = 0; i < hashBytes.Length; i++)
         {
-            psw.Append(fileMD5Bytes[i].ToString("x").PadLeft(2, '0'));
+            hex.Append(hashBytes[i].ToString("x").PadLeft(2, '0'));
         }
-        String sPsw = psw.ToString();
+        String sHash = hex.ToString();
 
         // Clear resource
         md5.Clear();
 
-        return sPsw;
+        return sHash;
     }
 
     public static String StrMD5(string sText)

@@ -96,8 +96,7 @@ public class SrvInfoRefresher : MonoBehaviour
     }
     IEnumerator Start()
     {
-        string[] PatchUrl = Config.RAW_PATCH_URL_LIST;
-        yield return StartCoroutine(DownloadText(PatchUrl, Config.CONFIG_FILE, "config"));
+        yield return StartCoroutine(DownloadText(Config.RAW_PATCH_URL_LIST, Config.CONFIG_FILE, "config"));
         Destroy(gameObject);
         yield break;
     }

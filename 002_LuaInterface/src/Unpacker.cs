@@ -10,7 +10,7 @@ public class Unpacker : MonoBehaviour
 {
     public static int m_TolUnpacker = 0;
 
-    public static IEnumerator UnpackAssetBundle(Unpacker checker, string sBundle)
+    public static IEnumerator UnpackAssetBundle(Unpacker unpacker, string sBundle)
     {
         UnityEngine.WWW www = null;
         string sUrl = Config.STREAMING_ASSETS_PATH + VersionChecker.GetSaveName(sBundle);
@@ -49,11 +49,11 @@ public class Unpacker : MonoBehaviour
         }
 
         string sPath = VersionChecker.GetSavePath(sBundle);
-        yield return checker.StartCoroutine(SaveBundle(sPath, bytes));
+        yield return unpacker.StartCoroutine(SaveBundle(sPath, bytes));
         bytes = null;
         input = null;
         m_TolUnpacker--;
-        UnityEngine.Object.Destroy(checker.gameObject);
+        UnityEngine.Object.Destroy(unpacker.gameObject);
         VersionChecker.m_UnpackBundleOK.Add(sBundle);
         yield break;
     }

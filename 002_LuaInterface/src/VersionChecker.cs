@@ -191,9 +191,8 @@ public class VersionChecker : UnityEngine.MonoBehaviour
 				}
 			}
 		}
-		catch (System.Exception ex)
+		catch (System.Exception e)
 		{
-			System.Exception e = ex;
 			UnityEngine.Debug.LogException(e);
 		}
 		if (bs == null || bs.Length == 0)
@@ -316,9 +315,8 @@ public class VersionChecker : UnityEngine.MonoBehaviour
 			{
 				sText = VersionChecker.RemoveBOM(System.Text.Encoding.UTF8.GetString(GZip.UnZip(www.bytes, 0, -1)));
 			}
-			catch (System.Exception ex)
+			catch (System.Exception e)
 			{
-				System.Exception e = ex;
 				UnityEngine.Debug.LogException(e);
 			}
 			www.Dispose();
@@ -385,9 +383,8 @@ public class VersionChecker : UnityEngine.MonoBehaviour
 						sJson = VersionChecker.RemoveBOM(System.Text.Encoding.UTF8.GetString(GZip.UnZip(input, 0, -1)));
 					}
 				}
-				catch (System.Exception ex)
+				catch (System.Exception e)
 				{
-					System.Exception e = ex;
 					UnityEngine.Debug.LogException(e);
 					bError = true;
 				}
@@ -584,9 +581,8 @@ public class VersionChecker : UnityEngine.MonoBehaviour
 				System.IO.File.Delete(sSavePath);
 			}
 		}
-		catch (System.Exception ex)
+		catch (System.Exception e)
 		{
-			System.Exception e = ex;
 			UnityEngine.Debug.LogException(e);
 		}
 	}

@@ -47,9 +47,8 @@ public class VersionChecker2 : UnityEngine.MonoBehaviour
 						LuaPatch.Unzip(sSavePath, Config.ZIP_PWD);
 						UIAlertView.Close();
 					}
-					catch (System.Exception ex)
+					catch (System.Exception e)
 					{
-						System.Exception e = ex;
 						UnityEngine.Debug.LogException(e);
 						bFailed = true;
 					}
@@ -96,9 +95,8 @@ public class VersionChecker2 : UnityEngine.MonoBehaviour
 					}
 					UIAlertView.Close();
 				}
-				catch (System.Exception ex)
+				catch (System.Exception e)
 				{
-					System.Exception e = ex;
 					UnityEngine.Debug.LogException(e);
 					bFailed = true;
 				}
@@ -169,9 +167,8 @@ public class VersionChecker2 : UnityEngine.MonoBehaviour
 						}
 					}
 				}
-				catch (System.Exception ex)
+				catch (System.Exception e)
 				{
-					System.Exception e = ex;
 					UnityEngine.Debug.LogException(e);
 					bError = true;
 				}
@@ -294,91 +291,79 @@ public class VersionChecker2 : UnityEngine.MonoBehaviour
 			{
 				Boomlagoon.JSON.JSONObject lstBundle = VersionChecker.m_ServerVersion["Bundle"].Obj;
 				Boomlagoon.JSON.JSONObject localBundle = VersionChecker.m_LocalVersion["Bundle"].Obj;
-				System.Collections.Generic.IEnumerator<System.Collections.Generic.KeyValuePair<string, Boomlagoon.JSON.JSONValue>> enumerator = lstBundle.GetEnumerator();
-				try
+				foreach (System.Collections.Generic.KeyValuePair<string, Boomlagoon.JSON.JSONValue> pair in lstBundle)
 				{
-					while (enumerator.MoveNext())
+					string sBundle = pair.Key;
+					string sMd5 = pair.Value.Str;
+					if (sBundle.ToLower().IndexOf("script") >= 0)
 					{
-						System.Collections.Generic.KeyValuePair<string, Boomlagoon.JSON.JSONValue> pair = enumerator.Current;
-						string sBundle = pair.Key;
-						string sMd5 = pair.Value.Str;
-						if (sBundle.ToLower().IndexOf("script") >= 0)
-						{
-							// b32 is fixed to false, so only the non-"_zip_32" packages are
-							// checked.
-							bool b32 = false;
-							if (!b32 && sBundle.ToLower().EndsWith("_zip_32"))
-							{
-								continue;
-							}
-							if (b32 && !sBundle.ToLower().EndsWith("_zip_32"))
-							{
-								continue;
-							}
-						}
-						else
+						// b32 is fixed to false, so only the non-"_zip_32" packages are
+						// checked.
+						bool b32 = false;
+						if (!b32 && sBundle.ToLower().EndsWith("_zip_32"))
 						{
 							continue;
 						}
-						string sSavePath = VersionChecker.GetSavePath(sBundle);
-						// A package is copied out of the build's assets only when its recorded MD5
-						// matches the local version entry.
-						if (localBundle.ContainsKey(sBundle) && localBundle[sBundle].Str == sMd5)
+						if (b32 && !sBundle.ToLower().EndsWith("_zip_32"))
 						{
-							if (UnityEngine.Application.platform != UnityEngine.RuntimePlatform.Android)
-							{
-								string sRawPath = Config.LUA_PATCH_PATH + "/" + VersionChecker.GetSaveName(sBundle);
-								if (System.IO.File.Exists(sRawPath))
-								{
-									yield return base.StartCoroutine(this.SaveScript(sBundle));
-								}
-							}
-							else
-							{
-								yield return base.StartCoroutine(this.SaveScript(sBundle));
-							}
-						}
-						if (System.IO.File.Exists(sSavePath))
-						{
-							string sCheckPath = sSavePath;
-							if (sBundle.ToLower().IndexOf("script") >= 0)
-							{
-								yield return base.StartCoroutine(UnZipScript(sBundle));
-								// For script packages the MD5 is taken from the unpacked file, not
-								// from the zip.
-								sCheckPath = sSavePath.Replace("_zip", string.Empty);
-							}
-							string sFileMd5 = MD5Util.FileMD5(sCheckPath);
-							if (sFileMd5.ToLower() == sMd5.ToLower())
-							{
-								continue;
-							}
-							// On a mismatch both files are deleted, so the next start copies and
-							// unpacks them again.
-							if (System.IO.File.Exists(sCheckPath))
-							{
-								System.IO.File.Delete(sCheckPath);
-							}
-							if (System.IO.File.Exists(sSavePath))
-							{
-								System.IO.File.Delete(sSavePath);
-							}
-						}
-						else if (UnityEngine.Application.isEditor && Config.USE_LOCAL_SCRIPT && sBundle.ToLower().IndexOf("script") >= 0)
-						{
-							UnityEngine.Debug.LogWarning("not exist, but use local script");
 							continue;
 						}
-						UnityEngine.Debug.Log("资源缺失 " + sBundle);
-						bLostRes = true;
+				}
+				else
+				{
+					continue;
+				}
+				string sSavePath = VersionChecker.GetSavePath(sBundle);
+				// A package is copied out of the build's assets only when its recorded MD5
+				// matches the local version entry.
+				if (localBundle.ContainsKey(sBundle) && localBundle[sBundle].Str == sMd5)
+				{
+					if (UnityEngine.Application.platform != UnityEngine.RuntimePlatform.Android)
+					{
+						string sRawPath = Config.LUA_PATCH_PATH + "/" + VersionChecker.GetSaveName(sBundle);
+						if (System.IO.File.Exists(sRawPath))
+						{
+							yield return base.StartCoroutine(this.SaveScript(sBundle));
+						}
+					}
+					else
+					{
+						yield return base.StartCoroutine(this.SaveScript(sBundle));
 					}
 				}
-				finally
+				if (System.IO.File.Exists(sSavePath))
 				{
-					if (enumerator != null)
+					string sCheckPath = sSavePath;
+					if (sBundle.ToLower().IndexOf("script") >= 0)
 					{
-						enumerator.Dispose();
+						yield return base.StartCoroutine(UnZipScript(sBundle));
+						// For script packages the MD5 is taken from the unpacked file, not
+						// from the zip.
+						sCheckPath = sSavePath.Replace("_zip", string.Empty);
 					}
+					string sFileMd5 = MD5Util.FileMD5(sCheckPath);
+					if (sFileMd5.ToLower() == sMd5.ToLower())
+					{
+						continue;
+					}
+					// On a mismatch both files are deleted, so the next start copies and
+					// unpacks them again.
+					if (System.IO.File.Exists(sCheckPath))
+					{
+						System.IO.File.Delete(sCheckPath);
+					}
+					if (System.IO.File.Exists(sSavePath))
+					{
+						System.IO.File.Delete(sSavePath);
+					}
+				}
+				else if (UnityEngine.Application.isEditor && Config.USE_LOCAL_SCRIPT && sBundle.ToLower().IndexOf("script") >= 0)
+				{
+					UnityEngine.Debug.LogWarning("not exist, but use local script");
+					continue;
+				}
+				UnityEngine.Debug.Log("资源缺失 " + sBundle);
+				bLostRes = true;
 				}
 			}
 			// A missing package blocks startup for good by showing the alert again every two
