@@ -13,7 +13,7 @@ public class CamElide:MonoBehaviour {
 	/// </summary>
 	public bool m_ElideAmbient = true;
 
-	private bool m_Fogsettring;
+	private bool m_FogSetting;
 
 	private Color m_AmbientLight;
 
@@ -24,7 +24,7 @@ public class CamElide:MonoBehaviour {
 	{
 		// Both values are saved before they are overridden, so OnPostRender restores them even
 		// when a flag is off.
-		m_Fogsettring = RenderSettings.fog;
+		m_FogSetting = RenderSettings.fog;
 		m_AmbientLight = RenderSettings.ambientLight;
 		if (m_ElideFog)
 		{
@@ -40,7 +40,7 @@ public class CamElide:MonoBehaviour {
 	/// </summary>
 	private void OnPostRender()
 	{
-		RenderSettings.fog = m_Fogsettring;
+		RenderSettings.fog = m_FogSetting;
 		RenderSettings.ambientLight = m_AmbientLight;
 	}
 

@@ -78,7 +78,7 @@ public class CameraControl : MonoBehaviour
 
         // NGUI passes true on press and false on release, so a turn lasts while its button is
         // held.
-        UIEventListener.Get(m_btn_turnLeft).onPress = TurnLfet;
+        UIEventListener.Get(m_btn_turnLeft).onPress = TurnLeft;
         UIEventListener.Get(m_btn_turnRight).onPress = TurnRight;
 
         // m_rotateSpeed stays 1, so the rotate slider value alone sets the degrees turned per
@@ -99,7 +99,7 @@ public class CameraControl : MonoBehaviour
         isTurnRight = state;
     }
 
-    void TurnLfet(GameObject go, bool state)
+    void TurnLeft(GameObject go, bool state)
     {
         isTurnLeft = state;
     }

@@ -98,7 +98,7 @@ public class HomeMgrObj : MonoBehaviour
 		{
 			return;
 		}
-		Ray ray = UnityEngine.Camera.main.ScreenPointToRay((Vector2)gesture.position);
+		Ray ray = UnityEngine.Camera.main.ScreenPointToRay(gesture.position);
 		pressTime = 0;
 		RaycastHit hits;
 		// The Qiang layer is tested first and wins over furniture; a hit there picks at once, with
@@ -250,7 +250,7 @@ public class HomeMgrObj : MonoBehaviour
 		// the script layer as the target.
 		if (m_PickObj)
 		{
-			var ray = UnityEngine.Camera.main.ScreenPointToRay((Vector2)joyTouch);
+			var ray = UnityEngine.Camera.main.ScreenPointToRay(joyTouch);
 			RaycastHit hits;
 			if (Physics.Raycast(ray, out hits, 10000, 1 << m_PlaceLayer))
 			{

@@ -91,17 +91,17 @@ public class ModelGreyControl : MonoBehaviour
 
             for (int i = 0; i < mt.materials.Length; i++)
             {
-                Material material1 = mt.materials[i];
+                Material srcMaterial = mt.materials[i];
                 Shader sh = shN;
-                if (material1.shader.name == "CGwell FX/FalloffTransparentTexture" || material1.shader.name == "Low/TrueColorCutOut")
+                if (srcMaterial.shader.name == "CGwell FX/FalloffTransparentTexture" || srcMaterial.shader.name == "Low/TrueColorCutOut")
                 {
                     sh = shCutOut;
                 }
-                else if (material1.shader.name == "CGwell FX/FalloffTextureAlpha" || material1.shader.name == "Low/TrueColorAlpha")
+                else if (srcMaterial.shader.name == "CGwell FX/FalloffTextureAlpha" || srcMaterial.shader.name == "Low/TrueColorAlpha")
                 {
                     sh = shApha;
                 }
-                Texture mainTexture = material1.mainTexture;
+                Texture mainTexture = srcMaterial.mainTexture;
                 cMaterials[i] = Object.Instantiate(material) as Material;
                 cMaterials[i].mainTexture = mainTexture;
                 cMaterials[i].shader = sh;

@@ -345,34 +345,33 @@ public class MyJoystick : MonoBehaviour {
 	public void UpdateUI(Gesture gesture)
 	{
 		Vector2 position = gesture.position;
-		Vector2 orgin = joystickCenter;
-		Vector2 v2 = position - orgin;
+		Vector2 origin = joystickCenter;
+		Vector2 v2 = position - origin;
 
 		// The radius is scaled from a 960 px reference height, so 60 becomes 120 px on a 1920 px
 		// tall screen.
-		float left = radius * Screen.height / manualHeight;
-		// Past the radius, the knob is projected onto the circle. With left 60 and offset (90,
+		float scaledRadius = radius * Screen.height / manualHeight;
+		// Past the radius, the knob is projected onto the circle. With scaledRadius 60 and offset (90,
 		// 120), of length 150, it lands at (36, 48) from the centre.
-		if ( Mathf.Pow(v2.x, 2) + Mathf.Pow(v2.y, 2) > Mathf.Pow(left, 2) + 1){
+		if ( Mathf.Pow(v2.x, 2) + Mathf.Pow(v2.y, 2) > Mathf.Pow(scaledRadius, 2) + 1){
 			float x, y;
 			x = 0; y = 0;
 			if(v2.x >= 0){
-				x = orgin.x + left / Mathf.Sqrt(1 + Mathf.Pow( v2.y / v2.x, 2));
+				x = origin.x + scaledRadius / Mathf.Sqrt(1 + Mathf.Pow( v2.y / v2.x, 2));
 			}else{
-				x = orgin.x - left / Mathf.Sqrt(1 + Mathf.Pow( v2.y / v2.x, 2));
+				x = origin.x - scaledRadius / Mathf.Sqrt(1 + Mathf.Pow( v2.y / v2.x, 2));
 			}
 			
 			if(v2.y >= 0){
-				y = orgin.y + left / Mathf.Sqrt(1 + Mathf.Pow( v2.x / v2.y, 2));
+				y = origin.y + scaledRadius / Mathf.Sqrt(1 + Mathf.Pow( v2.x / v2.y, 2));
 			}else{
-				y = orgin.y - left / Mathf.Sqrt(1 + Mathf.Pow( v2.x / v2.y, 2));
+				y = origin.y - scaledRadius / Mathf.Sqrt(1 + Mathf.Pow( v2.x / v2.y, 2));
 			}
 			
 			position.x = x; position.y = y;
 		}
 		Ray ray = UICamera.currentCamera.ScreenPointToRay(position);
-		float NGUICamera = 0;
-		Vector3 v3 = ray.GetPoint(NGUICamera);
+		Vector3 v3 = ray.GetPoint(0);
 		// GetPoint(0) is the ray origin. Z is zeroed to keep the knob on the UI plane.
 		v3.z = 0;
 		areaJoystick.transform.position = v3;

@@ -14,7 +14,7 @@ public class UIAlertView : MonoBehaviour
         if (thisGameObj == null)
         {
             thisGameObj = GameObject.Instantiate(Resources.Load("Prefabs/UI/UIMSGTips")) as GameObject;
-            thisGameObj.transform.parent = GameObject.Find("UI Root").transform; ;
+            thisGameObj.transform.parent = GameObject.Find("UI Root").transform;
             thisGameObj.transform.localScale = new Vector3(1f, 1f, 1f);
             thisGameObj.transform.localPosition = Vector3.zero;
         }

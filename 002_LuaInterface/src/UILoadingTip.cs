@@ -27,26 +27,26 @@ public class UILoadingTip : MonoBehaviour
         for (int i = 0; i < len; i++)
         {
             int idx = (m_CurFrame + i) % len;
-            UISprite tmp = m_FrameList[idx];
+            UISprite sprite = m_FrameList[idx];
             if (i < 3)
             {
                 if (i == 2)
                 {
-                    tmp.alpha = 1f;
+                    sprite.alpha = 1f;
                 }
                 else if (i == 1)
                 {
-                    tmp.alpha = 0.60784316f;
+                    sprite.alpha = 0.60784316f;
                 }
                 else if (i == 0)
                 {
-                    tmp.alpha = 0.21568628f;
+                    sprite.alpha = 0.21568628f;
                 }
-                tmp.gameObject.SetActive(true);
+                sprite.gameObject.SetActive(true);
             }
             else
             {
-                tmp.gameObject.SetActive(false);
+                sprite.gameObject.SetActive(false);
             }
         }
     }
