@@ -27,7 +27,7 @@ public class MozhenMoveAndScale : MonoBehaviour {
 	
 	#endregion
 	
-	#region ÊåâÈíÆÂèòÈáè
+	#region 按钮变量
 
 	public Transform target;
 	public float x;
@@ -46,7 +46,7 @@ public class MozhenMoveAndScale : MonoBehaviour {
 
 	#endregion
 	
-	#region ÁßÅÊúâÂèòÈáè
+	#region 私有变量
 
 	private Vector2 oldPosition1;
 	private Vector2 oldPosition2;
@@ -65,7 +65,7 @@ public class MozhenMoveAndScale : MonoBehaviour {
 	
 	#endregion
 
-	#region ÈªòËÆ§
+	#region 默认
 
 	void Awake() {
 		m_PlaceLayer = LayerMask.NameToLayer("MapRoad");
@@ -166,7 +166,7 @@ public class MozhenMoveAndScale : MonoBehaviour {
 	}
 	#endregion
 
-	#region Ê∫ÖÂá∫ÊñπÊ≥ï
+	#region 溅出方法
 
 	void Update() {
 		if (UICamera.mHasNotifyThisFrame)
