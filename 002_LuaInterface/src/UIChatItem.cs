@@ -195,13 +195,13 @@ public class UIChatItem : MonoBehaviour
 		Transform root = base.gameObject.transform;
 		Transform child = root.FindChild("pingdaoBg");
 		Vector3 localPosition = child.localPosition;
-		localPosition.y -= (float)faceOffset;
+		localPosition.y -= faceOffset;
 		child.localPosition = localPosition;
 		if (itemName == "UIChatItem7")
 		{
 			child = root.FindChild("CheckBox");
 			localPosition = child.localPosition;
-			localPosition.y -= (float)faceOffset;
+			localPosition.y -= faceOffset;
 			child.localPosition = localPosition;
 		}
 	}
@@ -232,7 +232,7 @@ public class UIChatItem : MonoBehaviour
 				{
 					Transform transform = go.transform;
 					Vector3 localPosition = transform.localPosition;
-					localPosition.y -= (float)faceOffset;
+					localPosition.y -= faceOffset;
 					transform.localPosition = localPosition;
 				}
 			}
@@ -245,10 +245,10 @@ public class UIChatItem : MonoBehaviour
 		{
 			foreach (GameObject go in this.line2LabOrFace[i])
 			{
-				Transform transform2 = go.transform;
-				Vector3 localPosition2 = transform2.localPosition;
-				localPosition2.y = (float)(lineY - this.cellHeight);
-				transform2.localPosition = localPosition2;
+				Transform transform = go.transform;
+				Vector3 localPosition = transform.localPosition;
+				localPosition.y = lineY - this.cellHeight;
+				transform.localPosition = localPosition;
 			}
 			lineY -= this.cellHeight;
 			if (this.ALineHaveFace(this.line2LabOrFace[i]))
@@ -257,10 +257,10 @@ public class UIChatItem : MonoBehaviour
 				{
 					if (this.getGoType(go) == UIChatItem.InfoType.Face)
 					{
-						Transform transform3 = go.transform;
-						Vector3 localPosition3 = transform3.localPosition;
-						localPosition3.y -= (float)faceOffset;
-						transform3.localPosition = localPosition3;
+						Transform transform = go.transform;
+						Vector3 localPosition = transform.localPosition;
+						localPosition.y -= faceOffset;
+						transform.localPosition = localPosition;
 					}
 				}
 				lineY -= faceOffset;
@@ -382,7 +382,7 @@ public class UIChatItem : MonoBehaviour
 				this.back.width = 160;
 			}
 			Transform transform = this.back.transform;
-			transform.localPosition = new Vector3((float)(108 - this.back.width), transform.localPosition.y, 0f);
+			transform.localPosition = new Vector3(108 - this.back.width, transform.localPosition.y, 0f);
 		}
 		// Shrinks some named bubbles to fit short text. The 28 and 40 are the padding added around
 		// labelLenth.
@@ -394,9 +394,9 @@ public class UIChatItem : MonoBehaviour
 			}
 			if (itemName == "UIChatItem2")
 			{
-				Transform transform2 = this.back.transform;
-				Vector3 localPosition = transform2.localPosition;
-				transform2.localPosition = new Vector3(localPosition.x + (float)this.MaxLineWidth - (float)this.labelLenth - 7f, localPosition.y, 0f);
+				Transform backTransform = this.back.transform;
+				Vector3 localPosition = backTransform.localPosition;
+				backTransform.localPosition = new Vector3(localPosition.x + this.MaxLineWidth - this.labelLenth - 7f, localPosition.y, 0f);
 				this.back.width = this.labelLenth + 28;
 			}
 		}
@@ -410,7 +410,7 @@ public class UIChatItem : MonoBehaviour
 		}
 		if (itemName == "Talk")
 		{
-			this.back.transform.localPosition = new Vector3((float)(0 - this.back.width / 2), (float)(this.back.height - 20), 0f);
+			this.back.transform.localPosition = new Vector3(0 - this.back.width / 2, this.back.height - 20, 0f);
 		}
 	}
 
@@ -598,8 +598,7 @@ public class UIChatItem : MonoBehaviour
 	{
 		string symbol = string.Empty;
 		bool endUrl = false;
-		string result = this.StripSymbols(text, ref symbol, ref endUrl);
-		return result;
+		return this.StripSymbols(text, ref symbol, ref endUrl);
 	}
 
 	private string StripSymbols(string text, ref string symbol, ref bool needEndURL)
@@ -712,7 +711,7 @@ public class UIChatItem : MonoBehaviour
 			line += "[/url]";
 		}
 		uiLabel.text = line;
-		uiLabel.transform.localPosition = new Vector3((float)this.positionX, (float)this.positionY, 0f);
+		uiLabel.transform.localPosition = new Vector3(this.positionX, this.positionY, 0f);
 		this.positionX += uiLabel.width;
 		this.labelLenth += uiLabel.width;
 		if (rest.Length > 0)
@@ -767,8 +766,8 @@ public class UIChatItem : MonoBehaviour
 			}
 			CharacterInfo characterInfo;
 			font.GetCharacterInfo(text[i], out characterInfo, fontSize);
-			float charWidth = (float)characterInfo.width;
-			if (lineWidth + charWidth > (float)regionWidth)
+			float charWidth = characterInfo.width;
+			if (lineWidth + charWidth > regionWidth)
 			{
 				// A tab marks the wrap point. CreateTextLabel splits on it, and Insert shifts the
 				// text, so the next pass measures the same character again with lineWidth at zero.
@@ -836,14 +835,14 @@ public class UIChatItem : MonoBehaviour
 			widget.width = (int)this.FaceSize.x;
 			widget.pivot = UIWidget.Pivot.TopLeft;
 			this.RecordCreate(faceObject);
-			transform.localPosition = new Vector3((float)this.positionX, (float)this.positionY, 0f);
+			transform.localPosition = new Vector3(this.positionX, this.positionY, 0f);
 			// Sprite "100" is drawn at 24x24, moved up 2, and sets NotAdjust, which turns off the
 			// face offset in AdjLabAndFacePos and the title move.
 			if (value == "100")
 			{
 				widget.width = 24;
 				widget.height = 24;
-				transform.localPosition = new Vector3((float)this.positionX, (float)(this.positionY + 2), 0f);
+				transform.localPosition = new Vector3(this.positionX, this.positionY + 2, 0f);
 				this.NotAdjust = true;
 			}
 			this.positionX += widget.width;

@@ -124,7 +124,7 @@ public class UIChatItem2 : MonoBehaviour
 			return;
 
 		int mIndex	= 0;
-		int Length2 = 0;
+		int matchEnd = 0;
 		string strBefer = value;
 		// Face keys are "{digits}" or "#digits". For example, "hi#12 yo" gives Text "hi", Face
 		// "#12", Text " yo".
@@ -139,7 +139,7 @@ public class UIChatItem2 : MonoBehaviour
 				// The matches arrive in order and strBefer is cut past each one, so IndexOf finds
 				// the current match at the head of the remainder.
 				mIndex=strBefer.IndexOf(faceKey);
-				Length2 = mIndex + faceKey.Length;
+				matchEnd = mIndex + faceKey.Length;
 				if(mIndex>-1)
 				{
 					string textStr=strBefer.Substring(0,mIndex);
@@ -147,7 +147,7 @@ public class UIChatItem2 : MonoBehaviour
 						list.Add(new LabelType(textStr,InfoType.Text));
 					if(!string.IsNullOrEmpty(faceKey))
 						list.Add(new LabelType(faceKey,InfoType.Face));
-					strBefer=strBefer.Substring(Length2);
+					strBefer=strBefer.Substring(matchEnd);
 				}
 			}
 			
@@ -629,7 +629,7 @@ public class UIChatItem2 : MonoBehaviour
 			foreach(var v in line2LabOrFace[i])
 			{
 				int vWith = 0;
-				if((int)v.type == (int)InfoType.Text)
+				if(v.type == InfoType.Text)
 				{
 					UILabel mLabel 		= (UILabel)v.Go.GetComponent("UILabel");
 					vWith 				= mLabel.width;
@@ -721,11 +721,11 @@ public class UIChatItem2 : MonoBehaviour
 		List<string> colors 		= sbList["color"];
 		List<string> us 		    = sbList["u"];
 		List<string> urls 		    = sbList["url"];
-		List<List<string>> sss 	= new List<List<string>>();
-		sss.Add(colors);
-		sss.Add(us);
-		sss.Add(urls);
-		foreach(List<string> vs in sss)
+		List<List<string>> groups 	= new List<List<string>>();
+		groups.Add(colors);
+		groups.Add(us);
+		groups.Add(urls);
+		foreach(List<string> vs in groups)
 		{
 			for(int i = 0 ;i<vs.Count;i++) 
 			{
