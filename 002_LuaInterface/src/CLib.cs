@@ -1133,11 +1133,11 @@ public class CLib
         }
     }
 
-    public static bool IsBaseWarriorTag(string name1)
+    public static bool IsBaseWarriorTag(string tag)
     {
-        if (name1 == "BaseWarrior")
+        if (tag == "BaseWarrior")
             return true;
-        if (name1 == "BaseEffect")
+        if (tag == "BaseEffect")
             return true;
 
         return false;
@@ -1228,7 +1228,7 @@ public class CLib
         // Delays under 0.005 seconds are treated as zero and add no DelayShow component.
         if (delayTime >= 0.005f)
         {
-            DelayShow aDes = oGhost.AddComponent<DelayShow>() as DelayShow;
+            DelayShow aDes = oGhost.AddComponent<DelayShow>();
             aDes.SetDalayTime(delayTime);
         }
 
@@ -1290,14 +1290,14 @@ public class CLib
     /// </summary>
     public static void AddMatsCurvehangeMaterial(GameObject go, float iTime, List<Material> matList)
     {
-        ShaderMatsFloatCurve smCloud = go.AddComponent<ShaderMatsFloatCurve>();
-        smCloud.m_Form = 1f;
-        smCloud.m_To = 0f;
-        smCloud.m_Duration = iTime;
+        ShaderMatsFloatCurve rateCurve = go.AddComponent<ShaderMatsFloatCurve>();
+        rateCurve.m_Form = 1f;
+        rateCurve.m_To = 0f;
+        rateCurve.m_Duration = iTime;
 
-        smCloud.m_FieldName = "_Rate";
-        smCloud.m_Curve = AnimationCurve.Linear(0, 0, 1, 1);
+        rateCurve.m_FieldName = "_Rate";
+        rateCurve.m_Curve = AnimationCurve.Linear(0, 0, 1, 1);
 
-        smCloud.m_MatList = matList;
+        rateCurve.m_MatList = matList;
     }
 }

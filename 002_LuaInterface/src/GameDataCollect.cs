@@ -15,9 +15,9 @@ public class GameDataCollect : MonoBehaviour {
 	{
         Int64 currentTicks = DateTime.UtcNow.Ticks;
         DateTime dtFrom = new DateTime(1970, 1, 1, 0, 0, 0, 0);
-        // Ticks are 100 ns each, so dividing by 10000 gives milliseconds since 1970; one second
-        // past 1970 is 10,000,000 ticks, or 1000 ms.
-        Int64 currentMillis = (currentTicks - dtFrom.Ticks) / 10000;
+        // Ticks are 100 ns each, so dividing by TicksPerMillisecond gives milliseconds since 1970;
+        // one second past 1970 is 10,000,000 ticks, or 1000 ms.
+        Int64 currentMillis = (currentTicks - dtFrom.Ticks) / TimeSpan.TicksPerMillisecond;
 
 		//组装一个json
 		JSONObject jobj = null;

@@ -340,8 +340,8 @@ public class Speak : MonoBehaviour
     /// <returns></returns>
     public bool IsNeedAccessToken()
     {
-        DateTime uliString = new DateTime(1970, 1, 1);
-        TimeSpan ts = DateTime.Now - uliString;
+        DateTime epoch = new DateTime(1970, 1, 1);
+        TimeSpan ts = DateTime.Now - epoch;
         ts = ts - TimeSpan.FromHours(8);  // TimeZone CN GMT 8:00 
         return (string.IsNullOrEmpty(this.m_AccessToken)
             || (long)ts.TotalSeconds > this.m_ValidTime);

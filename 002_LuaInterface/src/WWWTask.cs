@@ -27,8 +27,7 @@ public class WWWTask : MonoBehaviour
 		}
 		if (WWWTask.m_Url2IdxList.ContainsKey(sUrl))
 		{
-			List<int> lst1 = WWWTask.m_Url2IdxList[sUrl];
-			lst1.Add(idx);
+			WWWTask.m_Url2IdxList[sUrl].Add(idx);
 		}
 		else
 		{
